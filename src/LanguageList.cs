@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LanguageList {
+    public string chinese;
+    public string english;
+    public string japanese;
+}

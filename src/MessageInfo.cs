@@ -1,0 +1,18 @@
+public class MessageInfo {
+
+	public string message;
+
+	public UnityEngine.Sprite background;
+
+	public bool isRobotMessage;
+
+	public byte robotid_death;
+
+	public byte robotid_killer;
+
+	public bool isServerKill;
+
+	public bool isFirstboold;
+
+	public int outlineColor;
+}

@@ -1,0 +1,152 @@
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+public class ReleaseMiner : MonoBehaviour
+{
+    public Text tip;
+    public GameObject Check;
+    public GameObject Tip;
+    public Image bg;
+    public Sprite Able;
+    public Sprite Unable;
+    private float leftShootingTime = 0f;
+    private float CoolingTime = 0.0f;
+    private int usefultime;
+    private bool isfiring = false;
+    public ClientDataManager m_data;
+    private bool isYUressed;  //是否按下Y键
+    private float UPressedCountTimer;
+    private int count;
+    private INotifier notifier;
+    // Use this for initialization
+    void Start()
+    {
+        m_data = ClientDataManager.Instance;
+        isYUressed = false;
+        UPressedCountTimer = 0;
+        count = 0;
+        notifier = new Notifier(ThreadPool.MainLoop);
+        notifier.AddEvent(ProtoDef.CurGameProgressAck, OnCurGameProgress);
+    }
+    void OnCurGameProgress(RecvProtoEvent ev)
+    {
+        CurrentProgress proto = ev.proto as CurrentProgress;
+        if (proto.curProgress == 5) {
+            //新的游戏开始后
+            count = 0;
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        CheckGameStatus();
+        CheckUPressd();
+
+        if (Input.GetKeyDown(KeyCode.N) && Check.activeSelf) {
+            Check.SetActive(false);
+            if (!Tip.activeSelf) {
+                Tip.SetActive(true);
+            }
+        }
+
+        if (Input.GetKeyDown(KeyCode.Y) && Check.activeSelf) {
+            Check.SetActive(false);
+           
+            if (count == 0)   //释放双方2号矿石和4号矿石
+            {
+                SendGMOrder("-drop 2", m_data.rdata.robotID);
+                Debuger.Log(DebugLogEnum.GAMESERVICE, string.Format("释放2号矿石", m_data.ClientTeamID));
+                count++;
+                tip.text = "按下“U”释放4号矿石";
+            } else if (count == 1)
+            {
+                SendGMOrder("-drop 4", m_data.rdata.robotID);
+                Debuger.Log(DebugLogEnum.GAMESERVICE, string.Format("释放4号矿石", m_data.ClientTeamID));
+                count++;
+            }
+            if (!Tip.activeSelf) {
+                Tip.SetActive(true);
+            }
+            isYUressed = true;
+            UPressedCountTimer = 0;
+        }
+
+        if (m_data.GameProgressStatus != 5) {
+            tip.text = "比赛未开始，无法使用";
+            bg.sprite = Unable;
+        } else {
+            if(count > 1)
+            {
+                tip.text = "释放次数耗尽";
+                bg.sprite = Unable;
+            } else if(count == 0)
+            {
+                tip.text = "按下“U”释放2号矿石";
+                bg.sprite = Able;
+            } else if (count == 1)
+            {
+                tip.text = "按下“U”释放4号矿石";
+                bg.sprite = Able;
+            } else  {
+                tip.text = "释放次数耗尽";
+                bg.sprite = Unable;
+                return;
+            }
+            if (count > 1) {
+                return;
+            }
+            if (Input.GetKeyDown(KeyCode.U) && isYUressed == false && m_data.rdata.robotStatus.joinState && m_data.rdata.robotStatus.connState && m_data.rdata.robotStatus.survivalState) {
+                if (!Check.activeSelf) {
+                    Check.SetActive(true);
+                }
+                if (Tip.activeSelf) {
+                    Tip.SetActive(false);
+                }
+            }
+        }
+    }
+    void CheckUPressd()
+    {
+        if (isYUressed) {
+            UPressedCountTimer += Time.deltaTime;
+            if (UPressedCountTimer > 0.1f) {
+                isYUressed = false;
+                UPressedCountTimer = 0;
+            }
+        }
+    }
+    void CheckGameStatus()
+    {
+        if (m_data.rdata.robotStatus.connState == false
+            || m_data.rdata.robotStatus.joinState == false
+            || m_data.GameProgressStatus != 5
+            || m_data.LoginStatus != 1
+            || m_data.rdata.robotStatus.survivalState == false) {
+            if (Check.activeSelf) {
+                Check.SetActive(false);
+                if (!Tip.activeSelf) {
+                    Tip.SetActive(true);
+                }
+            }
+        }
+    }
+    /// <summary>
+    /// 使用命令给比赛服务器发送指令
+    /// </summary>
+    /// <param name="order"></param>
+    private void SendGMOrder(string order, params object[] args)
+    {
+        order = string.Format(order,args);
+        byte[] bytes = ProtoManager.StructToBytes(new GameMangerCommand
+        {
+            cmd = System.Text.Encoding.UTF8.GetBytes(order),
+            len = (byte)order.Length
+        });
+        UINetManager.Instance.SendProto(ProtoDef.GMCommand, bytes);
+    }
+    public void OnDestroy()
+    {
+        notifier.RemoveEvent(ProtoDef.CurGameProgressAck, OnCurGameProgress);
+    }
+}
