@@ -9,8 +9,6 @@
 using UnityEngine;
 using System.Text.RegularExpressions;
 using System.Text;
-using PureMVC.Patterns;
-using PureMVC.Interfaces;
 using System;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -1,7 +1,4 @@
-using Assets.Script.Debugger;
 using Assets.Script.Game;
-using Assets.Script.Service;
-using Proto;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -2,7 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.Video;
-using MonoGen.UI;
 
 public class CallHelp : MonoBehaviour
 {

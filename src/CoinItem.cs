@@ -1,5 +1,4 @@
 using UnityEngine;
-using MonoGen.UI;
 using DG.Tweening;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MonoGen.UI;
 
 public class Crosshair : MonoBehaviour
 {

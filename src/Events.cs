@@ -1,4 +1,3 @@
-using Assets.Scripts.Client.UI.UIPanelSystem.SetModulePanel;
 using System.Net.Sockets;
 using UnityEngine;
 

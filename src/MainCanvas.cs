@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TorreVio;
 public class MainCanvas : MonoBehaviour {
 
     public static MainCanvas self;

@@ -11,6 +11,15 @@ public static class ProtoDef
     /// </summary>
     public const int MAX_PROTOID = 1000;
 
+    //机器人ID：6/106为空中机器人，10/110为基地（见 Utility.GetRobottypeByRobotID）
+    public enum RobotID
+    {
+        ROBOT_ID_AIRPLANE = 6,
+        ROBOT_ID_BASE = 10,
+        ROBOT_ID_BLUE_AIRPLANE = 106,
+        ROBOT_ID_BLUE_BASE = 110,
+    }
+
 
     //中心发送消息到裁判系统
     public static int ServerToExt  = DefType(32,typeof(CommunicationByteData));

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Reflection;
 #region Struct Info
 
 
@@ -188,6 +189,13 @@ public class CommunicationType
     public const byte Red = 1;
     public const byte Blue = 2;
     public const byte TeamAll = 255;
+
+    //接收者类型，对应 CommunicationUtility.GetReceiverType：发给客户端的数据转给它的学生PC，255为全队数据
+    public enum TYPE
+    {
+        STUDENT_PC = Client,
+        TEAM_DATA_ARRAY = TeamAll,
+    }
 }
 
 public class StuComUserID
@@ -403,4 +411,54 @@ public class  ServerSync
 
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 22)]
     public RobotSyncData[] robotsSyncData;
+}
+
+//协议结构体与字节流互相转换
+public static class ProtoManager
+{
+    private static readonly MethodInfo s_clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+    //定长数组短于SizeConst时补零到定长，再按Pack=1布局转换
+    public static byte[] StructToBytes(object structObj)
+    {
+        if (structObj == null)
+        {
+            return null;
+        }
+        Type type = structObj.GetType();
+        object obj = type.IsValueType ? structObj : s_clone.Invoke(structObj, null);
+        foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            MarshalAsAttribute attr = field.GetCustomAttribute<MarshalAsAttribute>();
+            Array arr = field.GetValue(obj) as Array;
+            if (attr != null && attr.Value == UnmanagedType.ByValArray && arr != null && arr.Length < attr.SizeConst)
+            {
+                Array full = Array.CreateInstance(field.FieldType.GetElementType(), attr.SizeConst);
+                Array.Copy(arr, full, arr.Length);
+                field.SetValue(obj, full);
+            }
+        }
+        return Utility.StructToBytes(obj);
+    }
+
+    public static object BytesToStruct(byte[] bytes, int startIndex, Type type)
+    {
+        return Utility.BytesToStruct(bytes, startIndex, type);
+    }
+
+    public static int GetV3HeaderLen()
+    {
+        return Marshal.SizeOf(typeof(ProtoV3Header));
+    }
+
+    public static uint GetBitValueFromUInt32(uint value, int start, int len)
+    {
+        return (value >> start) & (uint)((1UL << len) - 1);
+    }
+
+    public static void SetBitValueFromUInt32(ref uint dest, uint value, int start, int len)
+    {
+        uint mask = (uint)((1UL << len) - 1) << start;
+        dest = (dest & ~mask) | ((value << start) & mask);
+    }
 }

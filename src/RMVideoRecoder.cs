@@ -18,7 +18,7 @@ public class RMVideoRecoder : MonoBehaviour {
     }
     void OnFirstSync(RecvProtoEvent ev)
     {
-        FirstSync proto = ev.proto as FirstSync;
+        FirstSync proto = (FirstSync)ev.proto;
         mBattleData.isPaused = proto.battleFirstData.isPaused == 1 ? true : false;
         mBattleData.GameProgressStatus = proto.battleFirstData.progress;
         progress = proto.battleFirstData.progress;
@@ -38,7 +38,7 @@ public class RMVideoRecoder : MonoBehaviour {
     }
     void OnCurGameProgress(RecvProtoEvent ev)
     {
-        CurrentProgress proto = ev.proto as CurrentProgress;
+        CurrentProgress proto = (CurrentProgress)ev.proto;
         if (progress == proto.curProgress) {
             return;
         }

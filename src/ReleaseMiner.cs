@@ -30,7 +30,7 @@ public class ReleaseMiner : MonoBehaviour
     }
     void OnCurGameProgress(RecvProtoEvent ev)
     {
-        CurrentProgress proto = ev.proto as CurrentProgress;
+        CurrentProgress proto = (CurrentProgress)ev.proto;
         if (proto.curProgress == 5) {
             //新的游戏开始后
             count = 0;

@@ -368,7 +368,7 @@ public struct energy_set_arm_light
 /// 13–36 and guardstatus at 37–38.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
-public struct robot_data_sync
+public struct robots_data_sync
 {
     public Int32 curhp;
     public Int32 maxhp;

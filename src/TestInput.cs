@@ -1,5 +1,4 @@
 using UnityEngine;
-using BRIREREL.Value;
 
 public class TestInput : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Threading;
 using System.Net.Sockets;
-using Monitor.Core.Utilities;
 
 public class VideoPanel2019 : MonoBehaviour
 {

@@ -3,16 +3,37 @@ using System.Threading;
 /// <summary>
 /// 工作线程
 /// </summary>
-public abstract class WorkerThread {
+public class WorkerThread
+{
+    protected EventLoop m_loop;
+    protected Thread m_thread;
+    protected WorkerThread(EventLoop loop)
+    {
+        m_loop = loop;
+        InitThread();
+    }
 
-	protected  EventLoop m_loop;
+    public void ExitThread()
+    {
+        m_thread.Abort();
+    }
 
-	public WorkerThread(EventLoop loop) {
-		m_loop = loop;
-		Thread proc = new Thread (WorkerProc);
-		proc.Start ();
-	}
+    public void ExitThreadAsync()
+    {
+        QuitAllThreadEvent ev = new QuitAllThreadEvent();
+        this.m_loop.PostEvent(ev);
+    }   
 
-	//执行线程
-	protected abstract void WorkerProc();
+    //子进程循环函数
+    protected virtual void WorkerProc()
+    {
+        m_loop.Run();
+    }
+
+    protected void InitThread()
+    {
+        m_thread = new Thread(WorkerProc);
+        m_thread.IsBackground = true;
+        m_thread.Start();
+    }
 }

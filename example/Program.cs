@@ -1,0 +1,30 @@
+// The start: does what the host does with the first scene. It creates the GameObjects that carry the start
+// scripts, runs the frame loop until Ctrl-C (or FRAMES frames), then quits, which runs their OnDestroy.
+using System;
+using System.Threading;
+using UnityEngine;
+
+static class Program
+{
+    static void Main()
+    {
+        new GameObject("GameManager").AddComponent<GameManager>();
+
+        CancellationTokenSource cts = new CancellationTokenSource();
+        Console.CancelKeyPress += (sender, e) =>
+        {
+            e.Cancel = true;
+            cts.Cancel();
+        };
+        string frames = Environment.GetEnvironmentVariable("FRAMES");
+        if (!string.IsNullOrEmpty(frames))
+        {
+            EngineHost.Run(int.Parse(frames));
+            EngineHost.Quit();
+        }
+        else
+        {
+            EngineHost.Run(cts.Token);
+        }
+    }
+}

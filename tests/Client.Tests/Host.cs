@@ -1,0 +1,37 @@
+// Plays the host for the tests: boots the first scene's GameManager once, and runs frames until a condition holds.
+using System;
+using System.Diagnostics;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Host
+{
+    static GameManager s_gameManager;
+
+    public static GameManager Boot()
+    {
+        if (s_gameManager == null)
+        {
+            s_gameManager = new GameObject("GameManager").AddComponent<GameManager>();
+            EngineHost.Frame();
+        }
+        return s_gameManager;
+    }
+
+    public static bool PumpUntil(Func<bool> done, int timeoutMs = 5000)
+    {
+        Stopwatch sw = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (sw.ElapsedMilliseconds > timeoutMs)
+            {
+                return false;
+            }
+            EngineHost.Frame(0.02f);
+            System.Threading.Thread.Sleep(5);
+        }
+        return true;
+    }
+}
