@@ -9,6 +9,12 @@ static class Program
     static void Main()
     {
         new GameObject("GameManager").AddComponent<GameManager>();
+        new GameObject("NDISourceControl").AddComponent<NDISourceControl>();
+        GameObject camera = new GameObject("ClientCamera");
+        camera.AddComponent<Camera>();
+        camera.AddComponent<Klak.Ndi.NdiSender>();
+        new GameObject("ClientManager").AddComponent<ClientManager>().clientCamera = camera.GetComponent<Camera>();
+        new GameObject("UILoginManager").AddComponent<UILoginManager>().clientCamera = camera;
 
         CancellationTokenSource cts = new CancellationTokenSource();
         Console.CancelKeyPress += (sender, e) =>
