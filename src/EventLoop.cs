@@ -80,8 +80,8 @@ public class EventLoop
 			{
 				Debuger.LogError(DebugLogEnum.GAMESERVICE, "事件ID : " + ev.id);
 			}
-			Debuger.LogError(DebugLogEnum.GAMESERVICE, "错误原因 : " + ex.InnerException.Message);
-			Debuger.LogError(DebugLogEnum.GAMESERVICE, ex.InnerException.StackTrace);
+			Debuger.LogError(DebugLogEnum.GAMESERVICE, "错误原因 : " + (ex.InnerException ?? ex).Message);
+			Debuger.LogError(DebugLogEnum.GAMESERVICE, (ex.InnerException ?? ex).StackTrace);
 		}
 	}
 

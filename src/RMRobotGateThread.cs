@@ -183,7 +183,9 @@ public class RMRobotGateThread : WorkerThread
             if (crc8 != v3Header.crc8)
 		    {
 			    Debuger.LogError(DebugLogEnum.GAMESERVICE,"Robot Udp crc8 error");
-			    return;
+			    m_udpcacheLen -= v3HeaderLen + v3Header.datalen + 2;
+			    Array.Copy(m_udpcache, v3HeaderLen + v3Header.datalen + 2, m_udpcache, 0, m_udpcacheLen);
+			    continue;
 			}
 			
 		    int cmd_id = RobotProtoIDConvertor.GetProtoDefCmdID(v3Header.protoid);
@@ -194,7 +196,9 @@ public class RMRobotGateThread : WorkerThread
 		    if (protoType == null)
 		    {
 			    Debuger.LogError(DebugLogEnum.GAMESERVICE,"Receive Error Referre Robot Proto ID, cmd_id {0}",v3Header.protoid);
-			    return;
+			    m_udpcacheLen -= v3HeaderLen + v3Header.datalen + 2;
+			    Array.Copy(m_udpcache, v3HeaderLen + v3Header.datalen + 2, m_udpcache, 0, m_udpcacheLen);
+			    continue;
 			}
 			if (cmd_id == ProtoDef.ServerToExt)
 		    {
