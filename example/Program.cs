@@ -15,6 +15,7 @@ static class Program
         camera.AddComponent<Klak.Ndi.NdiSender>();
         new GameObject("ClientManager").AddComponent<ClientManager>().clientCamera = camera.GetComponent<Camera>();
         new GameObject("UILoginManager").AddComponent<UILoginManager>().clientCamera = camera;
+        new GameObject("RobotInput").AddComponent<RobotInput>();
 
         CancellationTokenSource cts = new CancellationTokenSource();
         Console.CancelKeyPress += (sender, e) =>

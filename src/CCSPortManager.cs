@@ -45,7 +45,7 @@ public class CCSPortManager
 			m_isConnected = true;
 			int preLength = "Connected : ".Length;
             m_curPortName = msg.Substring(preLength);
-			Debuger.Log(DebugLogEnum.GAMESERVICE, "自定义控制器串口打开");
+			Debuger.Log(DebugLogEnum.GAMESERVICE, "自定义控制器串口打开 " + msg);
 		}
 		else {
 			m_isConnected= false;

@@ -267,7 +267,7 @@ public class CCSPortThread : WorkerThread
                 return;
 
             //校验整包CRC
-            int end = headerLen + 2 + header.datalen;
+            int end = headerLen + 4 + header.datalen;
             ushort usCrcValue = CRCCheck_StudentSerialPort.GetCRC16(m_cache, (UInt32)(headerLen + header.datalen + 2));
 
             if ((byte)(usCrcValue & 0x00FF) == m_cache[headerLen + header.datalen + 2]

@@ -55,7 +55,7 @@ public class ClientManager : MonoBehaviour
         else {
             clientCamera.GetComponent<Klak.Ndi.NdiSender>().enabled = false;
         }
-        if (ndiconfig.enableSaver == 1) {
+        if (ndiconfig.enableSaver == 1 && (VideoConfig.Instance.video_version == 1 || VideoConfig.Instance.video_version == 2)) {
             SendOpenNDISaverEvent saverEvent = new SendOpenNDISaverEvent();
             saverEvent.isOpen = true;
             saverEvent.path = Application.streamingAssetsPath;
@@ -102,7 +102,7 @@ public class ClientManager : MonoBehaviour
             openAutoIPEvent.path = "";
             m_notifier.PostEvent(ThreadPool.VideoPortLoop, openAutoIPEvent);
         }
-        if (NDIConfig.Instance.enableSaver == 1)
+        if (NDIConfig.Instance.enableSaver == 1 && (VideoConfig.Instance.video_version == 1 || VideoConfig.Instance.video_version == 2))
         {
             SendOpenNDISaverEvent saverEvent = new SendOpenNDISaverEvent();
             saverEvent.isOpen = false;

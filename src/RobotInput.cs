@@ -1,7 +1,8 @@
 /*
  * Samples the pilot's mouse and keyboard and sends the same snapshot to two outgoing loops at a
- * fixed interval. Awake publishes the component as Instance, and Start caches ClientDataManager,
- * which Update reads on its first check. Update decides whether to send based on the game state
+ * fixed interval (the video-port loop exists, and is sent to, only when video_version is 1 or 2).
+ * Awake publishes the component as Instance, and Start caches ClientDataManager, which Update
+ * reads on its first check. Update decides whether to send based on the game state
  * and the performance data. GetInputStatus packs the input into an Input_Device_Status_TC, which
  * is then copied field by field into the RC form.
  */
@@ -135,7 +136,8 @@ public class RobotInput : MonoBehaviour
             // unchecked context.
             seqnum ++;
 
-            ThreadPool.VideoPortLoop.PostEvent(new SendTCInputStatusEvent(key_status));
+            if (VideoConfig.Instance.video_version == 1 || VideoConfig.Instance.video_version == 2)
+                ThreadPool.VideoPortLoop.PostEvent(new SendTCInputStatusEvent(key_status));
 
             Input_Device_Status_RC key_status_rc = new Input_Device_Status_RC();
             key_status_rc.mouse_x = key_status.mouse_x;

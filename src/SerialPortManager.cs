@@ -44,7 +44,7 @@ public class SerialPortManager {
 			m_isConnected = true;
 			int preLength = "Connected : ".Length;
             m_curPortName = msg.Substring(preLength);
-			Debuger.Log(DebugLogEnum.GAMESERVICE, "遥控器串口打开");
+			Debuger.Log(DebugLogEnum.GAMESERVICE, "遥控器串口打开 " + msg);
 		}
 		else {
 			m_isConnected= false;

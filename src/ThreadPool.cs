@@ -107,6 +107,8 @@ public class ThreadPool
         m_portThread.ExitThreadAsync();
         if (m_videoPortThread != null)
         m_videoPortThread.ExitThreadAsync();
+        if (m_ccsThread != null)
+        m_ccsThread.ExitThreadAsync();
         Thread.Sleep(200);
     }
 
