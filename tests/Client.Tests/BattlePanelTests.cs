@@ -1,0 +1,323 @@
+// Plays the battle scene for BattlePanel: the Canvas / BattlePanel / Panel_0..2 objects, and the prefabs that
+// CreateUI and the handlers load (bare objects, plus the component and the inspector fields the code touches).
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public sealed class BattleScene : IDisposable
+{
+    static readonly string[] s_barePrefabs =
+    {
+        "CoinSystem/CoinItem", "TopWidget/RedBaseItem", "TopWidget/BlueBaseItem", "TopWidget/TopRoundItem",
+        "TopWidget/RedGuardItem", "TopWidget/BlueGuardItem", "GainPoint", "Teammate/TeammateItem", "CrosshairItem",
+        "SignallampItem", "Messages/BattleMessage", "StatusbarItem", "Masks/MaskItem", "HelpItem",
+        "SetModulePanel/SettingPanel", "Map/MapPanel", "Tab/TabItem", "StandSupplyItem2023RMUL", "HeroSupplyItem2021",
+        "Sundry/SundryItem", "Tip/XingNengTip", "SiloItem", "Exchange/ExchangeItem", "RMUT/Sapper/ReleaseMiner",
+        "RMUT/Sapper/IROStatusPrefab", "Masks/DiskTip", "FreezeItem", "GamePrepItem", "Airplane/AirplaneStatusbarItem",
+        "Validate/AnimationRedWin", "Validate/AnimationBlueWin", "Validate/AnimationDraw", "Validate/AnimationTermination",
+        "Tip/KickOffByServer", "Tip/IllegalLoginKickOff", "Tip/KickOffByJudge",
+    };
+
+    readonly GameObject m_assets;
+    readonly GameObject m_canvas;
+    readonly GameObject m_login;
+    public readonly BattlePanel panel;
+    public readonly Transform panel0;
+    public readonly Transform panel1;
+    public readonly Transform popGrid;
+
+    public BattleScene()
+    {
+        Host.Boot();
+        // the asset database: prefabs sit under an inactive root, so they never run themselves
+        m_assets = new GameObject("Assets");
+        m_assets.SetActive(false);
+        foreach (string path in s_barePrefabs)
+        {
+            Prefab(path);
+        }
+        GameObject hp = Prefab("HPPackage");
+        HpPackage hpPackage = hp.AddComponent<HpPackage>();
+        hpPackage.bg = Child(hp, "bg").AddComponent<Image>();
+        hpPackage.tip = Child(hp, "tip").AddComponent<Text>();
+        hpPackage.Check = Child(hp, "Check");
+        hpPackage.Tip = Child(hp, "Tip");
+        GameObject center = Prefab("Messages/MessageCenter");
+        MessageCenter messages = center.AddComponent<MessageCenter>();
+        messages.pop = Child(m_assets, "Pop");
+        messages.pop.AddComponent<Text>();
+        messages.popGrid = Child(center, "PopGrid").AddComponent<GridLayoutGroup>();
+        GameObject rune = Prefab("Rune/BigRuneItem");
+        RuneItem runeItem = rune.AddComponent<RuneItem>();
+        runeItem.bg = Child(rune, "bg").AddComponent<Image>();
+        runeItem.team = Child(rune, "team").AddComponent<Text>();
+        runeItem.tip1 = Child(rune, "tip1").AddComponent<Text>();
+        runeItem.tip2 = Child(rune, "tip2").AddComponent<Text>();
+
+        // the start scene's login manager, kept from logging in by itself
+        if (UILoginManager.Instance == null)
+        {
+            m_login = new GameObject("UILoginManager");
+            m_login.AddComponent<NDISourceControl>();
+            m_login.AddComponent<UILoginManager>();
+        }
+        UILoginManager.Instance.Manual = true;
+
+        m_canvas = new GameObject("Canvas");
+        GameObject battle = Child(m_canvas, "BattlePanel");
+        Transform[] panels = new Transform[3];
+        for (int i = 0; i < 3; i++)
+        {
+            panels[i] = Child(battle, "Panel_" + i).transform;
+        }
+        panel = battle.AddComponent<BattlePanel>();
+        panel.panel_0 = panel0 = panels[0];
+        panel.panel_1 = panel1 = panels[1];
+        panel.panel_2 = panels[2];
+        EngineHost.Frame(0.02f);
+        popGrid = panel0.Find("MessageCenter(Clone)/PopGrid");
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    GameObject Prefab(string path)
+    {
+        GameObject go = Child(m_assets, path.Substring(path.LastIndexOf('/') + 1));
+        Resources.Add("Prefabs/UI/" + path, go);
+        return go;
+    }
+
+    // the own robot, logged out, at the given progress
+    public RobotUIData Reset(int robotId, int progress)
+    {
+        ClientDataManager data = ClientDataManager.Instance;
+        data.LoginStatus = 0;
+        data.rdata = data.robotsData[robotId];
+        data.ClientTeamID = (byte)(robotId > 100 ? 1 : 0);
+        data.ClientUserID = (byte)(robotId > 100 ? robotId - 50 : robotId + 40);
+        Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = progress });
+        return data.rdata;
+    }
+
+    // a server message as the link hands it on: the struct's bytes decoded into a RecvProtoEvent on MainLoop
+    public static void Post(int id, object proto)
+    {
+        object decoded = ProtoManager.BytesToStruct(ProtoManager.StructToBytes(proto), 0, ProtoDef.GetType(id));
+        ThreadPool.MainLoop.PostEvent(new RecvProtoEvent(id) { proto = decoded });
+        EngineHost.Frame(0.02f);
+    }
+
+    public GameObject Item(Transform parent, string name)
+    {
+        Transform t = parent.Find(name + "(Clone)");
+        return t == null ? null : t.gameObject;
+    }
+
+    public void Dispose()
+    {
+        // BattlePanel and MessageCenter never drop their MainLoop handlers; the scene ends here, so drop them
+        FieldInfo notifier = typeof(BattlePanel).GetField("notifier", BindingFlags.Instance | BindingFlags.NonPublic);
+        ((INotifier)notifier.GetValue(panel)).Clear();
+        ThreadPool.MainLoop.RemoveEvent(ProtoDef.RobotDeathNotify, Delegate.CreateDelegate(typeof(Action<RecvProtoEvent>), panel, "OnRobotDeath"));
+        foreach (MessageCenter mc in m_canvas.GetComponentsInChildren<MessageCenter>())
+        {
+            ((Notifier)typeof(MessageCenter).GetField("notifier", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mc)).Clear();
+        }
+        typeof(UIWidgetFactory).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        UnityEngine.Object.Destroy(m_canvas);
+        UnityEngine.Object.Destroy(m_assets);
+        if (m_login != null)
+        {
+            UnityEngine.Object.Destroy(m_login);
+        }
+        ClientDataManager data = ClientDataManager.Instance;
+        foreach (RobotUIData robot in data.GetRobotDataIterator())
+        {
+            robot.ClearData();
+        }
+        data.LoginStatus = 0;
+        data.isLogouting = false;
+        data.GameProgressStatus = 0;
+        data.rdata = data.robotsData[0];
+        data.ClientUserID = 0;
+        data.ClientTeamID = 0;
+        data.gamemode = "STANDARD_MODE";
+        EngineHost.Frame(0.02f);
+    }
+}
+
+public class BattlePanelTests : IClassFixture<BattleScene>
+{
+    readonly BattleScene m_scene;
+    readonly ClientDataManager m_data = ClientDataManager.Instance;
+
+    public BattlePanelTests(BattleScene scene)
+    {
+        m_scene = scene;
+    }
+
+    static T[] Fill<T>(int n, Func<int, T> at)
+    {
+        T[] arr = new T[n];
+        for (int i = 0; i < n; i++)
+        {
+            arr[i] = at(i);
+        }
+        return arr;
+    }
+
+    static FirstSync FirstSyncOf(int progress, Func<int, RobotStatusNotify> status)
+    {
+        return new FirstSync
+        {
+            battleFirstData = new BattleFirstData { progress = (byte)progress },
+            robotsFirstData = new RobotFirstData[22],
+            clinetStatus = new byte[12],
+            robotstatus = Fill(22, status),
+            courtYawOffset = 12.5f,
+        };
+    }
+
+    static ServerSync ServerSyncOf(float left, Func<int, int> hp)
+    {
+        return new ServerSync
+        {
+            passTime = 30,
+            leftTime = left,
+            teaminfo = new[] { new TeamInfo { 金币数量 = 400, CurrentHP = 5000 }, new TeamInfo { 金币数量 = 250, TotalHurt = 7 } },
+            robotsSyncData = Fill(22, i => new RobotSyncData { curhp = hp(i) }),
+        };
+    }
+
+    static byte[] Bytes(string text, int size)
+    {
+        byte[] b = new byte[size];
+        byte[] t = Encoding.GetEncoding("gb2312").GetBytes(text);
+        Array.Copy(t, b, t.Length);
+        return b;
+    }
+
+    [Fact]
+    public void ServerMessagesAreWrittenIntoTheModel()
+    {
+        m_scene.Reset(3, 5);
+        List<UIBuffChangeEvent> buffs = new List<UIBuffChangeEvent>();
+        GameProgressNotifyEvent progress = null;
+        Notifier listener = new Notifier(ThreadPool.MainLoop);
+        listener.AddEvent((int)UIEventTag.UIBuffChange, new Action<UIBuffChangeEvent>(ev => buffs.Add(ev)));
+        listener.AddEvent(326, new Action<GameProgressNotifyEvent>(ev => progress = ev));
+        try
+        {
+            // 121 at progress 5: match time and per-robot sync (index 2 is robot 3, index 13 robot 103)
+            BattleScene.Post(ProtoDef.ServerSyncAck, ServerSyncOf(100.4f, i => 100 + i));
+            Assert.Equal(100.4f, m_data.GameLeftTime);
+            Assert.Equal(101, m_data.GameCountDownTime);
+            Assert.Equal(30f, m_data.GamePassTime);
+            Assert.Equal(102, m_data.robotsData[3].curHP);
+            Assert.Equal(113, m_data.robotsData[103].curHP);
+            Assert.Equal(400, m_data.teamInfos[0].coinNum);
+            Assert.Equal(7, m_data.teamInfos[1].totalHurt);
+
+            // 105: every robot's status, the progress, and the progress event
+            BattleScene.Post(ProtoDef.FirstSyncAck, FirstSyncOf(5, i => new RobotStatusNotify { connState = 1, survivalState = (byte)(i == 13 ? 0 : 1), deathSubState = (byte)i }));
+            Assert.True(m_data.robotsData[3].robotStatus.connState && m_data.robotsData[3].robotStatus.survivalState);
+            Assert.False(m_data.robotsData[103].robotStatus.survivalState);
+            Assert.Equal(13u, m_data.robotsData[103].robotStatus.deathSubState);
+            Assert.Equal(12.5f, m_data.MapYawOffset);
+            Assert.Equal(5, progress.curProgress);
+
+            // 106 and 142
+            BattleScene.Post(ProtoDef.RobotStatusNotifiy, new RobotStatusNotify { robotUserId = 104, connState = 1, idConflict = 1 });
+            Assert.True(m_data.robotsData[104].robotStatus.idConflict);
+            BattleScene.Post(ProtoDef.ServerBaseSyncAck, new ServerBaseSync { robotsBaseSyncData = Fill(22, i => new RobotBaseSyncData { fixHp = 200 + i, level = 2 }) });
+            Assert.Equal(202, m_data.robotsData[3].fixHP);
+            Assert.Equal(2, m_data.robotsData[110].level);
+
+            // 107: GB2312 JSON, Base64, sent as GB2312 text
+            string json = "{\"red_team\":{\"college_name\":\"红方学院\",\"name\":\"红队\"},\"blue_team\":{\"college_name\":\"蓝方学院\",\"name\":\"蓝队\"},"
+                + "\"red_score\":\"1\",\"blue_score\":\"\",\"round\":\"2\",\"total_round\":\"3\"}";
+            BattleScene.Post(ProtoDef.TeamNameAndLogoAck, new S1ProtoTeamInfoNotify { data = Bytes(Utility.GetBase64FromStr(json), 4096) });
+            Assert.Equal(new[] { "红方学院", "红队", "蓝方学院", "蓝队" },
+                new[] { m_data.teamInfos[0].college_name, m_data.teamInfos[0].team_name, m_data.teamInfos[1].college_name, m_data.teamInfos[1].team_name });
+            Assert.Equal((1, 0, 2, 3), (m_data.teamInfos[0].score, m_data.teamInfos[1].score, m_data.currentRound, m_data.totalRound));
+
+            // 484 add / update / remove on the own robot raise UIBuffChangeEvent; another robot's only fill its slots
+            BuffDataSync buff = new BuffDataSync { role_uid = 3, buff_uid = 9, buff_tid = 4, buff_max_time = -1, operation = 1, msg_params = Bytes("1,2", 128) };
+            BattleScene.Post(ProtoDef.BuffDataSync, buff);
+            buff.buff_left_time = 5;
+            BattleScene.Post(ProtoDef.BuffDataSync, buff);
+            buff.role_uid = 103;
+            BattleScene.Post(ProtoDef.BuffDataSync, buff);
+            Assert.Equal("1,2", m_data.robotsData[3].buffSlots[0].msg_params);
+            Assert.Equal(5f, m_data.robotsData[3].buffSlots[0].buff_left_time);
+            Assert.Single(m_data.robotsData[103].buffSlots);
+            buff.role_uid = 3;
+            buff.operation = 0;
+            BattleScene.Post(ProtoDef.BuffDataSync, buff);
+            Assert.Empty(m_data.robotsData[3].buffSlots);
+            Assert.Equal(new[] { (3, 1), (3, 2), (3, 0) }, buffs.ConvertAll(ev => (ev.robotid, ev.op)));
+            Assert.Same(buffs[0].buffdata, buffs[1].buffdata);
+
+            // 485 replaces the slots and raises a clear then an add
+            BattleScene.Post(ProtoDef.ReLoginDataSync, new ReLoginDataSync { role_uid = 3, buffs = Fill(16, i => new BuffDataSync { buff_uid = (ulong)(i == 2 ? 7 : 0), msg_params = new byte[128] }) });
+            Assert.Equal(7ul, m_data.robotsData[3].buffSlots[0].buff_uid);
+            Assert.Equal(new[] { -1, 1 }, buffs.GetRange(3, 2).ConvertAll(ev => ev.op));
+
+            // 486 RFID enter (once) and leave
+            RFIDNotify card = new RFIDNotify { s0id = 3, flag = 1, type = 1, area = 1 };
+            BattleScene.Post(ProtoDef.RFIDNotify, card);
+            BattleScene.Post(ProtoDef.RFIDNotify, card);
+            Assert.True(RFIDData.CheckLeagueHPPoint(m_data.robotsData[3].rfidSlots, 1));
+            Assert.Single(m_data.robotsData[3].rfidSlots);
+            card.flag = 0;
+            BattleScene.Post(ProtoDef.RFIDNotify, card);
+            Assert.Empty(m_data.robotsData[3].rfidSlots);
+
+            // the plain stores
+            BattleScene.Post(ProtoDef.S2C_性能体系_Notify_数据, new S2C_性能体系_Notify_数据 { clientid = 3, data = Fill(3, i => new 性能体系_数据 { 性能类型 = Utility.GetBase64FromStr("初始设置"), 性能等级 = i }) });
+            Assert.Equal(2, m_data.robotsData[3].performance.data[2].性能等级);
+            BattleScene.Post(ProtoDef.PerformanceSync, new PerformanceSync { hero = 1, infantry = 2 });
+            Assert.Equal((1, 2), (m_data.performance_hero, m_data.performance_infantry));
+            BattleScene.Post(ProtoDef.S2C_设备上电状态_Notify, new S2C_设备上电状态_Notify { clientid = 3, 底盘通电状态 = 1, 发射机构通电状态 = 1 });
+            Assert.Equal((1, 1, 0), (m_data.ChassisPower, m_data.ShooterPower, m_data.PanPower));
+            BattleScene.Post(ProtoDef.ExchangeProStateNotify, new ExchangeProState { robot_id = 102, goldCount = 3, yaw = 90 });
+            Assert.Equal((3, 90f), (m_data.exchange_pro_data[1].goldCount, m_data.exchange_pro_data[1].yaw));
+            BattleScene.Post(ProtoDef.AirplaneStatusInfo, new AirplaneStatusNotify { robotid = 106, countleft = 2 });
+            Assert.Null(m_data.redAirplaneStatus);
+            Assert.Equal(2, m_data.blueAirplaneStatus.countleft);
+            BattleScene.Post(ProtoDef.IslandEnergyDataSync, new IslandEnergyData { captureId = 2, robotsArr = new byte[0] });
+            Assert.Equal(2, m_data.islandInfo.captureId);
+            BattleScene.Post(ProtoDef.UpdateSupplyDataSync, new SupplySync { supplyId = 3, state = 4, rfid_robotIdArr = new byte[0] });
+            Assert.Equal(4, m_data.supplyStatus[3].state);
+            BattleScene.Post(ProtoDef.SiloSyncAck, new SiloDevStatusSyncData { silotDevStatus = new[] { new SiloDevStatus(), new SiloDevStatus { opened_time_count = 1 } } });
+            Assert.Equal(1, m_data.siloData.silotDevStatus[1].opened_time_count);
+            BattleScene.Post(ProtoDef.ShieldData, new SHIELDDATA { blueShield = 1500, blueHasShield = 1 });
+            Assert.Equal(1500, m_data.baseShield.blueShield);
+            BattleScene.Post(ProtoDef.RuneSyncAck, new AttackRuneStatusSyncData { attackRuneStatus = new[] { new AttackRuneStatus(), new AttackRuneStatus { status = 3 } } });
+            Assert.Equal(3, (int)m_data.attackRuneStatus[1].status);
+            BattleScene.Post(ProtoDef.RuneSync, new RuneSync { runeId = 1, state = 2 });
+            Assert.Equal(2u, m_data.blueRune.state);
+            BattleScene.Post(ProtoDef.AirportSync, new AirportSync { envId = 24 });
+            Assert.Equal(24, m_data.redAirport.envId);
+            BattleScene.Post(ProtoDef.MapOffsetAck, new MapAngleOffset { yawOffset = -3 });
+            Assert.Equal(-3f, m_data.MapYawOffset);
+            BattleScene.Post(ProtoDef.SendEventTileZone, new EventTitleAndZoneNotify { isLocalData = 1 });
+            Assert.True(m_data.islocal);
+        }
+        finally
+        {
+            listener.Clear();
+        }
+    }
+}
