@@ -1247,7 +1247,7 @@ public class BattlePanel : MonoBehaviour
     {
         var proto = (CommunicationByteData)ev.proto;
         var info = (Communication)ProtoManager.BytesToStruct(proto.data, 0, typeof(Communication));
-        info.senderid = (ushort)CommunicationUtility.TransfromCommunicationID(m_data.ClientUserID);
+        info.senderid = (ushort)CommunicationUtility.TransfromUserID(m_data.ClientUserID);
         var bytesdata = ProtoManager.StructToBytes(info);
         Array.Copy(bytesdata, 0, proto.data, 0, bytesdata.Length);
         if (CommunicationUtility.GetReceiverType(info.receiverid) == (int)CommunicationType.TYPE.TEAM_DATA_ARRAY)

@@ -289,6 +289,15 @@ public class CommunicationUtility
         return -1;
     }
 
+    //发送ID转接收ID（上面的反向）
+    public static int TransfromUserID(int userid)
+    {
+        foreach (var kv in Instance.m_dic)
+            if (kv.Value == userid)
+                return kv.Key;
+        return -1;
+    }
+
     private System.Collections.Generic.Dictionary<int, int> m_dic;
 
 

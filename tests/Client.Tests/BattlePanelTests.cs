@@ -26,7 +26,6 @@ public sealed class BattleScene : IDisposable
 
     readonly GameObject m_assets;
     readonly GameObject m_canvas;
-    readonly GameObject m_login;
     public readonly BattlePanel panel;
     public readonly Transform panel0;
     public readonly Transform panel1;
@@ -59,15 +58,6 @@ public sealed class BattleScene : IDisposable
         runeItem.team = Child(rune, "team").AddComponent<Text>();
         runeItem.tip1 = Child(rune, "tip1").AddComponent<Text>();
         runeItem.tip2 = Child(rune, "tip2").AddComponent<Text>();
-
-        // the start scene's login manager, kept from logging in by itself
-        if (UILoginManager.Instance == null)
-        {
-            m_login = new GameObject("UILoginManager");
-            m_login.AddComponent<NDISourceControl>();
-            m_login.AddComponent<UILoginManager>();
-        }
-        UILoginManager.Instance.Manual = true;
 
         m_canvas = new GameObject("Canvas");
         GameObject battle = Child(m_canvas, "BattlePanel");
@@ -137,10 +127,6 @@ public sealed class BattleScene : IDisposable
         typeof(UIWidgetFactory).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         UnityEngine.Object.Destroy(m_canvas);
         UnityEngine.Object.Destroy(m_assets);
-        if (m_login != null)
-        {
-            UnityEngine.Object.Destroy(m_login);
-        }
         ClientDataManager data = ClientDataManager.Instance;
         foreach (RobotUIData robot in data.GetRobotDataIterator())
         {
@@ -318,6 +304,107 @@ public class BattlePanelTests : IClassFixture<BattleScene>
         finally
         {
             listener.Clear();
+        }
+    }
+
+    // runs frames until bytes come (the client sends from its frames), then reads them
+    static byte[] ReadExactly(NetworkStream stream, int count)
+    {
+        Assert.True(Host.PumpUntil(() => stream.DataAvailable));
+        byte[] buf = new byte[count];
+        stream.ReadTimeout = 5000;
+        stream.ReadExactly(buf, 0, count);
+        return buf;
+    }
+
+    // the payload of the next server-link frame with this id (heartbeats and speed syncs pass by)
+    static byte[] ReadFrame(NetworkStream stream, int id)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(5); DateTime.Now < end;)
+        {
+            byte[] frame = ReadExactly(stream, BitConverter.ToUInt16(ReadExactly(stream, 2), 0));
+            if (BitConverter.ToUInt16(frame, 0) == id)
+            {
+                return frame[2..];
+            }
+        }
+        throw new TimeoutException("no frame " + id);
+    }
+
+    // the payload of the next A5 frame to the student PC that is not its heartbeat (cmd 400)
+    static byte[] ReadStudentFrame(NetworkStream stream)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(5); DateTime.Now < end;)
+        {
+            byte[] header = ReadExactly(stream, 5);
+            byte[] payload = ReadExactly(stream, BitConverter.ToUInt16(header, 1));
+            if (BitConverter.ToUInt16(payload, 0) != 400)
+            {
+                return payload;
+            }
+        }
+        throw new TimeoutException("no student frame");
+    }
+
+    static CommunicationByteData TeamData(ushort cmd, ushort receiver)
+    {
+        byte[] data = new byte[128];
+        byte[] head = ProtoManager.StructToBytes(new Communication { dataid = 0x200, senderid = 1, receiverid = receiver });
+        Array.Copy(head, data, head.Length);
+        data[6] = 0x5A;
+        return new CommunicationByteData { cmd = cmd, data = data };
+    }
+
+    [Fact]
+    public void VersionQueryIsAnsweredAndTeamDataIsRelayedBothWays()
+    {
+        m_scene.Reset(3, 5);
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        TcpClient server = null;
+        TcpClient student = new TcpClient();
+        bool connected = false;
+        Notifier link = new Notifier(ThreadPool.MainLoop);
+        link.AddEvent(BaseEventID.CONNECT_CLIENT_TCP_SUCCESS, new Action<ConnectClientTcpSuccssEvent>(ev => connected = true));
+        try
+        {
+            UINetManager.Instance.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            server = listener.AcceptTcpClient();
+            Assert.True(Host.PumpUntil(() => connected));
+            NetworkStream toServer = server.GetStream();
+
+            // 109 -> 110 with the client's version
+            BattleScene.Post(ProtoDef.ClientVersionQuery, new ClientVersion { version = new int[4] });
+            Assert.Equal(ProtoManager.StructToBytes(new ClientVersion { version = m_data.Version }), ReadFrame(toServer, ProtoDef.ClientVersionAck));
+
+            student.Connect(IPAddress.Loopback, 62715);
+            Assert.True(Host.PumpUntil(() => m_data.studentLoginStatus == 1));
+            NetworkStream toStudent = student.GetStream();
+
+            // 113 from the student PC goes out as 112 only when logged in, with this client (user 43) as sender 259
+            student.GetStream().Write(CommunicationCompiler.Encoder_A5(TeamData(0x301, StuComUserID.ROBOT_BLUE3)));
+            Host.PumpUntil(() => false, 300);
+            m_data.LoginStatus = 1;
+            student.GetStream().Write(CommunicationCompiler.Encoder_A5(TeamData(0x302, StuComUserID.ROBOT_BLUE3)));
+            byte[] sent = ReadFrame(toServer, ProtoDef.ClientToServer);
+            Assert.Equal(130, sent.Length);
+            Assert.Equal(new ushort[] { 0x302, 0x200, StuComUserID.CLIENT_RED3, StuComUserID.ROBOT_BLUE3 },
+                new[] { BitConverter.ToUInt16(sent, 0), BitConverter.ToUInt16(sent, 2), BitConverter.ToUInt16(sent, 4), BitConverter.ToUInt16(sent, 6) });
+            Assert.Equal(0x5A, sent[8]);
+
+            // 111 from the server reaches the student PC as an A5 frame when it is addressed to a client
+            toServer.Write(Utility.SimulatorProtoPack(ProtoManager.StructToBytes(TeamData(0x303, StuComUserID.ROBOT_RED1)), (ushort)ProtoDef.ServerToClient));
+            toServer.Write(Utility.SimulatorProtoPack(ProtoManager.StructToBytes(TeamData(0x304, StuComUserID.CLIENT_RED3)), (ushort)ProtoDef.ServerToClient));
+            Assert.Equal(ProtoManager.StructToBytes(TeamData(0x304, StuComUserID.CLIENT_RED3)), ReadStudentFrame(toStudent));
+        }
+        finally
+        {
+            link.Clear();
+            m_data.LoginStatus = 0;
+            student.Close();
+            server?.Close();
+            listener.Stop();
+            Host.PumpUntil(() => false, 100);
         }
     }
 }
