@@ -129,7 +129,7 @@ public class BattlePanel : MonoBehaviour
                     {
                         miner_count_item.SetActive(true);
                     }
-                    if (coin_item.activeSelf == true)
+                    if (coin_item != null && coin_item.activeSelf == true)
                     {
                         coin_item.SetActive(false);
                     }
@@ -149,7 +149,7 @@ public class BattlePanel : MonoBehaviour
                 {
                     miner_count_item.SetActive(false);
                 }
-                if (coin_item.activeSelf == false)
+                if (coin_item != null && coin_item.activeSelf == false)
                 {
                     coin_item.SetActive(true);
                 }
@@ -1056,7 +1056,10 @@ public class BattlePanel : MonoBehaviour
             {
                 MessageCenter.ShowGreenPop(LanguageManager.GetString("Rune_EnemyAdvancedRuneAttempt"));
             }
-            MessageCenter.ShowGreenPop(LanguageManager.GetString("Message_BigEnergyActivating"));
+            else
+            {
+                MessageCenter.ShowGreenPop(LanguageManager.GetString("Message_BigEnergyActivating"));
+            }
         }
         if (protoInfo.state == 9)
         {

@@ -26,6 +26,7 @@ public sealed class BattleScene : IDisposable
 
     readonly GameObject m_assets;
     readonly GameObject m_canvas;
+    readonly GameObject m_sprites;
     public readonly BattlePanel panel;
     public readonly Transform panel0;
     public readonly Transform panel1;
@@ -58,6 +59,15 @@ public sealed class BattleScene : IDisposable
         runeItem.team = Child(rune, "team").AddComponent<Text>();
         runeItem.tip1 = Child(rune, "tip1").AddComponent<Text>();
         runeItem.tip2 = Child(rune, "tip2").AddComponent<Text>();
+
+        // the start scene's sprite manager, no atlases
+        if (SpriteManager.Instance == null)
+        {
+            m_sprites = new GameObject("SpriteManager");
+            m_sprites.SetActive(false);
+            m_sprites.AddComponent<SpriteManager>().atlaseArray = new UnityEngine.U2D.SpriteAtlas[0];
+            m_sprites.SetActive(true);
+        }
 
         m_canvas = new GameObject("Canvas");
         GameObject battle = Child(m_canvas, "BattlePanel");
@@ -127,6 +137,10 @@ public sealed class BattleScene : IDisposable
         typeof(UIWidgetFactory).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         UnityEngine.Object.Destroy(m_canvas);
         UnityEngine.Object.Destroy(m_assets);
+        if (m_sprites != null)
+        {
+            UnityEngine.Object.Destroy(m_sprites);
+        }
         ClientDataManager data = ClientDataManager.Instance;
         foreach (RobotUIData robot in data.GetRobotDataIterator())
         {
@@ -406,5 +420,214 @@ public class BattlePanelTests : IClassFixture<BattleScene>
             listener.Stop();
             Host.PumpUntil(() => false, 100);
         }
+    }
+
+    [Fact]
+    public void LogsOutAfterThreeSecondsWithoutServerSyncOrHeartbeatAck()
+    {
+        RobotUIData own = m_scene.Reset(3, 5);
+        GameObject login = new GameObject("UILoginManager");
+        login.AddComponent<NDISourceControl>();
+        login.AddComponent<UILoginManager>().Manual = true;
+        try
+        {
+            m_data.LoginStatus = 1;
+            BattleScene.Post(ProtoDef.ClientHeartBeatAck, new ClientHeartBeatDataAck());
+            EngineHost.Frame(2.5f);
+            BattleScene.Post(ProtoDef.ServerSyncAck, ServerSyncOf(60, i => 77));
+            EngineHost.Frame(2.5f);
+            Assert.Equal(1, m_data.LoginStatus);
+            Assert.Equal(77, own.curHP);
+            EngineHost.Frame(0.5f);
+            Assert.Equal(0, m_data.LoginStatus);
+            Assert.True(m_data.isLogouting);
+            Assert.Equal(0, own.curHP);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(login);
+            m_data.isLogouting = false;
+        }
+    }
+
+    [Fact]
+    public void ProgressRobotTypeAndResultCreateAndDestroyHudItems()
+    {
+        Transform p0 = m_scene.panel0;
+        m_scene.Reset(3, 5);
+        foreach (string name in new[] { "TopRoundItem", "SignallampItem", "StatusbarItem", "MessageCenter", "ExchangeItem" })
+        {
+            Assert.NotNull(m_scene.Item(p0, name));
+        }
+        Assert.False(m_scene.Item(m_scene.panel1, "SettingPanel").activeSelf);
+        Assert.Null(m_scene.Item(p0, "SiloItem"));
+
+        // ended: freeze; preparation: the prep banner; match: neither
+        BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 4 });
+        Assert.NotNull(m_scene.Item(p0, "FreezeItem"));
+        BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 2 });
+        Assert.Null(m_scene.Item(p0, "FreezeItem"));
+        Assert.NotNull(m_scene.Item(p0, "GamePrepItem"));
+        BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 5 });
+        Assert.Null(m_scene.Item(p0, "GamePrepItem"));
+
+        // the aerial robot gets its own bar and the dart silo, which waits for the first 30 s of the match
+        BattleScene.Post(ProtoDef.ServerSyncAck, ServerSyncOf(400, i => 100));
+        m_scene.Reset(6, 5);
+        Assert.Null(m_scene.Item(p0, "StatusbarItem"));
+        Assert.NotNull(m_scene.Item(p0, "AirplaneStatusbarItem"));
+        Assert.NotNull(m_scene.Item(p0, "SiloItem"));
+        ServerSync early = ServerSyncOf(400, i => 100);
+        early.passTime = 10;
+        BattleScene.Post(ProtoDef.ServerSyncAck, early);
+        EngineHost.Frame(0.02f);
+        Assert.Null(m_scene.Item(p0, "SiloItem"));
+        BattleScene.Post(ProtoDef.SiloSyncAck, new SiloDevStatusSyncData { silotDevStatus = new SiloDevStatus[2] });
+        m_data.LoginStatus = 1;
+        BattleScene.Post(ProtoDef.ServerSyncAck, ServerSyncOf(400, i => 100));
+        EngineHost.Frame(0.02f);
+        m_data.LoginStatus = 0;
+        Assert.NotNull(m_scene.Item(p0, "SiloItem"));
+        m_scene.Reset(3, 5);
+        Assert.Null(m_scene.Item(p0, "AirplaneStatusbarItem"));
+        Assert.Null(m_scene.Item(p0, "SiloItem"));
+        Assert.NotNull(m_scene.Item(p0, "StatusbarItem"));
+
+        // the result animation by winner and reason, gone when a new match starts
+        Transform battle = m_scene.panel.transform;
+        BattleScene.Post(ProtoDef.ResultDataAck, new ResultDataInfo { winner = 1, gameOverReasonID = 2, GameID = 9, RobotsInfo = new ResultRobotInfo[22] });
+        Assert.NotNull(m_scene.Item(battle, "AnimationRedWin"));
+        Assert.Equal((1, 2, 9), (m_data.WinTeamID, m_data.GameOverReason, m_data.ResultInfo.GameID));
+        BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 1 });
+        Assert.Null(m_scene.Item(battle, "AnimationRedWin"));
+        BattleScene.Post(ProtoDef.ResultDataAck, new ResultDataInfo { winner = 3, gameOverReasonID = 8, RobotsInfo = new ResultRobotInfo[22] });
+        Assert.NotNull(m_scene.Item(battle, "AnimationTermination"));
+        BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 5 });
+    }
+
+    static void Press(KeyCode key, bool down = true)
+    {
+        Input.SetKey(key, down);
+        EngineHost.Frame(0.02f);
+    }
+
+    [Fact]
+    public void HotkeysOpenAndCloseThePanelsThroughSinglePanel()
+    {
+        RobotUIData own = m_scene.Reset(3, 5);
+        Transform p1 = m_scene.panel1;
+        GameObject setting = m_scene.Item(p1, "SettingPanel");
+        GameObject supply = m_scene.Item(p1, "StandSupplyItem2023RMUL");
+
+        // P shows the settings with a free cursor; Esc hides it and locks the cursor
+        Press(KeyCode.P);
+        Press(KeyCode.P, false);
+        Assert.True(setting.activeSelf);
+        Assert.Equal((CursorLockMode.None, true), (Cursor.lockState, Cursor.visible));
+        Press(KeyCode.Escape);
+        Press(KeyCode.Escape, false);
+        Assert.False(setting.activeSelf);
+        Assert.Equal((CursorLockMode.Locked, false), (Cursor.lockState, Cursor.visible));
+
+        // held keys show their panel while held
+        foreach ((KeyCode key, string name) in new[] { (KeyCode.Tab, "TabItem"), (KeyCode.F12, "HelpItem"), (KeyCode.BackQuote, "SundryItem") })
+        {
+            Press(key);
+            Assert.True(m_scene.Item(p1, name).activeSelf);
+            Press(key, false);
+            Assert.False(m_scene.Item(p1, name).activeSelf);
+        }
+
+        // O only for a connected, living robot; opening another panel closes it; progress 6 hides the current one
+        own.robotStatus.connState = false;
+        Press(KeyCode.O);
+        Press(KeyCode.O, false);
+        Assert.False(supply.activeSelf);
+        own.robotStatus.connState = own.robotStatus.survivalState = true;
+        Press(KeyCode.O);
+        Press(KeyCode.O, false);
+        Assert.True(supply.activeSelf);
+        Press(KeyCode.P);
+        Press(KeyCode.P, false);
+        Assert.False(supply.activeSelf);
+        BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 6 });
+        Assert.False(setting.activeSelf);
+
+        // RightCtrl+L toggles the cursor lock
+        Press(KeyCode.RightControl);
+        Press(KeyCode.L);
+        Press(KeyCode.L, false);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        Press(KeyCode.L);
+        Press(KeyCode.L, false);
+        Press(KeyCode.RightControl, false);
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+
+        // logged in: 1/2 pick the hero's gun, M shows the aerial robot's map
+        m_scene.Reset(1, 5);
+        m_data.LoginStatus = 1;
+        Press(KeyCode.Alpha2);
+        Press(KeyCode.Alpha2, false);
+        Assert.Equal(1, m_data.gunType);
+        Press(KeyCode.M);
+        Press(KeyCode.M, false);
+        Assert.False(DataManager.Instance.isMiddleMapShow);
+        m_data.rdata = m_data.robotsData[6];
+        Press(KeyCode.M);
+        Press(KeyCode.M, false);
+        Assert.True(m_scene.Item(p1, "MapPanel").activeSelf);
+        Assert.True(DataManager.Instance.isMiddleMapShow);
+        Press(KeyCode.Escape);
+        Press(KeyCode.Escape, false);
+        m_data.LoginStatus = 0;
+        m_data.gunType = 0;
+    }
+
+    [Fact]
+    public void OneVsOneDropsTheCoinsAndLoginStatusStillReachesLaterListeners()
+    {
+        m_scene.Reset(3, 5);
+        int heard = 0;
+        Notifier listener = new Notifier(ThreadPool.MainLoop);
+        listener.AddEvent((int)UIEventTag.UILoginStatus, new Action<UILoginStatusEvent>(ev => heard++));
+        try
+        {
+            BattleScene.Post(ProtoDef.ServerVersionAck, new ServerVersion { version = Encoding.UTF8.GetBytes("v1.0-1v1") });
+            Assert.Equal("Individual_MODE", m_data.gamemode);
+            Assert.Null(m_scene.Item(m_scene.panel0, "CoinItem"));
+            Assert.Null(m_scene.Item(m_scene.panel0, "HPPackage"));
+            ThreadPool.MainLoop.PostEvent(new UILoginStatusEvent("登录成功"));
+            EngineHost.Frame(0.02f);
+            Assert.Equal(1, heard);
+        }
+        finally
+        {
+            listener.Clear();
+            m_data.gamemode = "STANDARD_MODE";
+        }
+    }
+
+    [Fact]
+    public void RuneNotifyShowsTheTeamsPopsAndBanners()
+    {
+        m_scene.Reset(3, 5);
+        Func<string[]> pops = () =>
+        {
+            List<string> texts = new List<string>();
+            foreach (Transform t in m_scene.popGrid)
+            {
+                texts.Add(t.GetComponent<Text>().text);
+            }
+            return texts.ToArray();
+        };
+        // state 8 for the enemy (rune 0 for the red client) shows the enemy's attempt only; for the own team the activation
+        BattleScene.Post(ProtoDef.RuneNotify, new RuneNotify { runeId = 0, state = 8 });
+        Assert.Equal(new[] { LanguageManager.GetString("Rune_EnemyAdvancedRuneAttempt") }, pops());
+        BattleScene.Post(ProtoDef.RuneNotify, new RuneNotify { runeId = 1, state = 8 });
+        Assert.Equal(LanguageManager.GetString("Message_BigEnergyActivating"), pops()[0]);
+        Assert.Equal(2, pops().Length);
+        // state 9 puts up the big-rune banner for that team
+        BattleScene.Post(ProtoDef.RuneNotify, new RuneNotify { runeId = 1, state = 9 });
+        Assert.Equal("蓝方", m_scene.panel0.Find("BigRuneItem(Clone)/team").GetComponent<Text>().text);
     }
 }
