@@ -630,4 +630,37 @@ public class BattlePanelTests : IClassFixture<BattleScene>
         BattleScene.Post(ProtoDef.RuneNotify, new RuneNotify { runeId = 1, state = 9 });
         Assert.Equal("蓝方", m_scene.panel0.Find("BigRuneItem(Clone)/team").GetComponent<Text>().text);
     }
+
+    [Fact]
+    public void IntakeSkipsForeignAndOutOfRangeIdsAndTimesFollowTheProgress()
+    {
+        RobotUIData own = m_scene.Reset(3, 4);
+        BattleScene.Post(ProtoDef.ServerSyncAck, ServerSyncOf(50, i => 1));
+        Assert.Equal((0f, 0), (m_data.GameLeftTime, m_data.GameCountDownTime));
+        m_scene.Reset(3, 2);
+        BattleScene.Post(ProtoDef.ServerSyncAck, ServerSyncOf(14.2f, i => 1));
+        Assert.Equal((420f, 15), (m_data.GameLeftTime, m_data.PrepareCountDownTime));
+
+        // ids outside the robot table or of another robot leave the model alone
+        BattleScene.Post(ProtoDef.RobotStatusNotifiy, new RobotStatusNotify { robotUserId = 200, connState = 1 });
+        BattleScene.Post(ProtoDef.BuffDataSync, new BuffDataSync { role_uid = 300, buff_uid = 1, operation = 1, msg_params = new byte[128] });
+        BattleScene.Post(ProtoDef.ReLoginDataSync, new ReLoginDataSync { role_uid = 300, buffs = new BuffDataSync[16] });
+        Assert.False(m_data.robotsData[200].robotStatus.connState);
+        Assert.DoesNotContain(m_data.robotsData, r => r.buffSlots.Exists(b => b.role_uid == 300));
+        m_data.ChassisPower = 0;
+        BattleScene.Post(ProtoDef.S2C_设备上电状态_Notify, new S2C_设备上电状态_Notify { clientid = 103, 底盘通电状态 = 1 });
+        Assert.Equal(0, m_data.ChassisPower);
+
+        // a kick-off shows only for the own robot
+        GameObject kicked = m_scene.Item(m_scene.panel0, "KickOffByServer");
+        m_data.LoginStatus = 1;
+        own.robotStatus.connState = false;
+        BattleScene.Post(ProtoDef.KickOffRobotNotify, new KickOffRobotNotify { robotID = 103, reason = (byte)KickOffGameReason.SERVER });
+        Assert.False(kicked.activeSelf);
+        BattleScene.Post(ProtoDef.KickOffRobotNotify, new KickOffRobotNotify { robotID = 3, reason = (byte)KickOffGameReason.SERVER });
+        Assert.True(kicked.activeSelf);
+        m_data.LoginStatus = 0;
+        EngineHost.Frame(0.02f);
+        Assert.False(kicked.activeSelf);
+    }
 }
