@@ -18,12 +18,6 @@ namespace UnityEngine
         // Frames per second that Run holds to.
         public static int FrameRate { get; set; } = 30;
 
-        // True once the engine has quit (Quit, or Application.Quit at the end of a frame).
-        public static bool HasQuit
-        {
-            get { return Scene.s_HasQuit; }
-        }
-
         // Runs one frame; Time.deltaTime is the real time since the previous frame (1/FrameRate for the first).
         public static void Frame()
         {
