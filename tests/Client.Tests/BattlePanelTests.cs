@@ -391,7 +391,7 @@ public class BattlePanelTests : IClassFixture<BattleScene>
             BattleScene.Post(ProtoDef.ClientVersionQuery, new ClientVersion { version = new int[4] });
             Assert.Equal(ProtoManager.StructToBytes(new ClientVersion { version = m_data.Version }), ReadFrame(toServer, ProtoDef.ClientVersionAck));
 
-            student.Connect(IPAddress.Loopback, 62715);
+            student.Connect(StudentPCTests.LocalIPv4(), 62715);
             Assert.True(Host.PumpUntil(() => m_data.studentLoginStatus == 1));
             NetworkStream toStudent = student.GetStream();
 

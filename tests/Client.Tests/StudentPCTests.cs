@@ -7,7 +7,7 @@ using Xunit;
 public class StudentPCTests
 {
     // the address TcpListenerImp listens on: the last IPv4 address of this host's name
-    static IPAddress LocalIPv4()
+    internal static IPAddress LocalIPv4()
     {
         IPAddress ipv4 = null;
         foreach (IPAddress address in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
