@@ -504,14 +504,27 @@ namespace UnityEngine.U2D
     // Atlas art is not shipped: every atlas is empty.
     public sealed class SpriteAtlas : Object
     {
+        private readonly List<Sprite> m_Sprites = new List<Sprite>();
+
+        // Host side: packs a blank sprite of each name into the atlas, as the editor packs the art.
+        public void Add(params string[] names)
+        {
+            foreach (string n in names)
+            {
+                m_Sprites.Add(new Sprite { name = n });
+            }
+        }
+
         public int spriteCount
         {
-            get { return 0; }
+            get { return m_Sprites.Count; }
         }
 
         public int GetSprites(Sprite[] sprites)
         {
-            return 0;
+            int n = Math.Min(sprites.Length, m_Sprites.Count);
+            m_Sprites.CopyTo(0, sprites, 0, n);
+            return n;
         }
     }
 }
