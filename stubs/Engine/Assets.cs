@@ -356,10 +356,8 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length
-        {
-            get { return 0f; }
-        }
+        // Seconds; 0 for a blank clip. Host side: a test sets the length of the clip it puts under Resources.
+        public float length { get; set; }
     }
 
     // Holds clip and settings; no sound device here, so a clip "plays" for its length (0 for a blank clip) or until stopped if looping.

@@ -393,16 +393,29 @@ namespace UnityEngine
         }
     }
 
+    // No microphone is plugged in unless the host adds one; a recording is a blank clip of the asked length.
     public static class Microphone
     {
+        private static readonly List<string> s_Devices = new List<string>();
+
+        // Host side: plugs in (true) or unplugs (false) a microphone.
+        public static void SetDevice(string deviceName, bool plugged)
+        {
+            s_Devices.Remove(deviceName);
+            if (plugged)
+            {
+                s_Devices.Add(deviceName);
+            }
+        }
+
         public static string[] devices
         {
-            get { return new string[0]; }
+            get { return s_Devices.ToArray(); }
         }
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
-            return null;
+            return s_Devices.Count == 0 ? null : new AudioClip { name = "Microphone", length = lengthSec };
         }
 
         public static void End(string deviceName)

@@ -1,6 +1,7 @@
 // Stand-in for the Vectrosity line-drawing package: a VectorLine holds its points, width and colour under a GameObject of its name; Draw shows nothing.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 namespace Vectrosity
@@ -26,11 +27,35 @@ namespace Vectrosity
         private Color m_Color = Color.white;
         private string m_Text;
 
+        private static readonly ConditionalWeakTable<GameObject, VectorLine> s_Lines = new ConditionalWeakTable<GameObject, VectorLine>();
+
         public VectorLine(string name, List<Vector2> points, float width, LineType lineType, Joins joins)
         {
             m_Object = new GameObject(name);
             m_Points = points;
             m_Width = width;
+            s_Lines.Add(m_Object, this);
+        }
+
+        // Host side: what the user sees of a line: the line drawn under a GameObject, its colour, points and text.
+        public static VectorLine Of(GameObject go)
+        {
+            return s_Lines.TryGetValue(go, out VectorLine line) ? line : null;
+        }
+
+        public Color color
+        {
+            get { return m_Color; }
+        }
+
+        public List<Vector2> points2
+        {
+            get { return m_Points; }
+        }
+
+        public string text
+        {
+            get { return m_Text; }
         }
 
         public VectorLine(string name, List<Vector2> points, float width, LineType lineType) : this(name, points, width, lineType, Joins.None)
