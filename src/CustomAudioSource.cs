@@ -1,5 +1,5 @@
 /*
- * 播放声音：把片段、音量、音调、循环设置到 AudioSource 上播放，有发声体时移到它的位置，播放结束后回调。
+ * 播放声音：把片段、音量（按设置里的音效音量缩放）、音调、循环设置到 AudioSource 上播放，有发声体时移到它的位置，播放结束后回调。
  */
 using System.Collections;
 using UnityEngine;
@@ -13,7 +13,7 @@ public class CustomAudioSource : MonoBehaviour
             transform.position = emitter.position;
         }
         source.clip = clip;
-        source.volume = volume;
+        source.volume = volume * DataManager.Instance.currentVolume / 100f;
         source.pitch = pitch;
         source.loop = loop;
         source.Play();
