@@ -43,8 +43,10 @@ namespace UnityEngine.UI {
         }
         void Start() {
             if (AutoPlay && PlayingTwice) {
+                StopAllCoroutines();
                 StartCoroutine (Playing_Twice());
             } else if (AutoPlay) {
+                StopAllCoroutines();
                 StartCoroutine (Playing());
             }
         }
@@ -121,7 +123,7 @@ namespace UnityEngine.UI {
             if (FrameCount == 0) yield break;
             while (mCurFrame < FrameCount && mCurFrame >= 0)
             {
-                if (!IsPlaying) yield return 0;
+                while (!IsPlaying) yield return 0;
                 SetSprite(mCurFrame);
                 // At the default FPS of 5 each frame shows for 0.2 s; the defeat frames at 25 FPS
                 // show for 0.04 s.
@@ -149,7 +151,7 @@ namespace UnityEngine.UI {
             if (FrameCount == 0) yield break;
             while (mCurFrame < FrameCount && mCurFrame >= 0)
             {
-                if (!IsPlaying) yield return 0;
+                while (!IsPlaying) yield return 0;
                 SetSprite(mCurFrame);
                 yield return new WaitForSeconds(1f/FPS);
                 if (Foward) {
@@ -168,7 +170,7 @@ namespace UnityEngine.UI {
             mCurFrame = Foward ? 0 : FrameCount - 1;
             while (mCurFrame < FrameCount && mCurFrame >= 0)
             {
-                if (!IsPlaying) yield return 0;
+                while (!IsPlaying) yield return 0;
                 SetSprite(mCurFrame);
                 yield return new WaitForSeconds(1f/FPS);
                 if (Foward) {
