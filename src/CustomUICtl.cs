@@ -195,9 +195,13 @@ public class CustomUICtl : MonoBehaviour
         // 坐标按屏幕分辨率缩放
         tmpUIData.start_x = (ushort)(tmpUIData.start_x * width_scale);
         tmpUIData.start_y = (ushort)(tmpUIData.start_y * height_scale);
-        tmpUIData.end_x = (ushort)(tmpUIData.end_x * width_scale);
-        tmpUIData.end_y = (ushort)(tmpUIData.end_y * height_scale);
-        tmpUIData.radius = (ushort)(tmpUIData.radius * width_scale);
+        // 终点和半径只属于 0~4 的图形，数字图形的数值同样存在 innerData3 中
+        if (tmpUIData.graphic_type < 5)
+        {
+            tmpUIData.end_x = (ushort)(tmpUIData.end_x * width_scale);
+            tmpUIData.end_y = (ushort)(tmpUIData.end_y * height_scale);
+            tmpUIData.radius = (ushort)(tmpUIData.radius * width_scale);
+        }
 
         int graphic_type = Convert.ToInt32(tmpUIData.graphic_type);
         int color_type = Convert.ToInt32(tmpUIData.color);
