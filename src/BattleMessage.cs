@@ -205,6 +205,7 @@ public class BattleMessage : MonoBehaviour
         notifier.AddEvent(ProtoDef.ShowMessage, OnShowMessage);
         notifier.AddEvent((int)UIEventType.LoginStatus, OnLoginStatus);
         notifier.AddEvent(ProtoDef.S2C_中心增益点_Notify_添加血包, OnAddBloodPack);
+        notifier.AddEvent(ProtoDef.S2C_中心增益点_Notify_状态切换, OnCenterPointActivated);
         notifier.AddEvent(ProtoDef.RobotUpgradeNotify, OnRobotUpgradeNotify);
 
         notifier.AddEvent(ProtoDef.RobotResurgenceNotify, OnRobotResurgence);

@@ -61,6 +61,7 @@ public class MapEnemyRobot : MonoBehaviour
     public void Init(int _id)
     {
         if (m_id == 0) return;
+        GetComponent<MouseMove>()?.SetRobotId(m_id);
         if (m_id >= 1 && m_id <= 11)
         {
             arrowIcon.sprite = SpriteManager.Get("red_map_arrow");

@@ -584,6 +584,7 @@ public class MapPanelItem : MonoBehaviour
         if (notifier != null)
         {
             notifier.RemoveEvent((int)EventId.UIBaseBeHitId, OnUIBaseBeHit);
+            notifier.RemoveEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
         }
         Debuger.LogFormat(DebugLogEnum.GAMESERVICE, "OnMapClickInfo 回调被释放");
     }
@@ -643,6 +644,7 @@ public class MapPanelItem : MonoBehaviour
         if (notifier != null)
         {
             notifier.RemoveEvent((int)EventId.UIBaseBeHitId, OnUIBaseBeHit);
+            notifier.RemoveEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
         }
     }
 
@@ -656,6 +658,7 @@ public class MapPanelItem : MonoBehaviour
             notifier = new Notifier(ThreadPool.MainLoop);
         }
         notifier.AddEvent((int)EventId.UIBaseBeHitId, OnUIBaseBeHit);
+        notifier.AddEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
     }
     #endregion
 }

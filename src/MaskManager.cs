@@ -34,6 +34,7 @@ public class MaskManager : MonoBehaviour
         notifier.AddEvent(ProtoDef.HitNotify, OnHitNotify);
         notifier.AddEvent(326, OnGameProgressNotify);
         notifier.AddEvent(ProtoDef.RobotResurgenceNotify, OnShowShooterTip);
+        notifier.AddEvent(ProtoDef.KickOffRobotNotify, OnKickOffRobotNotify);
         warning_queue = new Queue<WarningNotify>();
         is_low_blood = false;
         death_timer = 0f;

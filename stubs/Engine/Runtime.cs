@@ -92,6 +92,14 @@ namespace UnityEngine
             }
         }
 
+        // Host side: the pointer position in screen pixels (origin bottom left).
+        public static void SetMousePosition(Vector3 position)
+        {
+            lock (s_Lock)
+            {
+                s_MousePosition = position;
+            }
+        }
 
         internal static void BeginFrame()
         {
