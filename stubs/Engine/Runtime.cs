@@ -83,6 +83,15 @@ namespace UnityEngine
             }
         }
 
+        // Host side: the pointer position in screen pixels (origin bottom left).
+        public static void SetMousePosition(Vector3 position)
+        {
+            lock (s_Lock)
+            {
+                s_MousePosition = position;
+            }
+        }
+
         // Host side: the value GetAxis returns for an axis ("Mouse X", "Mouse Y", "Mouse ScrollWheel") until set again.
         public static void SetAxis(string axisName, float value)
         {
@@ -92,14 +101,6 @@ namespace UnityEngine
             }
         }
 
-        // Host side: the pointer position in screen pixels (origin bottom left).
-        public static void SetMousePosition(Vector3 position)
-        {
-            lock (s_Lock)
-            {
-                s_MousePosition = position;
-            }
-        }
 
         internal static void BeginFrame()
         {

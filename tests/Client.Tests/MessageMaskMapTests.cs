@@ -45,6 +45,7 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         Prefab("YellowWarningMask", Make<MaskWaring>(m_assets.transform, "YellowWarningMask").gameObject);
         Prefab("BothYellowWarningMask", Make<BothMaskWaring>(m_assets.transform, "BothYellowWarningMask").gameObject);
         Prefab("HittedMask", Make<AttackedMask>(m_assets.transform, "HittedMask").gameObject);
+        Prefab("MissileHitMask", Make<MissileHitMask>(m_assets.transform, "MissileHitMask").gameObject);
         Prefab("OverSpeedMask", Make<HittedTransAlpha>(m_assets.transform, "OverSpeedMask", h => h.speed = 100).gameObject);
     }
 
@@ -179,15 +180,22 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         // 250 state 1 only; 140 as GB2312 Base64 text, for this team or everyone; 125 at 4 points; 135 a teammate
         BattleScene.Post(ProtoDef.S2C_中心增益点_Notify_状态切换, new S2C_中心增益点_Notify_状态切换 { state = 1 });
         BattleScene.Post(ProtoDef.S2C_中心增益点_Notify_状态切换, new S2C_中心增益点_Notify_状态切换 { state = 0 });
-        foreach ((byte team, string text) in new[] { ((byte)1, "1"), ((byte)255, "0") })
-        {
-            byte[] text64 = Encoding.ASCII.GetBytes(Utility.GetBase64FromStr(text));
-            BattleScene.Post(ProtoDef.ShowMessage, new ShowMessage { teamid = team, msg_enum = (byte)Assets.Script.Game.MarqueeType.S0_OpenSilo, msg_params = text64 });
-        }
+        Action<byte, Assets.Script.Game.MarqueeType, string> marquee = (team, type, text) => BattleScene.Post(ProtoDef.ShowMessage,
+            new ShowMessage { teamid = team, msg_enum = (byte)type, msg_params = Encoding.ASCII.GetBytes(Utility.GetBase64FromStr(text)) });
+        marquee(1, Assets.Script.Game.MarqueeType.S0_OpenSilo, "1");
+        marquee(255, Assets.Script.Game.MarqueeType.S0_OpenSilo, "0");
         BattleScene.Post(ProtoDef.WarningAck, new WarningNotify { robotID = 3, leftcredit = 4 });
         BattleScene.Post(ProtoDef.RobotResurgenceNotify, new RobotResurgenceNotify { robotId = 4 });
         Assert.Equal(new[] { L("Message_CentralBuffPointOn"), "红方飞镖闸门开启", "注意，违规记分已达4分，违规记分达8分则罚下机器人",
             string.Format(L("Message_OurRobotRevived"), 4) }, Texts(log.transform));
+
+        // 140 a dart on the own base: the missile mask counts 10 s down
+        marquee(255, Assets.Script.Game.MarqueeType.beHitedByMissile, "101,10");
+        MissileHitMask missile = m_scene.Item(m_scene.panel.transform, "MissileHitMask").GetComponent<MissileHitMask>();
+        EngineHost.Frame(1f);
+        Assert.Equal(("蓝方飞镖击中红方基地", "9s"), (missile.title.text, missile.showTime.text));
+        EngineHost.Frame(9.1f);
+        Assert.Null(m_scene.Item(m_scene.panel.transform, "MissileHitMask"));
 
         // logged in and connected: an offline module; over speed once per 5 s; five lines kept
         own.robotStatus.connState = true;
