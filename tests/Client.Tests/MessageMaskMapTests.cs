@@ -1,6 +1,7 @@
 // Battle log, pops and banners, base alert, masks, crosshair, minimap and map marks, follow camera, played as the battle
 // scene holds them: each component with its inspector fields (a child per unset UI field), server messages on MainLoop,
 // keys, the mouse and clicks; marks go out to a loopback server through UINetManager.
+using Assets.Script.Game;
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -104,7 +105,7 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
             Type t = f.FieldType;
-            if (f.GetValue(c) != null || t == typeof(Camera))
+            if (f.GetValue(c) != null)
             {
                 continue;
             }
@@ -180,17 +181,17 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         // 250 state 1 only; 140 as GB2312 Base64 text, for this team or everyone; 125 at 4 points; 135 a teammate
         BattleScene.Post(ProtoDef.S2C_中心增益点_Notify_状态切换, new S2C_中心增益点_Notify_状态切换 { state = 1 });
         BattleScene.Post(ProtoDef.S2C_中心增益点_Notify_状态切换, new S2C_中心增益点_Notify_状态切换 { state = 0 });
-        Action<byte, Assets.Script.Game.MarqueeType, string> marquee = (team, type, text) => BattleScene.Post(ProtoDef.ShowMessage,
+        Action<byte, MarqueeType, string> marquee = (team, type, text) => BattleScene.Post(ProtoDef.ShowMessage,
             new ShowMessage { teamid = team, msg_enum = (byte)type, msg_params = Encoding.ASCII.GetBytes(Utility.GetBase64FromStr(text)) });
-        marquee(1, Assets.Script.Game.MarqueeType.S0_OpenSilo, "1");
-        marquee(255, Assets.Script.Game.MarqueeType.S0_OpenSilo, "0");
+        marquee(1, MarqueeType.S0_OpenSilo, "1");
+        marquee(255, MarqueeType.S0_OpenSilo, "0");
         BattleScene.Post(ProtoDef.WarningAck, new WarningNotify { robotID = 3, leftcredit = 4 });
         BattleScene.Post(ProtoDef.RobotResurgenceNotify, new RobotResurgenceNotify { robotId = 4 });
         Assert.Equal(new[] { L("Message_CentralBuffPointOn"), "红方飞镖闸门开启", "注意，违规记分已达4分，违规记分达8分则罚下机器人",
             string.Format(L("Message_OurRobotRevived"), 4) }, Texts(log.transform));
 
         // 140 a dart on the own base: the missile mask counts 10 s down
-        marquee(255, Assets.Script.Game.MarqueeType.beHitedByMissile, "101,10");
+        marquee(255, MarqueeType.beHitedByMissile, "101,10");
         MissileHitMask missile = m_scene.Item(m_scene.panel.transform, "MissileHitMask").GetComponent<MissileHitMask>();
         EngineHost.Frame(1f);
         Assert.Equal(("蓝方飞镖击中红方基地", "9s"), (missile.title.text, missile.showTime.text));
@@ -299,7 +300,7 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         MaskManager masks = Make<MaskManager>(m_hud.transform, "MaskItem");
         LogIn();
 
-        // 249: a change of role shows the kick-off mask; logging out removes it
+        // 249: a change of role shows the kick-off mask, kept while logged in at progress 3; logging out removes it
         BattleScene.Post(ProtoDef.KickOffRobotNotify, new KickOffRobotNotify { robotID = 3, reason = (byte)KickOffReason.CHANGE_ROLE });
         Wait(0.6f);
         Assert.NotNull(Mask("KickOff"));
@@ -307,7 +308,7 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         EngineHost.Frame(0.6f);
         Assert.Null(Mask("KickOff"));
 
-        // dead in the match: grey, then the death mask after 2 s
+        // dead in the match: the grey overlay and the death mask
         m_scene.Reset(3, 5);
         LogIn();
         own.robotStatus.joinState = true;
@@ -457,11 +458,6 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         });
     }
 
-    static T Icon<T>(Transform robotArea, Func<T, bool> pick) where T : Component
-    {
-        return Array.Find(robotArea.GetComponentsInChildren<T>(), c => pick(c));
-    }
-
     [Fact]
     public void MinimapShowsTeammatesAndRadarEnemies()
     {
@@ -489,7 +485,7 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
 
         // 443: the radar shows enemy 104 for 2 s at its place and heading
         BattleScene.Post(ProtoDef.RaderInfoToClient, new RaderInfoToClient { targetRobotID = 104, targetPosX = 28, targetPosY = 0, torwardAngle = 180 });
-        MapEnemyRobot enemy = Icon<MapEnemyRobot>(panel.robotArea, e => e.mapitem.activeSelf);
+        MapEnemyRobot enemy = Array.Find(panel.robotArea.GetComponentsInChildren<MapEnemyRobot>(), e => e.mapitem.activeSelf);
         Assert.Equal(new Vector3(200, -106, 0), enemy.transform.localPosition);
         Assert.Equal(90f, enemy.arrow.transform.eulerAngles.z, 3);
         Wait(2f);
@@ -530,10 +526,10 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         Wait(10f);
         Assert.Equal(new[] { false, false }, shown());
 
-        // type 2 marks an enemy robot's icon with the letter
+        // type 2 marks the icon of enemy 103 (the third one built) with the letter
         BattleScene.Post(ProtoDef.MapClickInfo, new MapClickInfoNotify { teamid = 0, type = 2, isSendAll = 1, mode = 5, ascii = (byte)'D', enemy_id = 103, robotid = new byte[6] });
-        Transform area = marks[1].transform.parent.GetComponent<MapPanelItem>().robotArea;
-        Assert.Equal("D", Icon<MouseMove>(area, m => !string.IsNullOrEmpty(m.CustomText.text)).CustomText.text);
+        MouseMove[] icons = marks[1].transform.parent.GetComponent<MapPanelItem>().robotArea.GetComponentsInChildren<MouseMove>();
+        Assert.Equal(new[] { "", "", "D", "", "", "", "" }, Array.ConvertAll(icons, m => m.CustomText.text ?? ""));
     }
 
     static void Press(KeyCode key)
