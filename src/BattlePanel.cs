@@ -1506,6 +1506,7 @@ public class BattlePanel : MonoBehaviour
             tmp.buff_visible = protoInfo.buffs[i].buff_visible;
             tmp.buff_max_time = protoInfo.buffs[i].buff_max_time;
             tmp.buff_left_time = protoInfo.buffs[i].buff_left_time;
+            tmp.msg_params = Encoding.GetEncoding("gb2312").GetString(protoInfo.buffs[i].msg_params).Trim('\0');
             m_data.robotsData[protoInfo.role_uid].buffSlots.Add(tmp);
             Debuger.Log("buff", string.Format("重连添加BUFF: role_uid:{0} , buff_uid:{1} ,buff_tid:{2} ,buff_level:{3} ,buff_visible:{4} ,buff_max_time:{5} ,buff_left_time:{6}",
                 tmp.role_uid,

@@ -28,6 +28,10 @@ void InitListenEvent(){
         notifier.AddEvent((int)UIEventType.BuffChange, OnUIBuffChange);
     }
 
+    void OnDestroy(){
+        notifier.RemoveEvent((int)UIEventType.BuffChange, OnUIBuffChange);
+    }
+
 private void OnUIBuffChange(UIBuffChangeEvent ev)
 {
     var item = ev.buffdata;

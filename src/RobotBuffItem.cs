@@ -15,7 +15,7 @@ public class RobotBuffItem : MonoBehaviour{
     //剩余时间
     private float m_time;
     private float max_time;
-    private bool visible;
+    private bool visible = true;
 
     public void Init(int _id, int _tid, float _time, float _max_time, int _level, string sp){
         m_time   = _time;

@@ -1,5 +1,5 @@
 /*
- * 图片透明度闪烁：StartByOne 从不透明开始在不透明与透明之间往返，StopAndFull 停在不透明，StopAndEmpty 停在透明。
+ * 图片透明度闪烁：StartByOne 从不透明开始在不透明与透明之间往返（已在闪烁时不重新开始），StopAndFull 停在不透明，StopAndEmpty 停在透明。
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -47,6 +47,10 @@ public class TransAlpha : MonoBehaviour
 
     public void StartByOne()
     {
+        if (running)
+        {
+            return;
+        }
         current = 1;
         addAlpha = false;
         running = true;

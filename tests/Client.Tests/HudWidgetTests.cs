@@ -4,6 +4,7 @@
 // commands read back from a loopback server.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -22,7 +23,7 @@ public sealed class HudScene : IDisposable
         "red_base_blood_middle_lowhp_0", "red_base_blood_top_full", "red_airplaneitem", "Elements-BloodPack-Mid-Active-Red@2x",
         "Elements-BloodPack-Mid-Loading@2x", "rune_2022_14", "rune_2022_42_11", "buff_2020_cirle_cyan", "buff_2020_cirle_green",
         "freeze_5", "freeze_4", "message_blue", "red_message_hero_dead", "blue_message_infantry", "blue_message_id_3",
-        "dart_middle_blue", "red_validate_id_1", "skillup_point_light", "skillup_point_dark",
+        "dart_middle_blue", "red_validate_id_1", "skillup_point_light", "skillup_point_dark", "Elements-BloodPack-Mid-Norm@2x",
     };
 
     readonly GameObject m_sprites;
@@ -246,5 +247,151 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         Assert.Equal("red_airplane_statusbar_avatar", Art(air.avatar));
         m_data.redAirplaneStatus = m_data.blueAirplaneStatus = null;
         m_data.supplyStatus[1].usableBullets = 0;
+    }
+
+    [Fact]
+    public void TeamAndFieldWidgetsFollowTheServer()
+    {
+        m_scene.Reset(3, 5);
+        m_data.robotsData[6].robotStatus.connState = true;
+        m_data.redAirplaneStatus = new AirplaneStatusNotify { cdleft = 45 };
+        BaseItem red = Widget<BaseItem>();
+        GuardOutpostItem outpost = Widget<GuardOutpostItem>(g => g.robotId = 11);
+        CoinItem coins = Widget<CoinItem>();
+        GainPoint gain = Widget<GainPoint>();
+        AirplaneItem plane = Widget<AirplaneItem>();
+        IslandInfoItem island = Widget<IslandInfoItem>(i =>
+        {
+            foreach (Image img in new[] { i.middle_icon }.Concat(i.redTempSlidArr).Concat(i.blueTempSlidArr))
+            {
+                img.gameObject.AddComponent<TransAlpha>();
+            }
+        });
+        // 121/142: coins, heal packs, centre energy and cooldown, HP (index 9 the red base, 10 the red outpost); 231 the shield
+        RobotSyncData[] hp = new RobotSyncData[22];
+        (hp[9].curhp, hp[10].curhp) = (300, 750);
+        RobotBaseSyncData[] fix = new RobotBaseSyncData[22];
+        (fix[9].fixHp, fix[10].fixHp) = (2000, 1500);
+        BattleScene.Post(ProtoDef.ServerSyncAck, new ServerSync
+        {
+            leftTime = 100, 中心增益点冷却时间 = 2500, robotsSyncData = hp,
+            teaminfo = new[] { new TeamInfo { 金币数量 = 400, 血包数量 = 3, 中心增益点能量 = 40 }, new TeamInfo { 金币数量 = 250 } },
+        });
+        BattleScene.Post(ProtoDef.ServerBaseSyncAck, new ServerBaseSync { robotsBaseSyncData = fix });
+        BattleScene.Post(ProtoDef.ShieldData, new SHIELDDATA { redShield = 750, redHasShield = 1 });
+        Run(0.2f);
+
+        // base: 300 of 2000 is low (blinking, 39 + 0.15 * 841 px wide); the shield hides the number
+        Assert.Equal(("300", "red_base_blood_middle_lowhp_0", true), (red.bloodValue.text, Art(red.blood), red.lowBloodEffect.running));
+        Assert.Equal(165.15f, red.blood.rectTransform.sizeDelta.x, 3);
+        Assert.Equal(("750", true, false), (red.shield.text, red.armor.gameObject.activeSelf, red.bloodValue.gameObject.activeSelf));
+        Assert.Equal(("750", 0.5f), (outpost.bloodValue.text, outpost.bloodSlid.fillAmount));
+        Assert.Equal(("400", "250"), (coins.RedCoin.text, coins.BlueCoin.text));
+        Assert.Equal(("40", "3", "3S", 0.4f), (gain.redEnergyLable.text, gain.redBloodPackNumLable.text, gain.gainPonitCoolTimeLabel.text, gain.redBar.rectTransform.localScale.x));
+        // the aerial robot cools down: 45 s of 60 left fills a quarter, the avatar dims
+        Assert.Equal((0.25f, "45s", "red_airplaneitem"), (plane.angry2.fillAmount, plane.CoolingTime.text, Art(plane.avatar)));
+
+        // 248: the logo's Base64 PNG becomes the team icon, kept for later panels
+        byte[] png = new byte[24];
+        new byte[] { 0x89, 0x50, 0x4E, 0x47 }.CopyTo(png, 0);
+        (png[19], png[23]) = (64, 32);
+        byte[] logo = new byte[10000];
+        Encoding.ASCII.GetBytes(Convert.ToBase64String(png)).CopyTo(logo, 0);
+        BattleScene.Post(ProtoDef.TeamLogoNotify, new S1ProtoTeamLogoNotify { teamid = 0, dataLen = 32, data = logo });
+        Assert.Equal((64, 32), (red.schoolIcon.sprite.texture.width, red.schoolIcon.sprite.texture.height));
+        Assert.Same(red.schoolIcon.sprite, m_data.redSchoolIcon);
+        m_data.redSchoolIcon = null;
+
+        // 484: an invincible buff on the base shows the overlay
+        BattleScene.Post(ProtoDef.BuffDataSync, Buff(10, 1, 10009, ""));
+        Run(0.2f);
+        Assert.True(red.bloodInvincible.gameObject.activeSelf);
+
+        // 246 fills the red bar for a moment; 104 ends it at once
+        BattleScene.Post(ProtoDef.S2C_中心增益点_Notify_添加血包, new S2C_中心增益点_Notify_添加血包 { teamid = 0 });
+        Assert.Equal((1f, "Elements-BloodPack-Mid-Active-Red@2x"), (gain.redBar.rectTransform.localScale.x, Art(gain.middleIcon)));
+        Run(1.3f);
+        Assert.Equal((0.4f, "Elements-BloodPack-Mid-Loading@2x"), (gain.redBar.rectTransform.localScale.x, Art(gain.middleIcon)));
+        BattleScene.Post(ProtoDef.S2C_中心增益点_Notify_添加血包, new S2C_中心增益点_Notify_添加血包 { teamid = 0 });
+        BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 5 });
+        EngineHost.Frame(0.02f);
+        Assert.Equal("Elements-BloodPack-Mid-Loading@2x", Art(gain.middleIcon));
+
+        // 234: occupied pops a message; a frozen island hides, the enemy's capture shows it while it blinks
+        BattleScene.Post(ProtoDef.IslandNotify, new IslandNotify { enable = 1 });
+        Assert.Contains(LanguageManager.GetString("Message_IslandBuffOccupied"), Pops());
+        BattleScene.Post(ProtoDef.IslandEnergyDataSync, new IslandEnergyData { islandFreeze = 1 });
+        Run(0.2f);
+        Assert.False(island.middleArea.activeSelf);
+        BattleScene.Post(ProtoDef.IslandNotify, new IslandNotify { team = 2 });
+        Run(0.2f);
+        Assert.Contains(LanguageManager.GetString("Message_EnemyGetIslandBuff"), Pops());
+        Assert.True(island.middleArea.activeSelf && island.middle_icon.GetComponent<TransAlpha>().IsRunning());
+        m_data.islandInfo = default;
+        m_data.redAirplaneStatus = null;
+    }
+
+    [Fact]
+    public void BaseInvincibleOverlayReadsTheBaseAndItsOutpost()
+    {
+        m_scene.Reset(3, 5);
+        BaseItem red = Widget<BaseItem>();
+        BaseItem blue = Widget<BaseItem>(b => b.team = 1);
+        BattleScene.Post(ProtoDef.BuffDataSync, Buff(11, 1, 10009, ""));
+        Run(0.2f);
+        Assert.Equal((true, false), (red.bloodInvincible.gameObject.activeSelf, blue.bloodInvincible.gameObject.activeSelf));
+        BattleScene.Post(ProtoDef.BuffDataSync, Buff(111, 1, 10009, ""));
+        Run(0.2f);
+        Assert.True(blue.bloodInvincible.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void BuffIconsFollow484And485AcrossAStatusBarRebuilt()
+    {
+        m_scene.Reset(3, 5);
+        LogIn();
+        // the bar goes and comes back (aerial robot and back): only the live grid hears the buffs
+        UnityEngine.Object.Destroy(Widget<StatusbarItem>().gameObject);
+        EngineHost.Frame(0.02f);
+        RobotBuffGrid grid = Widget<StatusbarItem>(b => Fill(b.buffgrid.buffItem.AddComponent<RobotBuffItem>())).buffgrid;
+        EngineHost.Frame(0.02f);
+        Func<int, RobotBuffItem> icon = i => grid.grid.GetChild(i).GetComponent<RobotBuffItem>();
+
+        // 484 adds a small-rune buff (level 2 in its params), then hides it, then removes it
+        BattleScene.Post(ProtoDef.BuffDataSync, Buff(3, 1, (int)BuffScript.OFFICIAL_BUFF_ACTIVE_SMALL, "2,0"));
+        Assert.Equal(1, grid.grid.childCount);
+        Assert.Equal(("rune_2022_14", "buff_2020_cirle_cyan"), (Art(icon(0).icon), Art(icon(0).circle)));
+        BattleScene.Post(ProtoDef.BuffDataSync, Buff(3, 1, (int)BuffScript.OFFICIAL_BUFF_ACTIVE_SMALL, "2,0", 1, 0));
+        Assert.False(icon(0).gameObject.activeSelf);
+        BattleScene.Post(ProtoDef.BuffDataSync, Buff(3, 1, (int)BuffScript.OFFICIAL_BUFF_ACTIVE_SMALL, "", 0));
+        Assert.Equal(0, grid.grid.childCount);
+
+        // 485 after a re-login lists a big-rune buff; a later empty 485 clears it
+        BuffDataSync[] buffs = new BuffDataSync[16];
+        buffs[0] = Buff(3, 5, (int)BuffScript.OFFICIAL_BUFF_ACTIVE_BIG, "1");
+        BattleScene.Post(ProtoDef.ReLoginDataSync, new ReLoginDataSync { role_uid = 3, buffs = buffs });
+        Assert.Equal("rune_2022_42_11", Art(icon(0).icon));
+        BattleScene.Post(ProtoDef.ReLoginDataSync, new ReLoginDataSync { role_uid = 3, buffs = new BuffDataSync[16] });
+        Assert.Equal(0, grid.grid.childCount);
+    }
+
+    [Fact]
+    public void SupplyBordersBlinkWhileCoinsAreShort()
+    {
+        RobotUIData own = m_scene.Reset(1, 5);
+        LogIn();
+        own.robotModule.bigShooterDetect = own.robotModule.smallShooterDetect[0] = true;
+        m_data.teamInfos[0].coinNum = 20;
+        HeroAddBullets hero = Widget<HeroAddBullets>();
+        StandSupplyItem2023RMUL small = Widget<StandSupplyItem2023RMUL>();
+        float heroLow = 1, smallLow = 1;
+        for (int i = 0; i < 12; i++)
+        {
+            EngineHost.Frame(0.05f);
+            heroLow = Math.Min(heroLow, hero.borderAni.component.color.a);
+            smallLow = Math.Min(smallLow, small.borderAni.component.color.a);
+        }
+        Assert.True(heroLow < 0.2f && smallLow < 0.2f, heroLow + " " + smallLow);
+        Assert.Equal(LanguageManager.GetString("ReloadingPanel_NoEnoughCoin"), small.middle_messgeLabel.text);
     }
 }
