@@ -208,7 +208,7 @@ public class BaseItem : MonoBehaviour {
     }
 
 	void UpdateRedInvincibleEffect() {
-		if (Utility.CheckInvincibleBuffExist((int)ProtoDef.RobotID.ROBOT_ID_BASE) || Utility.CheckInvincibleBuffExist((int)ProtoDef.RobotID.ROBOT_ID_BASE))
+		if (Utility.CheckInvincibleBuffExist((int)ProtoDef.RobotID.ROBOT_ID_BASE) || Utility.CheckInvincibleBuffExist((int)RobotID.R_ID_OUTPOST))
 		{
 			bloodInvincible.gameObject.SetActive(true);
 		} else
@@ -343,7 +343,7 @@ public class BaseItem : MonoBehaviour {
     }
 
 	void UpdateBlueInvincibleEffect() {
-		if (Utility.CheckInvincibleBuffExist((int) ProtoDef.RobotID.ROBOT_ID_BLUE_BASE) || Utility.CheckInvincibleBuffExist((int)ProtoDef.RobotID.ROBOT_ID_BLUE_BASE))
+		if (Utility.CheckInvincibleBuffExist((int) ProtoDef.RobotID.ROBOT_ID_BLUE_BASE) || Utility.CheckInvincibleBuffExist((int)RobotID.B_ID_OUTPOST))
 		{
 			bloodInvincible.gameObject.SetActive(true);
 		} else
