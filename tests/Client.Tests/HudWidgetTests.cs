@@ -68,7 +68,6 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         {
             UnityEngine.Object.Destroy(go);
         }
-        Input.SetKey(KeyCode.None, false);
         m_data.LoginStatus = 0;
         EngineHost.Frame(0.02f);
     }
@@ -393,5 +392,229 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         }
         Assert.True(heroLow < 0.2f && smallLow < 0.2f, heroLow + " " + smallLow);
         Assert.Equal(LanguageManager.GetString("ReloadingPanel_NoEnoughCoin"), small.middle_messgeLabel.text);
+    }
+
+    [Fact]
+    public void BannersAndTimersShowAndGo()
+    {
+        m_scene.Reset(103, 2);
+        (m_data.robotsData[1].robotType, m_data.robotsData[103].robotType) = (2, 1);
+        MiddleRobotDeathItem death = Widget<MiddleRobotDeathItem>();
+        death.SetDouble("击杀", 103, 1);
+        Assert.Equal(("击杀", "message_blue", "blue_message_infantry", "red_message_hero_dead"), (death.message.text, Art(death.background), Art(death.left_avatar), Art(death.right_avatar)));
+        Assert.Equal(("blue_message_id_3", false), (Art(death.left_id), death.right_id.gameObject.activeSelf));
+        MissileItem missile = Widget<MissileItem>();
+        missile.SetDartHitOutpost(2);
+        Assert.Equal(("蓝方", "飞镖击中前哨站", "dart_middle_blue"), (missile.team.text, missile.tip.text, Art(missile.bg)));
+        RuneItem rune = Widget<RuneItem>();
+        rune.SetSmallRune(0);
+        Assert.Equal(("红方", "激活小能量机关"), (rune.team.text, rune.tip1.text));
+        Reborn reborn = Widget<Reborn>();
+        reborn.SetScale(0.5f);
+        Assert.Equal(new Vector3(0.5f, 0.8f, 1), reborn.forehpbar.transform.localScale);
+
+        // preparation: the countdown banner; self-check shows the mask
+        m_data.PrepareCountDownTime = 75;
+        GamePrepItem prep = Widget<GamePrepItem>();
+        EngineHost.Frame(0.02f);
+        Assert.Equal(("1 : 15", LanguageManager.GetString("Message_PreparationStage"), false), (prep.title.text, prep.label.text, prep.mask.gameObject.activeSelf));
+        m_data.GameProgressStatus = 3;
+        EngineHost.Frame(0.02f);
+        Assert.Equal((LanguageManager.GetString("Message_SelfCheckStage"), true), (prep.label.text, prep.mask.gameObject.activeSelf));
+
+        // the blue client wins by the base: its texts, then the result cards
+        (m_data.WinTeamID, m_data.GameOverReason) = (2, (int)GameResultType.GameType_DestoryBase);
+        GameObject cards = new GameObject("Assets");
+        cards.SetActive(false);
+        new GameObject("ValidateItem").transform.SetParent(cards.transform, false);
+        Resources.Add("Prefabs/UI/Validate/ValidateItem", cards.transform.GetChild(0).gameObject);
+        m_widgets.Add(cards);
+        Terminate2020Animation result = Widget<Terminate2020Animation>(t => (t.textDelay, t.textDestroy) = (0.1f, 2.5f));
+        EngineHost.Frame(0.02f);
+        Assert.Equal((LanguageManager.GetString("Message_Win"), LanguageManager.GetString("Message_DestoryEnemyBase"), false),
+            (result.resultLabel1.text, result.resultLabel2.text, result.textObject.activeSelf));
+        Run(2.3f);
+        Assert.True(result.textObject.activeSelf);
+        Run(0.3f);
+        Assert.True(result == null);
+        Assert.NotNull(m_scene.Item(m_scene.panel.panel_2, "ValidateItem"));
+        m_data.ResultInfo = new ResultDataInfo { RobotsInfo = new ResultRobotInfo[22] };
+        m_data.ResultInfo.RobotsInfo[0].totalAttack = 120;
+        ValidateRobot card = Widget<ValidateRobot>();
+        card.Init(1);
+        Assert.Equal(("120", "red_validate_id_1", 200f), (card.hurt.text, Art(card.id), card.slid.rectTransform.sizeDelta.x));
+        UnityEngine.Object.Destroy(m_scene.Item(m_scene.panel.panel_2, "ValidateItem"));
+
+        // the freeze countdown: 4 a second after 5, down to 1, gone a second later; Esc closes it at once
+        FreezeItem closed = Widget<FreezeItem>();
+        EngineHost.Frame(0.02f);
+        Key(KeyCode.Escape);
+        FreezeItem freeze = Widget<FreezeItem>();
+        Run(1);
+        Assert.Equal(("freeze_4", true), (Art(freeze.img), closed == null));
+        Run(4);
+        Assert.True(freeze != null);
+        Run(1.2f);
+        Assert.True(freeze == null);
+
+        // timers and loops
+        m_data.exchange_pro_data[0].goldCount = 3;
+        RMUTIRO iro = Widget<RMUTIRO>();
+        RMUTCResult rmutc = Widget<RMUTCResult>();
+        CountDownDestory timed = Widget<CountDownDestory>(c => c.tick = 0.5f);
+        RotateItem rotate = Widget<RotateItem>(r => r.speed = 90);
+        SiloLoading loading = Widget<SiloLoading>(l => l.speed = 0.1f);
+        BaseRobotAnimation pulse = Widget<BaseRobotAnimation>(b => Part(b.transform, "ring", typeof(Image)));
+        EngineHost.Frame(0.02f);
+        pulse.Start(2);
+        Run(0.5f);
+        Assert.Equal(("3/5", true), (iro.iro_num.text, rmutc == null));
+        Assert.True(loading.loader.fillAmount < 0.5f);
+        Assert.True(rotate.transform.rotation.z > 0.3f);
+        Image ring = pulse.GetComponentInChildren<Image>();
+        Assert.True(ring.color.a > 0 && ring.color.a < 1 && ring.rectTransform.localScale.x > 1);
+        Run(2);
+        Assert.Equal(Color.clear, ring.color);
+        Assert.True(timed == null);
+        m_data.exchange_pro_data[0].goldCount = 0;
+        m_data.ResultInfo = null;
+        (m_data.WinTeamID, m_data.GameOverReason, m_data.PrepareCountDownTime) = (0, 0, 0);
+    }
+
+    // the payload of the next frame with this id that reaches the server
+    static byte[] Next(NetworkStream server, int id)
+    {
+        while (true)
+        {
+            byte[] head = new byte[4];
+            server.ReadExactly(head, 0, 4);
+            byte[] payload = new byte[BitConverter.ToUInt16(head, 0) - 2];
+            server.ReadExactly(payload, 0, payload.Length);
+            if (BitConverter.ToUInt16(head, 2) == id)
+            {
+                return payload;
+            }
+        }
+    }
+
+    static string Gm(NetworkStream server)
+    {
+        byte[] cmd = Next(server, ProtoDef.GMCommand);
+        return Encoding.UTF8.GetString(cmd, 1, cmd[0]);
+    }
+
+    [Fact]
+    public void OperatorActionsReachTheServerOnlyWhenAllowed()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        TcpClient server = null;
+        bool connected = false;
+        Notifier link = new Notifier(ThreadPool.MainLoop);
+        link.AddEvent(BaseEventID.CONNECT_CLIENT_TCP_SUCCESS, new Action<ConnectClientTcpSuccssEvent>(ev => connected = true));
+        try
+        {
+            UINetManager.Instance.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            server = listener.AcceptTcpClient();
+            Assert.True(Host.PumpUntil(() => connected));
+            NetworkStream toServer = server.GetStream();
+            toServer.ReadTimeout = 5000;
+
+            RobotUIData own = m_scene.Reset(3, 5);
+            own.robotStatus.connState = own.robotStatus.joinState = own.robotStatus.survivalState = true;
+            own.curHP = 100;
+            own.robotModule.bigShooterDetect = own.robotModule.smallShooterDetect[0] = true;
+            m_data.teamInfos[0].coinNum = 50;
+            HpPackage hp = m_scene.Item(m_scene.panel0, "HPPackage").GetComponent<HpPackage>();
+            ReleaseMiner miner = Widget<ReleaseMiner>();
+            HeroAddBullets hero = Widget<HeroAddBullets>();
+            StandSupplyItem2023RMUL small = Widget<StandSupplyItem2023RMUL>();
+            SkillUpItem skill = Widget<SkillUpItem>();
+            EngineHost.Frame(0.02f);
+            // not logged in: the heal pack is off screen and no purchase button takes a click
+            Assert.Equal(10000f, hp.transform.localPosition.x);
+            Assert.False(hero.Add5.interactable || small.Add50.interactable);
+
+            // logged in, no heal pack left: K opens nothing; with two and the heal card, K then Y uses one
+            LogIn();
+            m_data.teamInfos[0].bloodPackNum = 0;
+            Key(KeyCode.K);
+            Assert.Equal((LanguageManager.GetString("Message_hpbag_5"), false), (hp.tip.text, hp.Check.activeSelf));
+            m_data.teamInfos[0].bloodPackNum = 2;
+            BattleScene.Post(ProtoDef.RFIDNotify, new RFIDNotify { s0id = 3, flag = 1, type = 1, area = 1 });
+            Key(KeyCode.K);
+            Assert.True(hp.Check.activeSelf);
+            Key(KeyCode.Y);
+            Assert.Equal("-usehppackage 3", Gm(toServer));
+
+            // not enough coins: the 42 mm buttons stay off; with coins, 20 may be bought, 30 not; 10 costs 150
+            Assert.Equal((false, LanguageManager.GetString("ReloadingPanel_NoEnoughCoin")), (hero.Add5.interactable, hero.middle_messgeLabel.text));
+            m_data.teamInfos[0].coinNum = 1000;
+            m_data.teamInfos[0].BigBulletCanBuyNum = 20;
+            EngineHost.Frame(0.02f);
+            Assert.Equal((true, false), (hero.Add20.interactable, hero.Add30.interactable));
+            hero.Add10.onClick.Invoke();
+            Assert.Equal(string.Format(LanguageManager.GetString("Cost_Coins"), 150), hero.Tip.text);
+            hero.BtnOK.onClick.Invoke();
+            Assert.Equal("-addbigbullet 3 10", Gm(toServer));
+            small.Add100.onClick.Invoke();
+            small.BtnOK.onClick.Invoke();
+            Assert.Equal("-addsmallbullet 0 3 100", Gm(toServer));
+
+            // no points left: F1 sends nothing; with points it raises HP
+            (own.current_performance_point, own.hpLevel) = (0, 1);
+            Key(KeyCode.F1);
+            own.current_performance_point = 2;
+            Key(KeyCode.F1);
+            Run(0.15f);
+            Assert.Equal("-performance 3 0", Gm(toServer));
+            Assert.Equal(("skillup_point_light", "skillup_point_dark"), (Art(skill.point_1_blood), Art(skill.point_2_blood)));
+            Assert.EndsWith(" 2", skill.leftPointLabel.text);
+
+            // ore: U then Y drops 2, then 4; after two drops U opens nothing
+            foreach (string drop in new[] { "-drop 2", "-drop 4" })
+            {
+                Key(KeyCode.U);
+                Assert.True(miner.Check.activeSelf);
+                Key(KeyCode.Y);
+                Assert.Equal(drop, Gm(toServer));
+                Run(0.15f);
+            }
+            Key(KeyCode.U);
+            Assert.Equal(("释放次数耗尽", false), (miner.tip.text, miner.Check.activeSelf));
+            // out of the match: no drops, no purchases, the heal pack goes off screen
+            BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 4 });
+            EngineHost.Frame(0.02f);
+            Assert.Equal(("比赛未开始，无法使用", false, 10000f), (miner.tip.text, small.Add50.interactable, hp.transform.localPosition.x));
+
+            // the dart silo (236): F opens the panel, Y opens the gate, J switches to the base, L fires once open
+            own = m_scene.Reset(6, 5);
+            LogIn();
+            SiloDevStatus[] silo = new SiloDevStatus[2];
+            silo[0].door_status = 1;
+            BattleScene.Post(ProtoDef.SiloSyncAck, new SiloDevStatusSyncData { silotDevStatus = silo });
+            SiloItem silos = Widget<SiloItem>(s => s.animationSpeed = 2000);
+            Run(0.2f);
+            Key(KeyCode.F);
+            Run(0.2f);
+            Assert.True(silos.yes.activeSelf);
+            Key(KeyCode.Y);
+            Assert.Equal(new byte[] { 0, 2, 0 }, Next(toServer, ProtoDef.SiloCtrlReq));
+            Key(KeyCode.J);
+            Assert.Equal(new byte[] { 0, 1, 1 }, Next(toServer, ProtoDef.SiloCtrlReq));
+            silo[0].door_status = 0;
+            BattleScene.Post(ProtoDef.SiloSyncAck, new SiloDevStatusSyncData { silotDevStatus = silo });
+            Run(0.2f);
+            Key(KeyCode.L);
+            Assert.Equal(new byte[] { 0, 0, 1 }, Next(toServer, ProtoDef.SiloCtrlReq));
+        }
+        finally
+        {
+            link.Clear();
+            server?.Close();
+            listener.Stop();
+            Host.PumpUntil(() => false, 100);
+            m_data.teamInfos[0].bloodPackNum = m_data.teamInfos[0].coinNum = m_data.teamInfos[0].BigBulletCanBuyNum = 0;
+        }
     }
 }
