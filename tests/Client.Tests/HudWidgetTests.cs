@@ -352,7 +352,8 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         // the bar goes and comes back (aerial robot and back): only the live grid hears the buffs
         UnityEngine.Object.Destroy(Widget<StatusbarItem>().gameObject);
         EngineHost.Frame(0.02f);
-        RobotBuffGrid grid = Widget<StatusbarItem>(b => Fill(b.buffgrid.buffItem.AddComponent<RobotBuffItem>())).buffgrid;
+        StatusbarItem bar = Widget<StatusbarItem>(b => Fill(b.buffgrid.buffItem.AddComponent<RobotBuffItem>()));
+        RobotBuffGrid grid = bar.buffgrid;
         EngineHost.Frame(0.02f);
         Func<int, RobotBuffItem> icon = i => grid.grid.GetChild(i).GetComponent<RobotBuffItem>();
 
@@ -360,6 +361,8 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         BattleScene.Post(ProtoDef.BuffDataSync, Buff(3, 1, (int)BuffScript.OFFICIAL_BUFF_ACTIVE_SMALL, "2,0"));
         Assert.Equal(1, grid.grid.childCount);
         Assert.Equal(("rune_2022_14", "buff_2020_cirle_cyan"), (Art(icon(0).icon), Art(icon(0).circle)));
+        Run(0.15f);
+        Assert.True(bar.addbuff.gameObject.activeSelf);
         BattleScene.Post(ProtoDef.BuffDataSync, Buff(3, 1, (int)BuffScript.OFFICIAL_BUFF_ACTIVE_SMALL, "2,0", 1, 0));
         Assert.False(icon(0).gameObject.activeSelf);
         BattleScene.Post(ProtoDef.BuffDataSync, Buff(3, 1, (int)BuffScript.OFFICIAL_BUFF_ACTIVE_SMALL, "", 0));
@@ -561,13 +564,13 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
             small.BtnOK.onClick.Invoke();
             Assert.Equal("-addsmallbullet 0 3 100", Gm(toServer));
 
-            // no points left: F1 sends nothing; with points it raises HP
+            // no points left: F1 sends nothing; with points F2 raises the chassis power
             (own.current_performance_point, own.hpLevel) = (0, 1);
             Key(KeyCode.F1);
             own.current_performance_point = 2;
-            Key(KeyCode.F1);
+            Key(KeyCode.F2);
             Run(0.15f);
-            Assert.Equal("-performance 3 0", Gm(toServer));
+            Assert.Equal("-performance 3 1", Gm(toServer));
             Assert.Equal(("skillup_point_light", "skillup_point_dark"), (Art(skill.point_1_blood), Art(skill.point_2_blood)));
             Assert.EndsWith(" 2", skill.leftPointLabel.text);
 
