@@ -19,9 +19,9 @@ public sealed class HudScene : IDisposable
     static readonly string[] s_art =
     {
         "red_statusbar_avatar_infantry", "red_statusbar_avatar_empty", "red_statusbar_level_2", "red_statusbar_blood_slid_low",
-        "statusbar_signallamp_green_single", "statusbar_signallamp_red_single", "teammate_disconnect", "red_airplane_statusbar_avatar",
-        "red_base_blood_middle_lowhp_0", "red_base_blood_top_full", "red_airplaneitem", "Elements-BloodPack-Mid-Active-Red@2x",
-        "Elements-BloodPack-Mid-Loading@2x", "rune_2022_14", "rune_2022_42_11", "buff_2020_cirle_cyan", "buff_2020_cirle_green",
+        "statusbar_signallamp_green_single", "statusbar_signallamp_red_single", "red_airplane_statusbar_avatar",
+        "red_base_blood_middle_lowhp_0", "red_airplaneitem", "Elements-BloodPack-Mid-Active-Red@2x",
+        "Elements-BloodPack-Mid-Loading@2x", "rune_2022_14", "rune_2022_42_11", "buff_2020_cirle_cyan",
         "freeze_5", "freeze_4", "message_blue", "red_message_hero_dead", "blue_message_infantry", "blue_message_id_3",
         "dart_middle_blue", "red_validate_id_1", "skillup_point_light", "skillup_point_dark", "Elements-BloodPack-Mid-Norm@2x",
     };
@@ -185,6 +185,7 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         own.robotModule.strikeNum = 4;
         own.RTSHpChangeVal = new hp_change_detail_val { all = 200, bybullet = 150, bycrash = 30, bypunish = 20 };
         m_data.supplyStatus[1].usableBullets = 40;
+        (m_data.ChassisPower, m_data.ShooterPower) = (1, 0);
         StatusbarItem bar = Widget<StatusbarItem>(b => (b.red, b.green) = (Color.red, Color.green));
         Signallamp lamps = Widget<Signallamp>(l =>
         {
@@ -215,10 +216,10 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         Assert.Equal(new[] { true, true, false, false }, Array.ConvertAll(bar.warnings, w => w.gameObject.activeSelf));
         Assert.False(bar.tip.gameObject.activeSelf);
 
-        // lamps: robot link green, no control serial red and blinking
+        // lamps: robot link and shooter power green, chassis power off red and blinking
         Assert.Equal("statusbar_signallamp_green_single", Art(lamps.robotlamp));
-        Assert.Equal("statusbar_signallamp_red_single", Art(lamps.controllamp));
-        Assert.True(lamps.controllamp.GetComponent<TransAlpha>().IsRunning());
+        Assert.Equal(("statusbar_signallamp_green_single", "statusbar_signallamp_red_single"), (Art(lamps.shooter), Art(lamps.chassis)));
+        Assert.True(lamps.chassis.GetComponent<TransAlpha>().IsRunning());
         Assert.Equal(LanguageManager.GetString("Message_ShooterSmall"), lamps.shooterLabel.text);
 
         Assert.Equal(("45.50W", "50.00J", 50f / 70f), (slider.txt_enery.text, slider.txt_cache.text, slider.imgSlider.fillAmount));
@@ -227,11 +228,11 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         Assert.Equal(6, modules.grid.childCount);
         Assert.Equal(665f, sundry.background.rectTransform.sizeDelta.y);
 
-        // logged out: the empty look, and the chassis lamp turns red
+        // logged out: the empty look, and the shooter lamp turns red
         m_data.LoginStatus = 0;
         Run(0.7f);
         Assert.Equal(("red_statusbar_avatar_empty", "0"), (Art(bar.avatar), bar.bullets.text));
-        Assert.Equal("statusbar_signallamp_red_single", Art(lamps.chassis));
+        Assert.Equal("statusbar_signallamp_red_single", Art(lamps.shooter));
         Assert.Equal(0, modules.grid.childCount);
 
         // the aerial robot's bar: ammo text and icons (10 of 50 lights 5 of 25), firing 15 s of 30 on 284 px
@@ -245,7 +246,7 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         Assert.Equal((1f, 0f), (air.bullets.GetChild(4).GetComponent<Image>().fillAmount, air.bullets.GetChild(5).GetComponent<Image>().fillAmount));
         Assert.Equal("red_airplane_statusbar_avatar", Art(air.avatar));
         m_data.redAirplaneStatus = m_data.blueAirplaneStatus = null;
-        m_data.supplyStatus[1].usableBullets = 0;
+        m_data.supplyStatus[1].usableBullets = m_data.ChassisPower = 0;
     }
 
     [Fact]
