@@ -499,7 +499,7 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.U2D
 {
-    // Atlas art is not shipped: every atlas is empty.
+    // Atlas art is not shipped: an atlas holds the blank sprites that the host packs into it.
     public sealed class SpriteAtlas : Object
     {
         private readonly List<Sprite> m_Sprites = new List<Sprite>();
