@@ -418,7 +418,8 @@ public class BattlePanelTests : IClassFixture<BattleScene>
             student.Close();
             server?.Close();
             listener.Stop();
-            Host.PumpUntil(() => false, 100);
+            // the link notices the student PC gone on a heartbeat; till then it refuses a new one
+            Host.PumpUntil(() => m_data.studentLoginStatus == 0);
         }
     }
 
