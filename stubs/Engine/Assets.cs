@@ -348,6 +348,11 @@ namespace UnityEngine
         {
             m_Keywords.Remove(keyword);
         }
+
+        public bool IsKeywordEnabled(string keyword)
+        {
+            return m_Keywords.Contains(keyword);
+        }
     }
 
     public sealed class Font : Object
