@@ -188,7 +188,7 @@ public class ExchangePanel : MonoBehaviour
             last_status = cur_status.status;
         }
         cur_status = null;
-        cur_status = (Activator.CreateInstance(type, this) as ExchangeBaseStatus);
+        cur_status = (Activator.CreateInstance(type, new object[] { this }) as ExchangeBaseStatus);
 
     }
 
@@ -209,37 +209,37 @@ public class ExchangePanel : MonoBehaviour
         switch (status)
         {
             case 1:
-                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusInit), this) as ExchangeBaseStatus);
+                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusInit), new object[] { this }) as ExchangeBaseStatus);
                 return;
             case 2:
-                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusNotOnRFID), this) as ExchangeBaseStatus);
+                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusNotOnRFID), new object[] { this }) as ExchangeBaseStatus);
                 return;
             case 3:
-                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusConfirmStop), this) as ExchangeBaseStatus);
+                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusConfirmStop), new object[] { this }) as ExchangeBaseStatus);
                 return;
             case 4:
-                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusGoAwayTip), this) as ExchangeBaseStatus);
+                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusGoAwayTip), new object[] { this }) as ExchangeBaseStatus);
                 return;
             case 5:
-                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusConfirmExchange), this) as ExchangeBaseStatus);
+                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusConfirmExchange), new object[] { this }) as ExchangeBaseStatus);
                 return;
             case 6:
-                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusChecking), this) as ExchangeBaseStatus);
+                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusChecking), new object[] { this }) as ExchangeBaseStatus);
                 return;
             case 7:
-                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusSuccess), this) as ExchangeBaseStatus);
+                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusSuccess), new object[] { this }) as ExchangeBaseStatus);
                 return;
             case 8:
-                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusInvalidMinner), this) as ExchangeBaseStatus);
+                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusInvalidMinner), new object[] { this }) as ExchangeBaseStatus);
                 return;
             case 9:
-                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusNoMinner), this) as ExchangeBaseStatus);
+                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusNoMinner), new object[] { this }) as ExchangeBaseStatus);
                 return;
             case 10:
-                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusRunning), this) as ExchangeBaseStatus);
+                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusRunning), new object[] { this }) as ExchangeBaseStatus);
                 return;
             case 11:
-                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusAborting), this) as ExchangeBaseStatus);
+                cur_status = (Activator.CreateInstance(typeof(ExchangeStatusAborting), new object[] { this }) as ExchangeBaseStatus);
                 return;
         }
         
