@@ -103,7 +103,7 @@ public class MainCanvas : MonoBehaviour {
             m_field.text = "";
             cmd.cmd = System.Text.Encoding.UTF8.GetBytes(tmp);
             cmd.len = (byte)tmp.Length;
-            ProtoManager.StructToBytes(cmd);
+            UINetManager.Instance.SendProto(ProtoDef.GMCommand, ProtoManager.StructToBytes(cmd));
         }
         OnCloseGMGround();
     }

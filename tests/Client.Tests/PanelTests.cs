@@ -88,6 +88,7 @@ public class PanelTests : IDisposable
         {
             UnityEngine.Object.Destroy(go);
         }
+        EngineHost.Frame(0.02f);
         foreach (RobotUIData robot in m_data.GetRobotDataIterator())
         {
             robot.ClearData();
@@ -99,7 +100,6 @@ public class PanelTests : IDisposable
         m_data.exchange_pro_data[0] = new ExchangeDataPro();
         m_data.teamInfos[0].coinNum = 0;
         m_data.redAirplaneStatus = null;
-        EngineHost.Frame(0.02f);
     }
 
     GameObject Go(string name, bool active = true)
@@ -160,20 +160,34 @@ public class PanelTests : IDisposable
         Assert.Equal((7, 40, 25), (DataManager.Instance.MouseSensitive, DataManager.Instance.currentVolume, DataManager.Instance.currentBGVolume));
         Assert.Equal(("7", "40", "25"), (panel.sensitiveValue.text, panel.volumeValue.text, panel.BgVolumeValue.text));
 
-        // the lamps every 0.1 s: no video port, transmitter linked at 12 on channel 3 in race mode
-        m_data.tx_connect = (int)TxConnectState.Connected;
-        m_data.current_speed_rate = 12;
-        m_data.current_freq = 3;
-        m_data.current_country_code = 0;
-        EngineHost.Frame(0.2f);
-        Assert.Equal((Color.red, Color.green), (panel.serialPort.color, panel.connect.color));
-        Assert.Equal(("12", "3", LanguageManager.GetString("Message_Race")), (panel.speedRate.text, panel.aisle.text, panel.mode.text));
-        m_data.tx_connect = 0;
-        m_data.current_country_code = 255;
-        EngineHost.Frame(0.2f);
-        Assert.Equal((Color.red, "0"), (panel.connect.color, panel.speedRate.text));
-        Assert.Equal(LanguageManager.GetString("Message_Inactivated"), panel.mode.text);
-        m_data.current_speed_rate = m_data.current_freq = 0;
+        // the lamps every 0.1 s: video port and transmitter linked, speed 12 on channel 3 in race mode; then both lost
+        VideoSerialPortManager video = VideoSerialPortManager.Instance;
+        string port = video.IsConnected ? video.CurPortName : null;
+        Action<string> videoPort = msg =>
+        {
+            ThreadPool.MainLoop.PostEvent(new UpdateVideoSerialPortStatusEvent(msg));
+            EngineHost.Frame(0.2f);
+        };
+        try
+        {
+            m_data.tx_connect = (int)TxConnectState.Connected;
+            m_data.current_speed_rate = 12;
+            m_data.current_freq = 3;
+            m_data.current_country_code = 0;
+            videoPort("Connected : COM9");
+            Assert.Equal((Color.green, Color.green), (panel.serialPort.color, panel.connect.color));
+            Assert.Equal(("12", "3", LanguageManager.GetString("Message_Race")), (panel.speedRate.text, panel.aisle.text, panel.mode.text));
+            m_data.tx_connect = 0;
+            m_data.current_country_code = 255;
+            videoPort("Closed");
+            Assert.Equal((Color.red, Color.red, "0"), (panel.serialPort.color, panel.connect.color, panel.speedRate.text));
+            Assert.Equal(LanguageManager.GetString("Message_Inactivated"), panel.mode.text);
+        }
+        finally
+        {
+            videoPort(port == null ? "Closed" : "Connected : " + port);
+            m_data.current_speed_rate = m_data.current_freq = 0;
+        }
     }
 
     [Fact]
@@ -450,5 +464,151 @@ public class PanelTests : IDisposable
         Assert.Equal("空中支援机会已耗尽", help.tip.text);
         Assert.False(help.Check.activeSelf);
         server.AssertNothing();
+    }
+    // a prefab: under an inactive root, so it never runs itself
+    GameObject Prefab(string name)
+    {
+        GameObject go = Go(name);
+        go.transform.SetParent(Go("Assets", false).transform, false);
+        return go;
+    }
+
+    [Fact]
+    public void SinglePanelPanelLastTimeWidgetFactoryAndSpriteManager()
+    {
+        // one panel at a time; the setting-like panels free the cursor, the others lock it
+        GameObject setting = Go("SettingPanel(Clone)", false);
+        GameObject tab = Go("TabItem(Clone)", false);
+        SinglePanel.Show(setting);
+        Assert.Equal((true, CursorLockMode.None, true, false), (setting.activeSelf, Cursor.lockState, Cursor.visible, GameManager.Instance.bReadUserInput));
+        SinglePanel.TransEnable(tab);
+        Assert.Equal((false, true, CursorLockMode.Locked, false, true), (setting.activeSelf, tab.activeSelf, Cursor.lockState, Cursor.visible, GameManager.Instance.bReadUserInput));
+        SinglePanel.TransEnable(tab);
+        Assert.False(tab.activeSelf);
+        SinglePanel.Show(setting);
+        SinglePanel.HideCurrent();
+        Assert.Equal((false, CursorLockMode.Locked, true), (setting.activeSelf, Cursor.lockState, GameManager.Instance.bReadUserInput));
+
+        // a timed tip: destroyed after its time, or only marked as done
+        PanelLastTime kept = Go("KickOffTip").AddComponent<PanelLastTime>();
+        PanelLastTime gone = Go("Tip").AddComponent<PanelLastTime>();
+        (kept.latetime, gone.latetime, gone.autoDestroy) = (1f, 1f, true);
+        EngineHost.Frame(0.6f);
+        Assert.False(kept.CanbeDestroy());
+        EngineHost.Frame(0.6f);
+        Assert.True(kept.CanbeDestroy());
+        Assert.True(gone == null);
+
+        // the factory finds the battle canvas and puts loaded prefabs into the given panel
+        GameObject canvas = Go("Canvas");
+        GameObject battle = Go("BattlePanel");
+        battle.transform.SetParent(canvas.transform, false);
+        for (int i = 0; i < 3; i++)
+        {
+            Go("Panel_" + i).transform.SetParent(battle.transform, false);
+        }
+        Resources.Add("Prefabs/UI/GMCodeItem", Prefab("GMCodeItem"));
+        Resources.Add("Prefabs/UI/SetModulePanel/SetModulePanel", Prefab("SetModulePanel"));
+        Resources.Add("Prefabs/UI/Masks/BothYellowWarningMask", Prefab("BothYellowWarningMask"));
+        try
+        {
+            UIWidgetFactory factory = UIWidgetFactory.Instance;
+            Assert.Same(factory.panel_1, factory.CreateGMPanel(factory.panel_1).transform.parent);
+            GameObject module = factory.CreateSetModulePanel(factory.panel_2);
+            Assert.Equal(("SetModulePanel(Clone)", canvas.transform, false), (module.name, module.transform.parent, module.activeSelf));
+            Assert.Equal("BothYellowWarningMask(Clone)", factory.CreateWarningMask(1).name);
+            Assert.NotNull(factory.panel_0.Find("BothYellowWarningMask(Clone)"));
+            Assert.Null(factory.CreateWarningMask(3));
+        }
+        finally
+        {
+            typeof(UIWidgetFactory).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+
+        // the sprite manager finds a sprite of its atlases by name; a second one of a name is left out
+        SpriteAtlas atlas = new SpriteAtlas();
+        atlas.Add("gamestatus_5", "red_validate_3", "gamestatus_5");
+        GameObject sprites = Go("SpriteManager", false);
+        sprites.AddComponent<SpriteManager>().atlaseArray = new[] { atlas, null };
+        Sprite[] packed = new Sprite[3];
+        atlas.GetSprites(packed);
+        sprites.SetActive(true);
+        Assert.Same(packed[0], SpriteManager.Get("gamestatus_5"));
+        Assert.Same(packed[1], SpriteManager.Get("{0}_validate_{1}", "red", 3));
+        Assert.Null(SpriteManager.Get("blue_validate_3"));
+        Assert.Null(SpriteManager.Get(""));
+    }
+
+    [Fact]
+    public void MainCanvasVideoPanelBlurF11AndGmSendTestInputAndSiloButton()
+    {
+        using LoopbackServer server = new LoopbackServer();
+        int version = VideoConfig.Instance.video_version;
+        bool rmClient = m_data.isRMClient;
+        m_data.isRMClient = true;
+        GameObject[] prefabs = { Prefab("VideoPanel"), Prefab("VideoPanel2019CPU"), Prefab("VideoPanel2019") };
+        UI<RawImage>("RawImage").transform.SetParent(prefabs[1].transform, false);
+        GameObject ground = Prefab("GMGround");
+        UI<InputField>("InputField").transform.SetParent(ground.transform, false);
+        try
+        {
+            // the panel and the blur material follow video_version
+            for (int v = 0; v < 3; v++)
+            {
+                VideoConfig.Instance.video_version = v;
+                MainCanvas canvas = Go("MainCanvas").AddComponent<MainCanvas>();
+                (canvas.videoPanel, canvas.videoPanel2019CPU, canvas.videoPanel2019) = (prefabs[0], prefabs[1], prefabs[2]);
+                (canvas.guassianBlurCPU, canvas.guassianBlurGPU, canvas.prefGMGround) = (new Material(), new Material(), ground);
+                canvas.guassianBlurCPU.EnableKeyword("EnableGaussianBlur");
+                canvas.guassianBlurGPU.EnableKeyword("EnableGaussianBlur");
+                EngineHost.Frame(0.02f);
+                Assert.Equal(prefabs[v].name + "(Clone)", canvas.transform.GetChild(0).name);
+                Assert.Equal(1, canvas.transform.childCount);
+                Assert.Equal((v != 1, v != 2), (canvas.guassianBlurCPU.IsKeywordEnabled("EnableGaussianBlur"), canvas.guassianBlurGPU.IsKeywordEnabled("EnableGaussianBlur")));
+                MainCanvas.self.SetGuassianBlur(true);
+                Assert.True(canvas.guassianBlurCPU.IsKeywordEnabled("EnableGaussianBlur") && canvas.guassianBlurGPU.IsKeywordEnabled("EnableGaussianBlur"));
+            }
+
+            // F11 shows and hides the frame rate
+            FieldInfo fps = typeof(MainCanvas).GetField("mEnableFPS", BindingFlags.Instance | BindingFlags.NonPublic);
+            Press(KeyCode.F11);
+            Assert.True((bool)fps.GetValue(MainCanvas.self));
+            Press(KeyCode.F11);
+            Assert.False((bool)fps.GetValue(MainCanvas.self));
+
+            // the GM ground sends what was typed as a GM order and closes; empty, it only closes
+            Action<string> call = name => typeof(MainCanvas).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MainCanvas.self, null);
+            call("OnOpenGMGround");
+            GameObject entity = MainCanvas.self.gmGroundEntity;
+            entity.transform.GetChild(0).GetComponent<InputField>().text = "-killallrobots 1";
+            call("OnSendGMClicked");
+            Assert.Equal("-killallrobots 1", server.Gm());
+            EngineHost.Frame(0.02f);
+            Assert.True(entity == null && MainCanvas.self.gmGroundEntity == null);
+            call("OnOpenGMGround");
+            call("OnSendGMClicked");
+            server.AssertNothing();
+        }
+        finally
+        {
+            VideoConfig.Instance.video_version = version;
+            m_data.isRMClient = rmClient;
+        }
+
+        // Q switches the blur keyword of the YUV material
+        TestInput input = Go("TestInput").AddComponent<TestInput>();
+        input.YUVRender = new Material();
+        Press(KeyCode.Q);
+        Assert.True(input.YUVRender.IsKeywordEnabled("EnableGaussianBlur"));
+        Press(KeyCode.Q);
+        Assert.False(input.YUVRender.IsKeywordEnabled("EnableGaussianBlur"));
+
+        // the silo button sends 236 for the own team
+        NewBehaviourScript silo = Go("NewBehaviourScript").AddComponent<NewBehaviourScript>();
+        silo.shoot = UI<Button>("shoot");
+        m_data.ClientTeamID = 1;
+        EngineHost.Frame(0.02f);
+        silo.shoot.onClick.Invoke();
+        Assert.Equal(new byte[] { 1, 0, 0 }, server.Next(ProtoDef.SiloCtrlReq));
     }
 }
