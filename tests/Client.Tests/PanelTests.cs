@@ -187,6 +187,7 @@ public class PanelTests : IDisposable
         {
             videoPort(port == null ? "Closed" : "Connected : " + port);
             m_data.current_speed_rate = m_data.current_freq = 0;
+            DataManager.Instance.MouseSensitive = DataManager.Instance.currentVolume = DataManager.Instance.currentBGVolume = 50;
         }
     }
 
