@@ -154,13 +154,6 @@ public class PanelTests : IDisposable
         EngineHost.Frame(0.02f);
         Assert.Equal("1.0.0.0", panel.version.text);
 
-        panel.sensitiveslider.value = 7.6f;
-        panel.volumeSlider.value = 40;
-        panel.bgvolumeSlider.value = 25;
-        Assert.Equal((7, 40, 25), (DataManager.Instance.MouseSensitive, DataManager.Instance.currentVolume, DataManager.Instance.currentBGVolume));
-        Assert.Equal(("7", "40", "25"), (panel.sensitiveValue.text, panel.volumeValue.text, panel.BgVolumeValue.text));
-
-        // the lamps every 0.1 s: video port and transmitter linked, speed 12 on channel 3 in race mode; then both lost
         VideoSerialPortManager video = VideoSerialPortManager.Instance;
         string port = video.IsConnected ? video.CurPortName : null;
         Action<string> videoPort = msg =>
@@ -170,6 +163,13 @@ public class PanelTests : IDisposable
         };
         try
         {
+            panel.sensitiveslider.value = 7.6f;
+            panel.volumeSlider.value = 40;
+            panel.bgvolumeSlider.value = 25;
+            Assert.Equal((7, 40, 25), (DataManager.Instance.MouseSensitive, DataManager.Instance.currentVolume, DataManager.Instance.currentBGVolume));
+            Assert.Equal(("7", "40", "25"), (panel.sensitiveValue.text, panel.volumeValue.text, panel.BgVolumeValue.text));
+
+            // the lamps every 0.1 s: video port and transmitter linked, speed 12 on channel 3 in race mode; then both lost
             m_data.tx_connect = (int)TxConnectState.Connected;
             m_data.current_speed_rate = 12;
             m_data.current_freq = 3;
