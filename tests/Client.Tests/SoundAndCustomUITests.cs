@@ -17,6 +17,8 @@ public class SoundAndCustomUITests
     public SoundAndCustomUITests()
     {
         Host.Boot();
+        // a red client, whatever team the test before left
+        m_data.ClientTeamID = 0;
     }
 
     static void Frames(int n, float dt = 0.02f)
