@@ -445,8 +445,16 @@ namespace UnityEngine
 
     public static class GL
     {
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate void RenderEvent(int eventID);
+
+        // Calls the plugin's render-event function at once (there is no render thread here).
         public static void IssuePluginEvent(IntPtr callback, int eventID)
         {
+            if (callback != IntPtr.Zero)
+            {
+                Marshal.GetDelegateForFunctionPointer<RenderEvent>(callback)(eventID);
+            }
         }
     }
 }
