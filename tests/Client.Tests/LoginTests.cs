@@ -70,7 +70,7 @@ public class LoginTests : IDisposable
         return m_listener.AcceptTcpClient();
     }
 
-    static (int id, byte[] payload) ReadFrame(TcpClient server)
+    internal static (int id, byte[] payload) ReadFrame(TcpClient server)
     {
         Assert.True(Host.PumpUntil(() => server.Available >= 4), "no frame from the client");
         NetworkStream stream = server.GetStream();
@@ -82,7 +82,7 @@ public class LoginTests : IDisposable
         return (BitConverter.ToUInt16(head, 2), payload);
     }
 
-    static void SendAck(TcpClient server, uint result)
+    internal static void SendAck(TcpClient server, uint result)
     {
         byte[] frame = new byte[8];
         BitConverter.GetBytes((ushort)6).CopyTo(frame, 0);
