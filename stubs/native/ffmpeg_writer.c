@@ -26,7 +26,7 @@ static log_callback s_log_erro, s_log_warning, s_log_info;
 static pid_t s_pid;
 static int s_fd = -1;
 static long s_frame_size;
-static int s_ok;
+static int s_ok = 1;
 
 static void log_erro(const char *log)
 {
@@ -34,7 +34,7 @@ static void log_erro(const char *log)
         s_log_erro(log);
 }
 
-/* closes ffmpeg's input and waits for it; s_ok tells whether it wrote the file */
+/* closes ffmpeg's input and waits for it; s_ok tells whether the last ffmpeg wrote its file (1 before any) */
 static int finish(void)
 {
     int status;
