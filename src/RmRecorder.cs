@@ -197,6 +197,7 @@ public class RmRecorder : MonoSingleton<RmRecorder>
                 return;
             }
             isRecording = 2;
+            StopAllCoroutines(); // 结束本次录制的帧循环(OnFrame)，同一帧内重新开始录制时旧循环不再喂帧
             Debuger.Log(DebugLogEnum.GAMESERVICE, "结束录屏");
             // 6. 结束录制进程，并生成mp4文件
             // 6.1 结束一次录制

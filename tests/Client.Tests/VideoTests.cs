@@ -239,6 +239,13 @@ public class VideoTests : IDisposable
 
         string file = Assert.Single(Directory.GetFiles(s_videoDir, "*Red UVSBlue U*"));
         Assert.Matches(new Regex(@"^\d{4}-\d\d-\d\d \d\d_\d\d_\d\d Red UVSBlue U 第2OF3局 R3\.mp4$"), Path.GetFileName(file));
+        // one frame each from the frames of progress 5 and 6 and the three after, until the stop
+        Assert.Equal("h264,1920,1080,5", Probe(file));
+    }
+
+    // codec, size and frame count as ffprobe reads them
+    static string Probe(string file)
+    {
         ProcessStartInfo ffprobe = new ProcessStartInfo("ffprobe") { RedirectStandardOutput = true };
         foreach (string arg in new[] { "-v", "error", "-count_frames", "-show_entries", "stream=codec_name,width,height,nb_read_frames", "-of", "csv=p=0", file })
         {
@@ -246,10 +253,23 @@ public class VideoTests : IDisposable
         }
         using (Process p = Process.Start(ffprobe))
         {
-            // one frame each from the frames of progress 5 and 6 and the three after, until the stop
-            Assert.Equal("h264,1920,1080,5", p.StandardOutput.ReadToEnd().Trim());
+            string probed = p.StandardOutput.ReadToEnd().Trim();
             p.WaitForExit();
+            return probed;
         }
+    }
+
+    [Fact]
+    public void Progress5AfterProgress2RestartsTheRecordingWithOneFramePerFrame()
+    {
+        Recorder();
+        Progress(2);
+        Progress(5);
+        EngineHost.Frame(1.5f);
+        Progress(1);
+        // the frames of progress 5 and the one after: the first recording's frame loop feeds the new file no more
+        string file = Directory.GetFiles(s_videoDir, "*Red UVSBlue U*").OrderBy(File.GetLastWriteTimeUtc).Last();
+        Assert.Equal("h264,1920,1080,2", Probe(file));
     }
 
     [Fact]
