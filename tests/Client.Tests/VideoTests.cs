@@ -69,6 +69,7 @@ public class VideoTests : IDisposable
         m_data.teamInfos[0].college_name = m_data.teamInfos[1].college_name = null;
         m_data.currentRound = m_data.totalRound = 0;
         m_data.rdata = m_data.robotsData[0];
+        m_data.ClientUserID = 0;
         foreach (string file in Directory.Exists(s_videoDir) ? Directory.GetFiles(s_videoDir, "*Red UVSBlue U*") : new string[0])
         {
             File.Delete(file);
