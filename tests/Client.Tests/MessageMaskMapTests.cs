@@ -4,8 +4,6 @@
 using Assets.Script.Game;
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -540,22 +538,6 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         EngineHost.Frame(0.02f);
     }
 
-    static MapClickInfoNotify ReadMark(NetworkStream stream)
-    {
-        stream.ReadTimeout = 5000;
-        while (true)
-        {
-            byte[] head = new byte[4];
-            stream.ReadExactly(head, 0, 4);
-            byte[] payload = new byte[BitConverter.ToUInt16(head, 0) - 2];
-            stream.ReadExactly(payload, 0, payload.Length);
-            if (BitConverter.ToUInt16(head, 2) == ProtoDef.MapClickInfo)
-            {
-                return (MapClickInfoNotify)ProtoManager.BytesToStruct(payload, 0, typeof(MapClickInfoNotify));
-            }
-        }
-    }
-
     [Fact]
     public void AerialOperatorRightClicksAnEnemyIconAndTheMapToSendMarks()
     {
@@ -567,17 +549,9 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
             m.MapMarkItem = Make<MarkerMapItem>(m_assets.transform, "MapMarkItem").gameObject;
             m.cursorArray = new Texture2D[26];
         });
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        bool connected = false;
-        Notifier link = new Notifier(ThreadPool.MainLoop);
-        link.AddEvent(BaseEventID.CONNECT_CLIENT_TCP_SUCCESS, new Action<ConnectClientTcpSuccssEvent>(ev => connected = true));
-        TcpClient server = null;
+        LoopbackServer server = new LoopbackServer();
         try
         {
-            UINetManager.Instance.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-            server = listener.AcceptTcpClient();
-            Assert.True(Host.PumpUntil(() => connected));
             LogIn();
             EngineHost.Frame(0.2f);
             PointerEventData right = new PointerEventData { button = PointerEventData.InputButton.Right };
@@ -591,7 +565,7 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
             m_data.rdata = m_data.robotsData[6];
             Press(KeyCode.A);
             icon.OnPointerClick(right);
-            MapClickInfoNotify sent = ReadMark(server.GetStream());
+            MapClickInfoNotify sent = (MapClickInfoNotify)ProtoManager.BytesToStruct(server.Next(ProtoDef.MapClickInfo), 0, typeof(MapClickInfoNotify));
             Assert.Equal(((byte)103, (byte)2, (byte)MarkMapMode.A, (byte)'A', (byte)1, (byte)0), (sent.enemy_id, sent.type, sent.mode, sent.ascii, sent.isSendAll, sent.teamid));
             EngineHost.Frame(0.02f);
             Assert.Equal(new[] { "成功向全队发送机器人标记信息" }, Texts(m_middle));
@@ -601,7 +575,7 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
             Input.SetMousePosition(new Vector3(824, 420, 0));
             Press(KeyCode.C);
             onMap.OnPointerClick(right);
-            sent = ReadMark(server.GetStream());
+            sent = (MapClickInfoNotify)ProtoManager.BytesToStruct(server.Next(ProtoDef.MapClickInfo), 0, typeof(MapClickInfoNotify));
             Assert.Equal(((byte)1, (byte)MarkMapMode.Other, (byte)'C', (ushort)824, (ushort)660), (sent.type, sent.mode, sent.ascii, sent.screen_x, sent.screen_y));
             Assert.Equal(10.005f, sent.map_x, 2);
             Assert.Equal(5f, sent.map_y, 2);
@@ -612,11 +586,7 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         {
             SinglePanel.HideCurrent();
             Input.SetMousePosition(Vector3.zero);
-            link.Clear();
-            UINetManager.Instance.CloseConnect();
-            server?.Close();
-            listener.Stop();
-            Host.PumpUntil(() => false, 100);
+            server.Dispose();
         }
     }
 
