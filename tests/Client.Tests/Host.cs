@@ -20,7 +20,8 @@ static class Host
         return s_gameManager;
     }
 
-    public static bool PumpUntil(Func<bool> done, int timeoutMs = 5000)
+    // Each frame advances game time by deltaTime; 0 runs frames (events, Update) with the game clock held.
+    public static bool PumpUntil(Func<bool> done, int timeoutMs = 5000, float deltaTime = 0.02f)
     {
         Stopwatch sw = Stopwatch.StartNew();
         while (!done())
@@ -29,7 +30,7 @@ static class Host
             {
                 return false;
             }
-            EngineHost.Frame(0.02f);
+            EngineHost.Frame(deltaTime);
             System.Threading.Thread.Sleep(5);
         }
         return true;

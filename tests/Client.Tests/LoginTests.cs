@@ -64,15 +64,22 @@ public class LoginTests : IDisposable
         EngineHost.Frame(0.02f);
     }
 
+    // Waits on the link with the game clock held, so that auto-login's 3 s retry cannot replace the
+    // connection under test however slowly the machine runs; the tests pass the time they need.
+    static bool PumpHeld(Func<bool> done)
+    {
+        return Host.PumpUntil(done, 5000, 0f);
+    }
+
     TcpClient Accept()
     {
-        Assert.True(Host.PumpUntil(() => m_listener.Pending()), "no connection to the server port");
+        Assert.True(PumpHeld(() => m_listener.Pending()), "no connection to the server port");
         return m_listener.AcceptTcpClient();
     }
 
     internal static (int id, byte[] payload) ReadFrame(TcpClient server)
     {
-        Assert.True(Host.PumpUntil(() => server.Available >= 4), "no frame from the client");
+        Assert.True(PumpHeld(() => server.Available >= 4), "no frame from the client");
         NetworkStream stream = server.GetStream();
         stream.ReadTimeout = 5000;
         byte[] head = new byte[4];
@@ -121,15 +128,18 @@ public class LoginTests : IDisposable
     {
         File.WriteAllBytes("./Login.bin", new byte[] { 3 });
         StartLoginManager();
+        // auto-login tries every 3 s
+        EngineHost.Frame(3f);
 
         TcpClient server = Accept();
         AssertLoginReq(ReadFrame(server), "RED3", 0, 43);
 
         SendAck(server, (uint)LoginResult.RESULT_SUCCEED);
-        Assert.True(Host.PumpUntil(() => ClientDataManager.Instance.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS));
+        Assert.True(PumpHeld(() => ClientDataManager.Instance.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS));
         Assert.Equal(new[] { "登录成功" }, m_status);
         Assert.Equal((int)GameEvent.GunType.StdMount, ClientDataManager.Instance.gunType);
 
+        EngineHost.Frame(0.25f);
         (int id, byte[] payload) heartbeat = ReadFrame(server);
         Assert.Equal(ProtoDef.ClientHeartBeat, heartbeat.id);
         Assert.Equal(new byte[] { 43 }, heartbeat.payload);
@@ -141,6 +151,7 @@ public class LoginTests : IDisposable
     {
         File.WriteAllBytes("./Login.bin", new byte[] { 3 });
         StartLoginManager();
+        EngineHost.Frame(3f);
         TcpClient server = Accept();
         ReadFrame(server);
 
@@ -150,12 +161,13 @@ public class LoginTests : IDisposable
             int count = m_status.Count + 2;
             SendAck(server, (uint)LoginResult.RESULT_SUCCEED);
             SendAck(server, result);
-            Assert.True(Host.PumpUntil(() => m_status.Count == count));
+            Assert.True(PumpHeld(() => m_status.Count == count));
             Assert.Equal((int)LoginStatusEnum.LOGSTATUS_INIT, ClientDataManager.Instance.LoginStatus);
         }
         Assert.Equal(new[] { "登录成功", "登录角色已存在", "登录成功", "服务器拒绝", "登录成功", "未知错误" }, m_status);
 
         // still INIT, so auto-login tries again on a new connection
+        EngineHost.Frame(3f);
         TcpClient retry = Accept();
         AssertLoginReq(ReadFrame(retry), "RED3", 0, 43);
         server.Close();
@@ -167,18 +179,20 @@ public class LoginTests : IDisposable
     {
         File.WriteAllBytes("./Login.bin", new byte[] { 104 });
         StartLoginManager();
+        EngineHost.Frame(3f);
         TcpClient server = Accept();
         AssertLoginReq(ReadFrame(server), "BLUE4", 1, 54);
         SendAck(server, (uint)LoginResult.RESULT_SUCCEED);
-        Assert.True(Host.PumpUntil(() => ClientDataManager.Instance.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS));
+        Assert.True(PumpHeld(() => ClientDataManager.Instance.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS));
 
         server.Close();
-        Assert.True(Host.PumpUntil(() => ClientDataManager.Instance.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_INIT));
+        Assert.True(PumpHeld(() => ClientDataManager.Instance.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_INIT));
 
+        EngineHost.Frame(3f);
         TcpClient again = Accept();
         AssertLoginReq(ReadFrame(again), "BLUE4", 1, 54);
         SendAck(again, (uint)LoginResult.RESULT_SUCCEED);
-        Assert.True(Host.PumpUntil(() => ClientDataManager.Instance.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS));
+        Assert.True(PumpHeld(() => ClientDataManager.Instance.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS));
         again.Close();
     }
 
