@@ -2,7 +2,6 @@
 // CreateUI and the handlers load (bare objects, plus the component and the inspector fields the code touches).
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -331,20 +330,6 @@ public class BattlePanelTests : IClassFixture<BattleScene>
         return buf;
     }
 
-    // the payload of the next server-link frame with this id (heartbeats and speed syncs pass by)
-    static byte[] ReadFrame(NetworkStream stream, int id)
-    {
-        for (DateTime end = DateTime.Now.AddSeconds(5); DateTime.Now < end;)
-        {
-            byte[] frame = ReadExactly(stream, BitConverter.ToUInt16(ReadExactly(stream, 2), 0));
-            if (BitConverter.ToUInt16(frame, 0) == id)
-            {
-                return frame[2..];
-            }
-        }
-        throw new TimeoutException("no frame " + id);
-    }
-
     // the payload of the next A5 frame to the student PC that is not its heartbeat (cmd 400)
     static byte[] ReadStudentFrame(NetworkStream stream)
     {
@@ -373,23 +358,14 @@ public class BattlePanelTests : IClassFixture<BattleScene>
     public void VersionQueryIsAnsweredAndTeamDataIsRelayedBothWays()
     {
         m_scene.Reset(3, 5);
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        TcpClient server = null;
+        LoopbackServer server = new LoopbackServer(passOthers: true);
         TcpClient student = new TcpClient();
-        bool connected = false;
-        Notifier link = new Notifier(ThreadPool.MainLoop);
-        link.AddEvent(BaseEventID.CONNECT_CLIENT_TCP_SUCCESS, new Action<ConnectClientTcpSuccssEvent>(ev => connected = true));
         try
         {
-            UINetManager.Instance.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-            server = listener.AcceptTcpClient();
-            Assert.True(Host.PumpUntil(() => connected));
-            NetworkStream toServer = server.GetStream();
 
             // 109 -> 110 with the client's version
             BattleScene.Post(ProtoDef.ClientVersionQuery, new ClientVersion { version = new int[4] });
-            Assert.Equal(ProtoManager.StructToBytes(new ClientVersion { version = m_data.Version }), ReadFrame(toServer, ProtoDef.ClientVersionAck));
+            Assert.Equal(ProtoManager.StructToBytes(new ClientVersion { version = m_data.Version }), server.Next(ProtoDef.ClientVersionAck));
 
             student.Connect(StudentPCTests.LocalIPv4(), 62715);
             Assert.True(Host.PumpUntil(() => m_data.studentLoginStatus == 1));
@@ -400,24 +376,22 @@ public class BattlePanelTests : IClassFixture<BattleScene>
             Host.PumpUntil(() => false, 300);
             m_data.LoginStatus = 1;
             student.GetStream().Write(CommunicationCompiler.Encoder_A5(TeamData(0x302, StuComUserID.ROBOT_BLUE3)));
-            byte[] sent = ReadFrame(toServer, ProtoDef.ClientToServer);
+            byte[] sent = server.Next(ProtoDef.ClientToServer);
             Assert.Equal(130, sent.Length);
             Assert.Equal(new ushort[] { 0x302, 0x200, StuComUserID.CLIENT_RED3, StuComUserID.ROBOT_BLUE3 },
                 new[] { BitConverter.ToUInt16(sent, 0), BitConverter.ToUInt16(sent, 2), BitConverter.ToUInt16(sent, 4), BitConverter.ToUInt16(sent, 6) });
             Assert.Equal(0x5A, sent[8]);
 
             // 111 from the server reaches the student PC as an A5 frame when it is addressed to a client
-            toServer.Write(Utility.SimulatorProtoPack(ProtoManager.StructToBytes(TeamData(0x303, StuComUserID.ROBOT_RED1)), (ushort)ProtoDef.ServerToClient));
-            toServer.Write(Utility.SimulatorProtoPack(ProtoManager.StructToBytes(TeamData(0x304, StuComUserID.CLIENT_RED3)), (ushort)ProtoDef.ServerToClient));
+            server.Send(Utility.SimulatorProtoPack(ProtoManager.StructToBytes(TeamData(0x303, StuComUserID.ROBOT_RED1)), (ushort)ProtoDef.ServerToClient));
+            server.Send(Utility.SimulatorProtoPack(ProtoManager.StructToBytes(TeamData(0x304, StuComUserID.CLIENT_RED3)), (ushort)ProtoDef.ServerToClient));
             Assert.Equal(ProtoManager.StructToBytes(TeamData(0x304, StuComUserID.CLIENT_RED3)), ReadStudentFrame(toStudent));
         }
         finally
         {
-            link.Clear();
             m_data.LoginStatus = 0;
             student.Close();
-            server?.Close();
-            listener.Stop();
+            server.Dispose();
             // the link notices the student PC gone on a heartbeat; till then it refuses a new one
             Host.PumpUntil(() => m_data.studentLoginStatus == 0);
         }

@@ -20,6 +20,15 @@ static class Host
         return s_gameManager;
     }
 
+    // presses and releases a key, a frame each
+    public static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        EngineHost.Frame(0.02f);
+        Input.SetKey(key, false);
+        EngineHost.Frame(0.02f);
+    }
+
     // Each frame advances game time by deltaTime; 0 runs frames (events, Update) with the game clock held.
     public static bool PumpUntil(Func<bool> done, int timeoutMs = 5000, float deltaTime = 0.02f)
     {

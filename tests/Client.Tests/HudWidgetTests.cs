@@ -5,8 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -135,14 +133,6 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         {
             EngineHost.Frame(0.05f);
         }
-    }
-
-    static void Key(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        EngineHost.Frame(0.02f);
-        Input.SetKey(key, false);
-        EngineHost.Frame(0.02f);
     }
 
     static string Art(Image image)
@@ -452,7 +442,7 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         // the freeze countdown: 4 a second after 5, down to 1, gone a second later; Esc closes it at once
         FreezeItem closed = Widget<FreezeItem>();
         EngineHost.Frame(0.02f);
-        Key(KeyCode.Escape);
+        Host.Press(KeyCode.Escape);
         FreezeItem freeze = Widget<FreezeItem>();
         Run(1);
         Assert.Equal(("freeze_4", true), (Art(freeze.img), closed == null));
@@ -485,45 +475,12 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
         (m_data.WinTeamID, m_data.GameOverReason, m_data.PrepareCountDownTime) = (0, 0, 0);
     }
 
-    // the payload of the next frame with this id that reaches the server
-    static byte[] Next(NetworkStream server, int id)
-    {
-        while (true)
-        {
-            byte[] head = new byte[4];
-            server.ReadExactly(head, 0, 4);
-            byte[] payload = new byte[BitConverter.ToUInt16(head, 0) - 2];
-            server.ReadExactly(payload, 0, payload.Length);
-            if (BitConverter.ToUInt16(head, 2) == id)
-            {
-                return payload;
-            }
-        }
-    }
-
-    static string Gm(NetworkStream server)
-    {
-        byte[] cmd = Next(server, ProtoDef.GMCommand);
-        return Encoding.UTF8.GetString(cmd, 1, cmd[0]);
-    }
-
     [Fact]
     public void OperatorActionsReachTheServerOnlyWhenAllowed()
     {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        TcpClient server = null;
-        bool connected = false;
-        Notifier link = new Notifier(ThreadPool.MainLoop);
-        link.AddEvent(BaseEventID.CONNECT_CLIENT_TCP_SUCCESS, new Action<ConnectClientTcpSuccssEvent>(ev => connected = true));
+        LoopbackServer server = new LoopbackServer(passOthers: true);
         try
         {
-            UINetManager.Instance.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-            server = listener.AcceptTcpClient();
-            Assert.True(Host.PumpUntil(() => connected));
-            NetworkStream toServer = server.GetStream();
-            toServer.ReadTimeout = 5000;
-
             RobotUIData own = m_scene.Reset(3, 5);
             own.robotStatus.connState = own.robotStatus.joinState = own.robotStatus.survivalState = true;
             own.curHP = 100;
@@ -542,14 +499,14 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
             // logged in, no heal pack left: K opens nothing; with two and the heal card, K then Y uses one
             LogIn();
             m_data.teamInfos[0].bloodPackNum = 0;
-            Key(KeyCode.K);
+            Host.Press(KeyCode.K);
             Assert.Equal((LanguageManager.GetString("Message_hpbag_5"), false), (hp.tip.text, hp.Check.activeSelf));
             m_data.teamInfos[0].bloodPackNum = 2;
             BattleScene.Post(ProtoDef.RFIDNotify, new RFIDNotify { s0id = 3, flag = 1, type = 1, area = 1 });
-            Key(KeyCode.K);
+            Host.Press(KeyCode.K);
             Assert.True(hp.Check.activeSelf);
-            Key(KeyCode.Y);
-            Assert.Equal("-usehppackage 3", Gm(toServer));
+            Host.Press(KeyCode.Y);
+            Assert.Equal("-usehppackage 3", server.Gm());
 
             // not enough coins: the 42 mm buttons stay off; with coins, 20 may be bought, 30 not; 10 costs 150
             Assert.Equal((false, LanguageManager.GetString("ReloadingPanel_NoEnoughCoin")), (hero.Add5.interactable, hero.middle_messgeLabel.text));
@@ -560,31 +517,31 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
             hero.Add10.onClick.Invoke();
             Assert.Equal(string.Format(LanguageManager.GetString("Cost_Coins"), 150), hero.Tip.text);
             hero.BtnOK.onClick.Invoke();
-            Assert.Equal("-addbigbullet 3 10", Gm(toServer));
+            Assert.Equal("-addbigbullet 3 10", server.Gm());
             small.Add100.onClick.Invoke();
             small.BtnOK.onClick.Invoke();
-            Assert.Equal("-addsmallbullet 0 3 100", Gm(toServer));
+            Assert.Equal("-addsmallbullet 0 3 100", server.Gm());
 
             // no points left: F1 sends nothing; with points F2 raises the chassis power
             (own.current_performance_point, own.hpLevel) = (0, 1);
-            Key(KeyCode.F1);
+            Host.Press(KeyCode.F1);
             own.current_performance_point = 2;
-            Key(KeyCode.F2);
+            Host.Press(KeyCode.F2);
             Run(0.15f);
-            Assert.Equal("-performance 3 1", Gm(toServer));
+            Assert.Equal("-performance 3 1", server.Gm());
             Assert.Equal(("skillup_point_light", "skillup_point_dark"), (Art(skill.point_1_blood), Art(skill.point_2_blood)));
             Assert.EndsWith(" 2", skill.leftPointLabel.text);
 
             // ore: U then Y drops 2, then 4; after two drops U opens nothing
             foreach (string drop in new[] { "-drop 2", "-drop 4" })
             {
-                Key(KeyCode.U);
+                Host.Press(KeyCode.U);
                 Assert.True(miner.Check.activeSelf);
-                Key(KeyCode.Y);
-                Assert.Equal(drop, Gm(toServer));
+                Host.Press(KeyCode.Y);
+                Assert.Equal(drop, server.Gm());
                 Run(0.15f);
             }
-            Key(KeyCode.U);
+            Host.Press(KeyCode.U);
             Assert.Equal(("释放次数耗尽", false), (miner.tip.text, miner.Check.activeSelf));
             // out of the match: no drops, no purchases, the heal pack goes off screen
             BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 4 });
@@ -599,25 +556,22 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
             BattleScene.Post(ProtoDef.SiloSyncAck, new SiloDevStatusSyncData { silotDevStatus = silo });
             SiloItem silos = Widget<SiloItem>(s => s.animationSpeed = 2000);
             Run(0.2f);
-            Key(KeyCode.F);
+            Host.Press(KeyCode.F);
             Run(0.2f);
             Assert.True(silos.yes.activeSelf);
-            Key(KeyCode.Y);
-            Assert.Equal(new byte[] { 0, 2, 0 }, Next(toServer, ProtoDef.SiloCtrlReq));
-            Key(KeyCode.J);
-            Assert.Equal(new byte[] { 0, 1, 1 }, Next(toServer, ProtoDef.SiloCtrlReq));
+            Host.Press(KeyCode.Y);
+            Assert.Equal(new byte[] { 0, 2, 0 }, server.Next(ProtoDef.SiloCtrlReq));
+            Host.Press(KeyCode.J);
+            Assert.Equal(new byte[] { 0, 1, 1 }, server.Next(ProtoDef.SiloCtrlReq));
             silo[0].door_status = 0;
             BattleScene.Post(ProtoDef.SiloSyncAck, new SiloDevStatusSyncData { silotDevStatus = silo });
             Run(0.2f);
-            Key(KeyCode.L);
-            Assert.Equal(new byte[] { 0, 0, 1 }, Next(toServer, ProtoDef.SiloCtrlReq));
+            Host.Press(KeyCode.L);
+            Assert.Equal(new byte[] { 0, 0, 1 }, server.Next(ProtoDef.SiloCtrlReq));
         }
         finally
         {
-            link.Clear();
-            server?.Close();
-            listener.Stop();
-            Host.PumpUntil(() => false, 100);
+            server.Dispose();
             m_data.teamInfos[0].bloodPackNum = m_data.teamInfos[0].coinNum = m_data.teamInfos[0].BigBulletCanBuyNum = 0;
         }
     }

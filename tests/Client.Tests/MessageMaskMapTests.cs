@@ -530,14 +530,6 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         Assert.Equal(new[] { "", "", "D", "", "", "", "" }, Array.ConvertAll(icons, m => m.CustomText.text ?? ""));
     }
 
-    static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        EngineHost.Frame(0.02f);
-        Input.SetKey(key, false);
-        EngineHost.Frame(0.02f);
-    }
-
     [Fact]
     public void AerialOperatorRightClicksAnEnemyIconAndTheMapToSendMarks()
     {
@@ -559,11 +551,11 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
             // the icon of enemy 103 (the third one built); nothing goes out with the map closed or as another robot
             MouseMove icon = area.GetChild(2).GetComponent<MouseMove>();
             icon.OnPointerClick(right);
-            Press(KeyCode.M);
+            Host.Press(KeyCode.M);
             m_data.rdata = m_data.robotsData[1];
             icon.OnPointerClick(right);
             m_data.rdata = m_data.robotsData[6];
-            Press(KeyCode.A);
+            Host.Press(KeyCode.A);
             icon.OnPointerClick(right);
             MapClickInfoNotify sent = (MapClickInfoNotify)ProtoManager.BytesToStruct(server.Next(ProtoDef.MapClickInfo), 0, typeof(MapClickInfoNotify));
             Assert.Equal(((byte)103, (byte)2, (byte)MarkMapMode.A, (byte)'A', (byte)1, (byte)0), (sent.enemy_id, sent.type, sent.mode, sent.ascii, sent.isSendAll, sent.teamid));
@@ -573,7 +565,7 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
             // on the map: custom letter C at the pointer, sent with its screen point and its place on the 28 x 15 m field
             onMap.OnPointerEnter(new PointerEventData());
             Input.SetMousePosition(new Vector3(824, 420, 0));
-            Press(KeyCode.C);
+            Host.Press(KeyCode.C);
             onMap.OnPointerClick(right);
             sent = (MapClickInfoNotify)ProtoManager.BytesToStruct(server.Next(ProtoDef.MapClickInfo), 0, typeof(MapClickInfoNotify));
             Assert.Equal(((byte)1, (byte)MarkMapMode.Other, (byte)'C', (ushort)824, (ushort)660), (sent.type, sent.mode, sent.ascii, sent.screen_x, sent.screen_y));

@@ -19,9 +19,12 @@ sealed class LoopbackServer : IDisposable
     readonly TcpListener m_listener = new TcpListener(IPAddress.Loopback, 0);
     readonly TcpClient m_server;
     readonly NetworkStream m_stream;
+    readonly bool m_passOthers;
 
-    public LoopbackServer()
+    // passOthers: Next lets frames of other ids pass by (heartbeats and speed syncs of a logged-in battle scene)
+    public LoopbackServer(bool passOthers = false)
     {
+        m_passOthers = passOthers;
         m_listener.Start();
         bool connected = false;
         Notifier link = new Notifier(ThreadPool.MainLoop);
@@ -45,7 +48,12 @@ sealed class LoopbackServer : IDisposable
     // the payload of the next frame, which must carry this id
     public byte[] Next(int id)
     {
-        byte[] frame = Read(BitConverter.ToUInt16(Read(2), 0));
+        byte[] frame;
+        do
+        {
+            frame = Read(BitConverter.ToUInt16(Read(2), 0));
+        }
+        while (m_passOthers && BitConverter.ToUInt16(frame, 0) != id);
         Assert.Equal(id, BitConverter.ToUInt16(frame, 0));
         return frame[2..];
     }
@@ -55,6 +63,12 @@ sealed class LoopbackServer : IDisposable
     {
         byte[] payload = Next(ProtoDef.GMCommand);
         return Encoding.UTF8.GetString(payload, 1, payload[0]);
+    }
+
+    // a frame from the server to the client
+    public void Send(byte[] frame)
+    {
+        m_stream.Write(frame);
     }
 
     public void AssertNothing()
@@ -123,14 +137,6 @@ public class PanelTests : IDisposable
         own.robotStatus.joinState = own.robotStatus.connState = own.robotStatus.survivalState = true;
         own.curHP = 100;
         return own;
-    }
-
-    static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        EngineHost.Frame(0.02f);
-        Input.SetKey(key, false);
-        EngineHost.Frame(0.02f);
     }
 
     [Fact]
@@ -366,31 +372,31 @@ public class PanelTests : IDisposable
         // refused: logged out, then while the station finishes the last exchange
         EngineHost.Frame(0.02f);
         Assert.Equal(("客户端未登录，无法兑换", panel.h_unable), (panel.p1_label.text, panel.H_bg.sprite));
-        Press(KeyCode.H);
+        Host.Press(KeyCode.H);
         Own(2);
         station.is_online = 1;
         station.state = (byte)ExchangeStatusFromServer.Finish;
-        Press(KeyCode.H);
+        Host.Press(KeyCode.H);
         Assert.Equal("请等待上一次兑换流程结束", panel.p1_label.text);
 
         // H starts; off the RFID point Y forces; T asks to stop, N goes back, T and Y stop
         station.state = (byte)ExchangeStatusFromServer.Init;
         EngineHost.Frame(0.02f);
         Assert.Equal(("按\"H\"启动兑换", panel.h_able, panel.p1), (panel.p1_label.text, panel.H_bg.sprite, shown()));
-        Press(KeyCode.H);
+        Host.Press(KeyCode.H);
         Assert.Equal(("未在兑换点，请按\"Y\"", panel.p3), (panel.p3_label1.text, shown()));
-        Press(KeyCode.Y);
-        Press(KeyCode.T);
+        Host.Press(KeyCode.Y);
+        Host.Press(KeyCode.T);
         Assert.Same(panel.p2, shown());
-        Press(KeyCode.N);
+        Host.Press(KeyCode.N);
         Assert.Equal(("未在兑换点，请按\"Y\"", panel.p3), (panel.p3_label1.text, shown()));
-        Press(KeyCode.T);
-        Press(KeyCode.Y);
+        Host.Press(KeyCode.T);
+        Host.Press(KeyCode.Y);
         Assert.Same(panel.p1, shown());
 
         // on the point: the station moves, takes the ore (Y confirms), checks it, and 447 tells the coins
         station.rfid_state = 1;
-        Press(KeyCode.H);
+        Host.Press(KeyCode.H);
         station.state = (byte)ExchangeStatusFromServer.Move;
         EngineHost.Frame(0.02f);
         Assert.Equal("运动中...", panel.p4_label.text);
@@ -399,7 +405,7 @@ public class PanelTests : IDisposable
         EngineHost.Frame(0.02f);
         EngineHost.Frame(0.02f);
         Assert.Equal(("放入矿石后请按\"Y\"确定兑换", "已检测到矿石"), (panel.p3_label1.text, panel.p3_label2.text));
-        Press(KeyCode.Y);
+        Host.Press(KeyCode.Y);
         station.state = (byte)ExchangeStatusFromServer.Clear;
         EngineHost.Frame(0.02f);
         Assert.Equal("正在检测矿石信息...", panel.p4_label.text);
@@ -436,15 +442,15 @@ public class PanelTests : IDisposable
         // the first call is free: H asks, N cancels, H and Y send it
         EngineHost.Frame(0.02f);
         Assert.Equal(("按下\"H\"使用0金币召唤空中支援", help.Able), (help.tip.text, help.bg.sprite));
-        Press(KeyCode.H);
+        Host.Press(KeyCode.H);
         Assert.True(help.Check.activeSelf);
         Assert.False(help.Tip.activeSelf);
         Assert.Equal(string.Format(LanguageManager.GetString("Cost_Coins"), 0), help.CoinTip.text);
-        Press(KeyCode.N);
+        Host.Press(KeyCode.N);
         Assert.False(help.Check.activeSelf);
         Assert.True(help.Tip.activeSelf);
-        Press(KeyCode.H);
-        Press(KeyCode.Y);
+        Host.Press(KeyCode.H);
+        Host.Press(KeyCode.Y);
         Assert.False(help.Check.activeSelf);
         Assert.Equal("-callairplane 6", server.Gm());
 
@@ -452,11 +458,11 @@ public class PanelTests : IDisposable
         m_data.redAirplaneStatus.countleft = 2;
         m_data.teamInfos[0].coinNum = 299;
         EngineHost.Frame(3f);
-        Press(KeyCode.H);
+        Host.Press(KeyCode.H);
         Assert.Equal(("金币不足, 无法召唤空中支援", help.Unable), (help.tip.text, help.bg.sprite));
         Assert.False(help.Check.activeSelf);
         m_data.teamInfos[0].coinNum = 300;
-        Press(KeyCode.H);
+        Host.Press(KeyCode.H);
         Assert.Equal(("按下\"H\"使用300金币召唤空中支援", help.Able), (help.tip.text, help.bg.sprite));
         Assert.True(help.Check.activeSelf);
         m_data.redAirplaneStatus.countleft = 0;
@@ -572,9 +578,9 @@ public class PanelTests : IDisposable
 
             // F11 shows and hides the frame rate
             FieldInfo fps = typeof(MainCanvas).GetField("mEnableFPS", BindingFlags.Instance | BindingFlags.NonPublic);
-            Press(KeyCode.F11);
+            Host.Press(KeyCode.F11);
             Assert.True((bool)fps.GetValue(MainCanvas.self));
-            Press(KeyCode.F11);
+            Host.Press(KeyCode.F11);
             Assert.False((bool)fps.GetValue(MainCanvas.self));
 
             // the GM ground sends what was typed as a GM order and closes; empty, it only closes
@@ -599,9 +605,9 @@ public class PanelTests : IDisposable
         // Q switches the blur keyword of the YUV material
         TestInput input = Go("TestInput").AddComponent<TestInput>();
         input.YUVRender = new Material();
-        Press(KeyCode.Q);
+        Host.Press(KeyCode.Q);
         Assert.True(input.YUVRender.IsKeywordEnabled("EnableGaussianBlur"));
-        Press(KeyCode.Q);
+        Host.Press(KeyCode.Q);
         Assert.False(input.YUVRender.IsKeywordEnabled("EnableGaussianBlur"));
 
         // the silo button sends 236 for the own team
