@@ -69,7 +69,7 @@ public class AudioPlayer : MonoBehaviour
             source.volume = BGVolume/100.0f;
         }
 
-        if (m_data.GameLeftTime > 6 && m_data.GameLeftTime < 6 && (!isleft5) && m_data.GameProgressStatus == 5)
+        if (m_data.GameLeftTime > 0 && m_data.GameLeftTime < 6 && (!isleft5) && m_data.GameProgressStatus == 5)
         {
             isleft5 = true;
             AudioManager.GetInstance().PlayByName("2自检", false);

@@ -125,15 +125,15 @@ public class CustomUICtl : MonoBehaviour
         string name = "";
         if (operate_type < 4)
         {
-            // 获取字节流本体，转换为字符串
-            name = System.BitConverter.ToString(UI_data.graphic_name).Replace("-", string.Empty);
+            // 图层号加字节流本体，转换为字符串，不同图层的同名图形在画布上不会互相覆盖
+            name = layer + "_" + System.BitConverter.ToString(UI_data.graphic_name).Replace("-", string.Empty);
         }
         switch (operate_type)
         {
             case 0:
                 break;
             case 1:
-                if (Custom_UI[layer].ContainsKey(name) || m_customUINum > Max_CustomUINum)
+                if (Custom_UI[layer].ContainsKey(name) || m_customUINum >= Max_CustomUINum)
                 {
                     // 已存在相同名称UI
                     break;
@@ -349,8 +349,9 @@ public class CustomUICtl : MonoBehaviour
 
         sign = (byte)(hex >> 31);
         exp_binary = (byte)((hex & 0b_01111111100000000000000000000000) >> 23); //23-30
-        mantissa = (hex & 0b_00000000011111111111111111111111) + 0b_00000000100000000000000000000000;// 0-22
-        exp_decimal = exp_binary;
+        // 阶码为 0 时（零和非规格化数）没有隐含的 1，指数按 1 计
+        mantissa = (hex & 0b_00000000011111111111111111111111) + (exp_binary == 0 ? 0 : 0b_00000000100000000000000000000000);// 0-22
+        exp_decimal = exp_binary == 0 ? (ushort)1 : exp_binary;
         if (exp_decimal - 127 < 23)
         {
             for (int i = 0; i < (23 - exp_decimal + 127); ++i)

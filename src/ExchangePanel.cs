@@ -107,7 +107,7 @@ public class ExchangePanel : MonoBehaviour
             }
             return;
         }
-        if (m_data.exchange_pro_data[(int)m_data.ClientTeamID].radar_state == 1 && cur_status.status != ExchangeState.ConfirmExchange)
+        if (m_data.exchange_pro_data[(int)m_data.ClientTeamID].radar_state == 1 && cur_status.status != ExchangeState.ConfirmExchange && cur_status.status != ExchangeState.GoAwayTip && cur_status.status != ExchangeState.ConfirmStop && cur_status.status != ExchangeState.Success && cur_status.status != ExchangeState.InvalidMinner && cur_status.status != ExchangeState.NoMinner)
         {
             SetStatus(typeof(ExchangeStatusGoAwayTip));
         }
@@ -548,6 +548,7 @@ public class ExchangeStatusSuccess : ExchangeBaseStatus
         if (Input.GetKeyDown(KeyCode.T))
         {
             parent.SetStatus(typeof(ExchangeStatusConfirmStop));
+            return;
         }
 
         this.timeout_timer = this.timeout_timer + (Time.deltaTime);
@@ -577,6 +578,7 @@ public class ExchangeStatusInvalidMinner : ExchangeBaseStatus
         if (Input.GetKeyDown(KeyCode.T))
         {
             parent.SetStatus(typeof(ExchangeStatusConfirmStop));
+            return;
         }
         this.timeout_timer = this.timeout_timer + (Time.deltaTime);
         if (timeout_timer > (2.0f))
@@ -606,6 +608,7 @@ public class ExchangeStatusNoMinner : ExchangeBaseStatus
         if (Input.GetKeyDown(KeyCode.T))
         {
             parent.SetStatus(typeof(ExchangeStatusConfirmStop));
+            return;
         }
         this.timeout_timer = this.timeout_timer + (Time.deltaTime);
         if (timeout_timer > (2.0f))

@@ -102,7 +102,7 @@ public class MainCanvas : MonoBehaviour {
             string tmp =  m_field.text;
             m_field.text = "";
             cmd.cmd = System.Text.Encoding.UTF8.GetBytes(tmp);
-            cmd.len = (byte)tmp.Length;
+            cmd.len = (byte)cmd.cmd.Length;
             UINetManager.Instance.SendProto(ProtoDef.GMCommand, ProtoManager.StructToBytes(cmd));
         }
         OnCloseGMGround();

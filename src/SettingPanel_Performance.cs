@@ -444,6 +444,7 @@ public class SettingPanel_Performance : MonoBehaviour
                 Chassis.interactable = true;
                 Shoot1.interactable = true;
                 Shoot2.interactable = true;
+                SetPerformance();
             }
         }
         else

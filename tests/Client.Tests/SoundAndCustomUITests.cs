@@ -227,7 +227,7 @@ public class SoundAndCustomUITests
 
     static VectorLine Line(CustomUICtl ctl, byte name)
     {
-        Transform t = ctl.VectorLine_Canvas.transform.Find("0000" + name.ToString("X2"));
+        Transform t = ctl.VectorLine_Canvas.transform.Cast<Transform>().FirstOrDefault(c => c.name.EndsWith("_0000" + name.ToString("X2")));
         return t == null ? null : VectorLine.Of(t.gameObject);
     }
 
