@@ -98,7 +98,7 @@ public class BattleMessage : MonoBehaviour
 
         InitModuleOfflineFlag();
 
-        messageQueue = new Queue<Text>(QueueSize);
+        messageQueue = messageQueue ?? new Queue<Text>(QueueSize);
 
         strQueue = new Queue<string>(QueueSize);
 
@@ -191,6 +191,7 @@ public class BattleMessage : MonoBehaviour
         {
             Destroy(messageQueue.Dequeue().gameObject);
         }
+        strQueue.Clear();
     }
 
     private void Start()

@@ -518,6 +518,7 @@ public class MapItem : MonoBehaviour
         if(notifier != null)
         {
             notifier.RemoveEvent(ProtoDef.MapClickInfo, new Action<RecvProtoEvent>(OnMapClickInfo));
+            notifier.RemoveEvent(505, new Action<UIBaseBeHitEvent>(OnUIBaseBeHit));
         }
         Debuger.LogFormat(DebugLogEnum.GAMESERVICE, "OnMapClickInfo 回调被释放");
     }

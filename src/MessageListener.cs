@@ -33,6 +33,14 @@ public class MessageListener : MonoBehaviour
 				notifier.AddEvent(ProtoDef.HitNotify, OnHitNofity);
 		}
 
+		void OnDestroy()
+		{
+				if (notifier != null)
+				{
+						notifier.Clear();
+				}
+		}
+
 		// Update is called once per frame
 		void Update ()
 		{
@@ -104,8 +112,8 @@ public class MessageListener : MonoBehaviour
 				//--不是比赛进行阶段直接排除
 				if (data.GameProgressStatus != 5)
 						return;
-				//-->5则排除
-				if(proto.hit_type > 5)
+				//-->5则排除（导弹100除外）
+				if(proto.hit_type > 5 && proto.hit_type != 100)
 						return;
 
 				//-->基地掉血

@@ -49,7 +49,7 @@ public class ModuleInfo : MonoBehaviour
         }
 
         updateTimeSpan = 0f;
-        if(lamps.Length != data.rdata.robotModule.bloodNum 
+        if(lamps == null || lamps.Length != data.rdata.robotModule.bloodNum 
             || armors.Length  != data.rdata.robotModule.strikeNum )
         {
             CreateModule();
@@ -182,10 +182,14 @@ public class ModuleInfo : MonoBehaviour
         if(pm != null){
             pm.DoDestroy();
         }
+        //已销毁的模块不再引用，重建或UpdateModule时不会访问已销毁的对象
+        lamps = armors = shooters = null;
+        r_camera = rfid = uwb = cap = maincontrol = pm = null;
     }
     void DestroyDartModule(){
         if(dart != null){
             dart.DoDestroy();
+            dart = null;
         }
     }
     void UpdateDartModule(){

@@ -43,13 +43,12 @@ private void OnUIBuffChange(UIBuffChangeEvent ev)
 
     if (ev.op == 1)
     {
-        if(ev.buffdata.buff_visible == 1)
-        {
-            var itemgo = GameObject.Instantiate(buffItem, grid, false);
-            var buffui = itemgo.GetComponent<RobotBuffItem>();
-            buffui.Init((int)item.buff_uid, (int)item.buff_tid, item.buff_left_time, item.buff_max_time, (int)item.buff_level, GetBuffIcon(item));
-            bufflist.Add(buffui);
-        }
+        // 不可见的buff也创建(隐藏)，之后的更新才能找到并显示它
+        var itemgo = GameObject.Instantiate(buffItem, grid, false);
+        var buffui = itemgo.GetComponent<RobotBuffItem>();
+        buffui.Init((int)item.buff_uid, (int)item.buff_tid, item.buff_left_time, item.buff_max_time, (int)item.buff_level, GetBuffIcon(item));
+        buffui.SetVisible(item.buff_visible == 1);
+        bufflist.Add(buffui);
     }
     if (ev.op == 2)
     {

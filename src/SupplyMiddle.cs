@@ -2,7 +2,7 @@
  * Drives the centre of the resupply panel each frame. It copies the parent's purchasable ammo
  * count into a label. Then it picks one display state from the left and right gate codes and sets
  * the message frame, status label, colors and animations to match. Warnings start the animations,
- * and ordinary states call StopAllCoroutines. SupplyItem must call InitParent before the first
+ * and ordinary states stop them. SupplyItem must call InitParent before the first
  * Update, because every read goes through the parent.
  */
 using UnityEngine;
@@ -197,6 +197,7 @@ public class SupplyMiddle : MonoBehaviour {
         middle_supplyStateLabel.color = m_parent.yellowColor;
         middle_leftBulletsLabel.color = m_parent.yellowColor;
         StopAllCoroutines();
+        StopAnimation();
     }
 
     private void SupplyOccupyEffect()
@@ -205,6 +206,7 @@ public class SupplyMiddle : MonoBehaviour {
         middle_supplyStateLabel.text = string.Empty;
         middle_leftBulletsLabel.color = Color.white;
         StopAllCoroutines();
+        StopAnimation();
     }
 
     private void OutCompelEffect()
@@ -213,6 +215,7 @@ public class SupplyMiddle : MonoBehaviour {
         middle_supplyStateLabel.text = string.Empty;
         middle_leftBulletsLabel.color = Color.white;
         StopAllCoroutines();
+        StopAnimation();
     }
 
     private void InCompelEffect()
@@ -222,6 +225,7 @@ public class SupplyMiddle : MonoBehaviour {
         middle_supplyStateLabel.text = LanguageManager.GetString("Message_EnterForcedReload");
         middle_supplyStateLabel.color = m_parent.yellowColor;
         StopAllCoroutines();
+        StopAnimation();
     }
 
     private void NormolEffect()
@@ -231,6 +235,7 @@ public class SupplyMiddle : MonoBehaviour {
         middle_supplyStateLabel.text = LanguageManager.GetString("ReloadingPanel_ChooseNumberBombs");
         middle_supplyStateLabel.color = m_parent.greenColor;
         StopAllCoroutines();
+        StopAnimation();
     }
 
     public void InitParent(SupplyItem _parent) {
@@ -269,9 +274,9 @@ public class SupplyMiddle : MonoBehaviour {
         }
         else
         {
-            // Any other message gets red text on the warning panel sprite at native size, with the
-            // label again twice the frame.
-            middle_messgeLabel.text = LanguageManager.GetString(msg);
+            // Any other message, already translated, is shown as it is in red text on the warning
+            // panel sprite at native size, with the label again twice the frame.
+            middle_messgeLabel.text = msg;
             middle_messgeLabel.color = m_parent.redColor;
             middle_messageFrame.sprite = SpriteManager.Get("supply_warningpanel");
             middle_messageFrame.SetNativeSize();

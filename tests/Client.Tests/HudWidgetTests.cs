@@ -575,4 +575,59 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
             m_data.teamInfos[0].bloodPackNum = m_data.teamInfos[0].coinNum = m_data.teamInfos[0].BigBulletCanBuyNum = 0;
         }
     }
+
+    [Fact]
+    public void ModuleRowsAndHiddenBuffsComeBack()
+    {
+        RobotUIData own = m_scene.Reset(3, 5);
+        LogIn();
+        own.robotType = 1;
+        own.robotStatus.connState = true;
+        own.robotModule.strikeNum = 4;
+        ModuleInfo modules = Widget<ModuleInfo>(m =>
+        {
+            Part(m.prefab.transform, "icon", typeof(Image));
+            Part(m.prefab.transform, "label", typeof(Text));
+        });
+        StatusbarItem bar = Widget<StatusbarItem>(b => Fill(b.buffgrid.buffItem.AddComponent<RobotBuffItem>()));
+        Run(0.2f);
+        // the robot drops off and reconnects with the same lamps and armours: its six rows are built again
+        own.robotStatus.connState = false;
+        Run(0.2f);
+        own.robotStatus.connState = true;
+        Run(0.2f);
+        Assert.Equal(6, modules.grid.childCount);
+
+        // 484 adds a buff hidden, then an update shows it
+        BattleScene.Post(ProtoDef.BuffDataSync, Buff(3, 2, (int)BuffScript.OFFICIAL_BUFF_ACTIVE_SMALL, "2,0", 1, 0));
+        BattleScene.Post(ProtoDef.BuffDataSync, Buff(3, 2, (int)BuffScript.OFFICIAL_BUFF_ACTIVE_SMALL, "2,0", 2, 1));
+        Assert.Equal((1, true), (bar.buffgrid.grid.childCount, bar.buffgrid.grid.GetChild(0).gameObject.activeSelf));
+        own.buffSlots.Clear();
+    }
+
+    [Fact]
+    public void SupplyMiddleWarnsOfShortCoinsAndStopsBlinkingOnceTheGateIsOwn()
+    {
+        m_scene.Reset(3, 5);
+        LogIn();
+        m_data.supplyStatus[1] = new SupplySync { supplyId = 1, readyBox = 1, rfid_robotIdArr = new byte[6] };
+        (m_data.teamInfos[0].SmallBulletQuotaNum, m_data.teamInfos[0].coinNum) = (100, 20);
+        string coin = LanguageManager.GetString("ReloadingPanel_NoEnoughCoin");
+        bool lookedUp = false;
+        Application.LogCallback log = (text, stack, type) => lookedUp |= text.Contains(coin);
+        Application.logMessageReceivedThreaded += log;
+        SupplyMiddle middle = Widget<SupplyItem>().middleWidget;
+        Run(0.2f);
+        Application.logMessageReceivedThreaded -= log;
+        // the translated text is shown as it is, not looked up again as a key
+        Assert.Equal((coin, false, true), (middle.middle_messgeLabel.text, lookedUp, middle.borderAni.IsRunning()));
+
+        m_data.teamInfos[0].coinNum = 1000;
+        m_data.supplyStatus[1].rfid_robotIdArr[0] = 3;
+        Run(0.2f);
+        Assert.Equal(LanguageManager.GetString("ReloadingPanel_ChooseNumberBombs"), middle.middle_supplyStateLabel.text);
+        Assert.False(middle.borderAni.IsRunning() || middle.messageAni.IsRunning());
+        m_data.supplyStatus[1] = new SupplySync();
+        (m_data.teamInfos[0].SmallBulletQuotaNum, m_data.teamInfos[0].coinNum) = (0, 0);
+    }
 }

@@ -598,4 +598,27 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
         Assert.Equal(1.75f, follow.transform.position.y, 3);
         Assert.Equal(3f, follow.transform.position.z, 3);
     }
+
+    [Fact]
+    public void MissileHitsAreAnnouncedAndGoneListenersHearNoMore()
+    {
+        m_scene.Reset(3, 5);
+        GameObject listener = Make<MessageListener>(m_hud.transform, "MessageListener").gameObject;
+        MapItem map = Map<MapItem>("MapItem");
+        EngineHost.Frame(0.02f);
+        // 123 with hit type 100: a dart on the own outpost
+        BattleScene.Post(ProtoDef.HitNotify, new HitNotify { robot_id = 11, hit_type = 100 });
+        EngineHost.Frame(0.02f);
+        Assert.Equal(new[] { L("MessageCenter_BlueMissileHitRedOutpost") }, Texts(m_middle));
+        Assert.Contains(505, ThreadPool.MainLoop.GetAllEvents());
+
+        // gone with their scene: the minimap hears no base-hit event (505), and a base hit shows no banner
+        UnityEngine.Object.Destroy(listener);
+        UnityEngine.Object.Destroy(map.gameObject);
+        EngineHost.Frame(1.1f);
+        BattleScene.Post(ProtoDef.HitNotify, new HitNotify { robot_id = 10, hit_type = 1 });
+        EngineHost.Frame(0.02f);
+        Assert.DoesNotContain(505, ThreadPool.MainLoop.GetAllEvents());
+        Assert.Empty(Texts(m_middle));
+    }
 }
