@@ -52,7 +52,8 @@ public class CCSPortThread : WorkerThread
                 }
                 m_loop.SendEvent(ev);
 			} 
-			catch{
+			catch (Exception ex) {
+				Debuger.LogError(DebugLogEnum.GAMESERVICE, ex.Message);
 			}
 		}
 		Debuger.Log(DebugLogEnum.GAMESERVICE, "CCS PortThread Exit");
@@ -165,9 +166,11 @@ public class CCSPortThread : WorkerThread
 		catch (Exception ex) {
 			Debuger.Log(DebugLogEnum.GAMESERVICE, ex.Message);
 			Debuger.Log(DebugLogEnum.GAMESERVICE, ex.StackTrace);
-			m_curPort.Close();
-			m_curPort.Dispose();
-			m_curPort = null;
+			if (m_curPort != null) {
+				m_curPort.Close();
+				m_curPort.Dispose();
+				m_curPort = null;
+			}
             ThreadPool.MainLoop.PostEvent(new UpdateCCSSerialProtoEvent("OpenFailed: " + portname));
 		}
 	}

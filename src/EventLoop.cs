@@ -99,7 +99,10 @@ public class EventLoop
 	}
     public void ClearEventQueue()
     {
-        queEvent.Clear();
+        lock (m_lock)
+        {
+            queEvent.Clear();
+        }
     }
 
     public void Run() 

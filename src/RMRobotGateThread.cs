@@ -165,7 +165,16 @@ public class RMRobotGateThread : WorkerThread
 				{
                     return;
                 }
-				v3Header = (ProtoV3Header)ProtoManager.BytesToStruct(m_udpcache,0,typeof(ProtoV3Header));
+				continue;
+			}
+		    byte crc8 = CRCCheck.GetCRC8(m_udpcache, 0, v3HeaderLen - 1);  
+            if (crc8 != v3Header.crc8)
+		    {
+			    Debuger.LogError(DebugLogEnum.GAMESERVICE,"Robot Udp crc8 error");
+			    //包头校验失败, 长度不可信: 跳过帧头标志, 重新查找
+			    m_udpcacheLen -= 1;
+			    Array.Copy(m_udpcache, 1, m_udpcache, 0, m_udpcacheLen);
+			    continue;
 			}
 		    if (v3HeaderLen + v3Header.datalen + 2 > m_udpcache.Length)
 		    {
@@ -177,15 +186,6 @@ public class RMRobotGateThread : WorkerThread
 		    {
 			    Debuger.LogError(DebugLogEnum.GAMESERVICE,"Robot Udp header len error");
 			    return;
-			}
-			
-		    byte crc8 = CRCCheck.GetCRC8(m_udpcache, 0, v3HeaderLen - 1);  
-            if (crc8 != v3Header.crc8)
-		    {
-			    Debuger.LogError(DebugLogEnum.GAMESERVICE,"Robot Udp crc8 error");
-			    m_udpcacheLen -= v3HeaderLen + v3Header.datalen + 2;
-			    Array.Copy(m_udpcache, v3HeaderLen + v3Header.datalen + 2, m_udpcache, 0, m_udpcacheLen);
-			    continue;
 			}
 			
 		    int cmd_id = RobotProtoIDConvertor.GetProtoDefCmdID(v3Header.protoid);

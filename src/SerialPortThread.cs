@@ -54,8 +54,8 @@ public class SerialPortThread : WorkerThread
 
                 m_loop.SendEvent(ev);
 			} 
-			catch{
-				
+			catch (Exception ex) {
+				Debuger.LogError(DebugLogEnum.GAMESERVICE, ex.Message);
 			}
 		}
 		Debuger.Log(DebugLogEnum.GAMESERVICE, "PortThread Exit");
@@ -133,9 +133,11 @@ public class SerialPortThread : WorkerThread
 		catch (Exception ex) {
 			Debuger.Log(DebugLogEnum.GAMESERVICE, ex.Message);
 			Debuger.Log(DebugLogEnum.GAMESERVICE, ex.StackTrace);
-			m_curPort.Close();
-			m_curPort.Dispose();
-			m_curPort = null;
+			if (m_curPort != null) {
+				m_curPort.Close();
+				m_curPort.Dispose();
+				m_curPort = null;
+			}
             ThreadPool.MainLoop.PostEvent(new UpdateSerialPortStatusEvent("OpenFailed: " + portname));
 		}
 	}

@@ -185,7 +185,12 @@ public StudentPCThread(EventLoop loop):base(loop) { }
         if (m_tcp != null && m_tcp.Connected)
         {
             Debuger.LogWarning(DebugLogEnum.GAMESERVICE, "已存在一个学生PC TCP实例");
+            tcp.Close();
             return;
+        }
+        if (m_tcp != null)
+        {
+            m_tcp.Close();
         }
         m_tcp = tcp;
         m_cacheLen = 0;

@@ -114,7 +114,7 @@ public class RobotGateTests : IDisposable
     public void BadCrc8AndUnknownIdFramesAreDroppedAndTheNextFrameStillArrives()
     {
         byte[] bad = Frame(57, 3, TimeCounter(1, 1f));
-        bad[11] ^= 0xFF;
+        bad[2] ^= 0x01;   // datalen 6 -> 262: the header fails its CRC8, and its length is not to be waited for
         Send(bad);
         Send(Frame(13, 3, TimeCounter(1, 1f)));   // 13 has no struct in ProtoDef
         Send(Frame(57, 3, TimeCounter(5, 5f)));
