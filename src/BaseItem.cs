@@ -229,7 +229,9 @@ public class BaseItem : MonoBehaviour {
 					// trimmed before decoding, and LoadImage replaces the 128x128 placeholder size
 					// with the image's own.
 					byte[] logoData = Convert.FromBase64String(Encoding.GetEncoding("gb2312").GetString(proto.data).Trim('\0'));
-					logoTexture.LoadImage(logoData);
+					if (!logoTexture.LoadImage(logoData)) {
+						throw new FormatException("logo is no image");
+					}
 					logo = Sprite.Create(logoTexture, new Rect(0, 0, logoTexture.width, logoTexture.height), new Vector2(0, 0));
 					schoolIcon.sprite = logo;
 					if (team == 0) {
@@ -371,5 +373,8 @@ public class BaseItem : MonoBehaviour {
 	}
 
 	void OnDestroy() {
+		if (notifier != null) {
+			notifier.RemoveEvent(ProtoDef.TeamLogoNotify, OnTeamLogoNotify);
+		}
 	}
 }

@@ -1054,7 +1054,7 @@ public class BattlePanel : MonoBehaviour
         {
             if (forTeam == "敌方")
             {
-                MessageCenter.ShowGreenPop(LanguageManager.GetString("Rune_EnemyAdvancedRuneAttempt"));
+                MessageCenter.ShowRedPop(LanguageManager.GetString("Rune_EnemyAdvancedRuneAttempt"));
             }
             else
             {

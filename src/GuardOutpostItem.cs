@@ -255,6 +255,10 @@ public class GuardOutpostItem : MonoBehaviour
         {
             keyBg += "_invincible";
             keyBlood += "_invincible";
+            if (lowBloodEffect.running)
+            {
+                lowBloodEffect.StopAndFull();
+            }
         }
         else if (data.robotsData[robotId].curHP * 5 <= data.robotsData[robotId].fixHP && data.robotsData[robotId].curHP != 0)
         {

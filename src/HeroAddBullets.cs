@@ -164,8 +164,10 @@ public class HeroAddBullets : MonoBehaviour
         AvailableBullets.color = Color.white;
         StopAnimation();
         middle_messgeLabel.text = string.Empty;
+        // 可买数量同时受剩余可购弹量和金币（每发15金币）限制
+        int canBuyNum = System.Math.Min(m_data.teamInfos[(int)m_data.ClientTeamID].BigBulletCanBuyNum, m_data.teamInfos[(int)m_data.ClientTeamID].coinNum / 15);
 
-        if (m_data.teamInfos[(int)m_data.ClientTeamID].BigBulletCanBuyNum >= 100)
+        if (canBuyNum >= 100)
         {
            
             StopAnimation();
@@ -176,7 +178,7 @@ public class HeroAddBullets : MonoBehaviour
             SetButtonEnable(Add50, true);
             SetButtonEnable(Add100, true);
         }
-        else if (m_data.teamInfos[(int)m_data.ClientTeamID].BigBulletCanBuyNum >= 50)
+        else if (canBuyNum >= 50)
         {
             StopAnimation();
             SetButtonEnable(Add5, true);
@@ -186,7 +188,7 @@ public class HeroAddBullets : MonoBehaviour
             SetButtonEnable(Add50, true);
             SetButtonEnable(Add100, false);
         }
-        else if (m_data.teamInfos[(int)m_data.ClientTeamID].BigBulletCanBuyNum >= 30)
+        else if (canBuyNum >= 30)
         {
             StopAnimation();
 
@@ -197,7 +199,7 @@ public class HeroAddBullets : MonoBehaviour
             SetButtonEnable(Add50, false);
             SetButtonEnable(Add100, false);
         }
-        else if (m_data.teamInfos[(int)m_data.ClientTeamID].BigBulletCanBuyNum >= 20)
+        else if (canBuyNum >= 20)
         {
 
             StopAnimation();
@@ -208,7 +210,7 @@ public class HeroAddBullets : MonoBehaviour
             SetButtonEnable(Add50, false);
             SetButtonEnable(Add100, false);
         }
-        else if (m_data.teamInfos[(int)m_data.ClientTeamID].BigBulletCanBuyNum >= 10)
+        else if (canBuyNum >= 10)
         {
             StopAnimation();
             SetButtonEnable(Add5, true);
@@ -218,11 +220,20 @@ public class HeroAddBullets : MonoBehaviour
             SetButtonEnable(Add50, false);
             SetButtonEnable(Add100, false);
         }
-        else if (m_data.teamInfos[(int)m_data.ClientTeamID].BigBulletCanBuyNum >= 5)
+        else if (canBuyNum >= 5)
         {
             StopAnimation();
 
             SetButtonEnable(Add5, true);
+            SetButtonEnable(Add10, false);
+            SetButtonEnable(Add20, false);
+            SetButtonEnable(Add30, false);
+            SetButtonEnable(Add50, false);
+            SetButtonEnable(Add100, false);
+        }
+        else
+        {
+            SetButtonEnable(Add5, false);
             SetButtonEnable(Add10, false);
             SetButtonEnable(Add20, false);
             SetButtonEnable(Add30, false);

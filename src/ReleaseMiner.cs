@@ -17,6 +17,7 @@ public class ReleaseMiner : MonoBehaviour
     private bool isYUressed;  //是否按下Y键
     private float UPressedCountTimer;
     private int count;
+    private int progress;
     private INotifier notifier;
     // Use this for initialization
     void Start()
@@ -25,16 +26,18 @@ public class ReleaseMiner : MonoBehaviour
         isYUressed = false;
         UPressedCountTimer = 0;
         count = 0;
+        progress = m_data.GameProgressStatus;
         notifier = new Notifier(ThreadPool.MainLoop);
         notifier.AddEvent(ProtoDef.CurGameProgressAck, OnCurGameProgress);
     }
     void OnCurGameProgress(RecvProtoEvent ev)
     {
         CurrentProgress proto = (CurrentProgress)ev.proto;
-        if (proto.curProgress == 5) {
+        if (proto.curProgress == 5 && progress != 5) {
             //新的游戏开始后
             count = 0;
         }
+        progress = proto.curProgress;
     }
 
     // Update is called once per frame

@@ -54,7 +54,7 @@ public class SiloItem : MonoBehaviour {
         if (updateTimeSpan > 0.1f) {
             DoUpdate ();
         }
-        if (siloStatus != null)
+        if (siloStatus != null && silo.online != 2)
             siloStatus.DoUpdate();
         if(siloAnimation == SiloAnimation.Spread)
         {

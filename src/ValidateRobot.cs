@@ -110,11 +110,11 @@ public class ValidateRobot : MonoBehaviour
                 }
                 else
                 {
-                    // Each robot gets a 50-pixel base plus its share of 200, so 60 against a best
-                    // of 120 gives 0.5 * 200 + 50 = 150. The cap applies only when total exceeds
-                    // maxValue by more than a quarter, which can happen for a robot the scan above
-                    // skips.
-                    float targetValue = (float)total / (float)maxValue * 200 + 50;
+                    // Each robot gets a 50-pixel base plus its share of 150, so the best reaches
+                    // the top bar's 200 and 60 against a best of 120 gives 0.5 * 150 + 50 = 125.
+                    // The cap applies only when total exceeds maxValue by more than two thirds,
+                    // which can happen for a robot the scan above skips.
+                    float targetValue = (float)total / (float)maxValue * 150 + 50;
                     if (targetValue > 300)
                         targetValue = 300;
                     slid.rectTransform.sizeDelta = new Vector2(targetValue, 28);

@@ -52,6 +52,7 @@ public sealed class BattleScene : IDisposable
         messages.pop = Child(m_assets, "Pop");
         messages.pop.AddComponent<Text>();
         messages.popGrid = Child(center, "PopGrid").AddComponent<GridLayoutGroup>();
+        (messages.colorRed, messages.colorGreen) = (Color.red, Color.green);
         GameObject rune = Prefab("Rune/BigRuneItem");
         RuneItem runeItem = rune.AddComponent<RuneItem>();
         runeItem.bg = Child(rune, "bg").AddComponent<Image>();
@@ -595,9 +596,10 @@ public class BattlePanelTests : IClassFixture<BattleScene>
             }
             return texts.ToArray();
         };
-        // state 8 for the enemy (rune 0 for the red client) shows the enemy's attempt only; for the own team the activation
+        // state 8 for the enemy (rune 0 for the red client) shows the enemy's attempt only, in red; for the own team the activation
         BattleScene.Post(ProtoDef.RuneNotify, new RuneNotify { runeId = 0, state = 8 });
         Assert.Equal(new[] { LanguageManager.GetString("Rune_EnemyAdvancedRuneAttempt") }, pops());
+        Assert.Equal(Color.red, m_scene.popGrid.GetChild(0).GetComponent<Text>().color);
         BattleScene.Post(ProtoDef.RuneNotify, new RuneNotify { runeId = 1, state = 8 });
         Assert.Equal(LanguageManager.GetString("Message_BigEnergyActivating"), pops()[0]);
         Assert.Equal(2, pops().Length);

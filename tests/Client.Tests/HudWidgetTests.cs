@@ -575,4 +575,89 @@ public class HudWidgetTests : IClassFixture<HudScene>, IDisposable
             m_data.teamInfos[0].bloodPackNum = m_data.teamInfos[0].coinNum = m_data.teamInfos[0].BigBulletCanBuyNum = 0;
         }
     }
+
+    [Fact]
+    public void HeroPurchaseButtonsFollowTheCoinsAndTheBulletsLeft()
+    {
+        m_scene.Reset(1, 5).robotModule.bigShooterDetect = true;
+        LogIn();
+        HeroAddBullets hero = Widget<HeroAddBullets>();
+        try
+        {
+            // 100 coins buy six at 15 each: only +5, though 100 are left to buy; then fewer than five left: none
+            (m_data.teamInfos[0].coinNum, m_data.teamInfos[0].BigBulletCanBuyNum) = (100, 100);
+            EngineHost.Frame(0.02f);
+            Assert.Equal((true, false), (hero.Add5.interactable, hero.Add10.interactable));
+            (m_data.teamInfos[0].coinNum, m_data.teamInfos[0].BigBulletCanBuyNum) = (1000, 3);
+            EngineHost.Frame(0.02f);
+            Assert.False(hero.Add5.interactable);
+        }
+        finally
+        {
+            m_data.teamInfos[0].coinNum = m_data.teamInfos[0].BigBulletCanBuyNum = 0;
+        }
+    }
+
+    [Fact]
+    public void OreDropsStayTwoPerMatchThoughTheProgressIsResent()
+    {
+        RobotUIData own = m_scene.Reset(3, 5);
+        own.robotStatus.connState = own.robotStatus.joinState = own.robotStatus.survivalState = true;
+        LogIn();
+        ReleaseMiner miner = Widget<ReleaseMiner>();
+        EngineHost.Frame(0.02f);
+        Host.Press(KeyCode.U);
+        Host.Press(KeyCode.Y);
+        BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 5 });
+        Assert.Equal("按下“U”释放4号矿石", miner.tip.text);
+        // a new match starts the count again
+        BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 4 });
+        BattleScene.Post(ProtoDef.CurGameProgressAck, new CurrentProgress { curProgress = 5 });
+        Assert.Equal("按下“U”释放2号矿石", miner.tip.text);
+    }
+
+    [Fact]
+    public void ResultBarsKeepTheDamageRanking()
+    {
+        m_scene.Reset(3, 5);
+        m_data.ResultInfo = new ResultDataInfo { RobotsInfo = new ResultRobotInfo[22] };
+        (m_data.ResultInfo.RobotsInfo[0].totalAttack, m_data.ResultInfo.RobotsInfo[2].totalAttack) = (120, 100);
+        ValidateRobot best = Widget<ValidateRobot>();
+        ValidateRobot next = Widget<ValidateRobot>();
+        best.Init(1);
+        next.Init(3);
+        m_data.ResultInfo = null;
+        Assert.Equal((200f, 175f), (best.slid.rectTransform.sizeDelta.x, next.slid.rectTransform.sizeDelta.x));
+    }
+
+    [Fact]
+    public void SiloOfflineTitleStays()
+    {
+        m_scene.Reset(6, 5);
+        LogIn();
+        SiloDevStatus[] silo = new SiloDevStatus[2];
+        silo[0].door_status = 1;
+        BattleScene.Post(ProtoDef.SiloSyncAck, new SiloDevStatusSyncData { silotDevStatus = silo });
+        SiloItem item = Widget<SiloItem>();
+        Run(0.2f);
+        silo[0].online = 2;
+        BattleScene.Post(ProtoDef.SiloSyncAck, new SiloDevStatusSyncData { silotDevStatus = silo });
+        Run(0.2f);
+        Assert.Equal("飞镖发射井离线", item.title.text);
+    }
+
+    [Fact]
+    public void DestroyedBasePanelHearsNoMoreLogos()
+    {
+        m_scene.Reset(3, 5);
+        BaseItem red = Widget<BaseItem>();
+        EngineHost.Frame(0.02f);
+        UnityEngine.Object.Destroy(red.gameObject);
+        EngineHost.Frame(0.02f);
+        Sprite kept = m_data.redSchoolIcon = SpriteManager.Get("freeze_5");
+        BattleScene.Post(ProtoDef.TeamLogoNotify, new S1ProtoTeamLogoNotify { teamid = 0, data = new byte[10000] });
+        Sprite after = m_data.redSchoolIcon;
+        m_data.redSchoolIcon = null;
+        Assert.Same(kept, after);
+    }
 }
