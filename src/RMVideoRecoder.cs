@@ -104,6 +104,10 @@ public class RMVideoRecoder : MonoBehaviour {
 
     void OnDestroy()
     {
+        if (notifier != null)
+        {
+            notifier.Clear();
+        }
         StopRecording();
     }
     public bool CanRecording()

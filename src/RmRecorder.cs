@@ -103,6 +103,7 @@ public class RmRecorder : MonoSingleton<RmRecorder>
 
             if (targetCamera == null) {
                 Debuger.Error(DebugLogEnum.GAMESERVICE, "targetCamera is null");
+                StopRecord();
                 return;
             }
             // 3. 设置初始化参数,调用接口初始化ffmpeg 去捕获RenderBuffer并生成视频
@@ -117,10 +118,14 @@ public class RmRecorder : MonoSingleton<RmRecorder>
             // 4. 启动录制进程，开启一个后台线程，生成视频任务
             if (!result) {
                 Debuger.Error(DebugLogEnum.GAMESERVICE, "ffmpeg_writer_Init error");
+                StopRecord();
+                return;
             }
             result = ffmpeg_writer_Start();
             if (!result) {
                 Debuger.Error(DebugLogEnum.GAMESERVICE, "ffmpeg_writer_Start error");
+                StopRecord();
+                return;
             }
             StartCoroutine(OnFrame());
         } catch (Exception e) {
@@ -173,6 +178,7 @@ public class RmRecorder : MonoSingleton<RmRecorder>
 
                 readbackBuffer.ReadPixels(new Rect(0, 0, frameBuffer.width, frameBuffer.height), 0, 0, false);
                 readbackBuffer.GetRawTextureData<byte>().CopyTo(pixelBuffer);
+                RenderTexture.active = prevActive;
                 frame_timer += Time.deltaTime;
                 if (frame_timer > 1.0f) {
                     frame_timer = 0.0f;
@@ -185,8 +191,6 @@ public class RmRecorder : MonoSingleton<RmRecorder>
                     ffmpeg_writer_FeedIMG(pixelBuffer);
                     frame_timer = frame_timer - FPS30DELTATIME;
                 }
-
-                RenderTexture.active = prevActive;
             }
         }
     }
@@ -209,8 +213,8 @@ public class RmRecorder : MonoSingleton<RmRecorder>
                 Debuger.Error(DebugLogEnum.GAMESERVICE, "ffmpeg_writer_Release error");
             }
             // 6.4 这个时候已经录制结束了
-        } catch {
-            Debuger.Log(DebugLogEnum.GAMESERVICE, "录制异常，异常终止");
+        } catch (Exception e) {
+            Debuger.Log(DebugLogEnum.GAMESERVICE, "录制异常，异常终止：" + e);
         }
         if (StopRecoredEvent != null) {
             StopRecoredEvent();

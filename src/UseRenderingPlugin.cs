@@ -140,8 +140,15 @@ public class UseRenderingPlugin : MonoBehaviour
             m_udpClient.Close();
             m_udpClient = null;
         }
+        if (udpThread != null)
+        {
+            udpThread.Join();
+        }
 
         UnInitializeVideoModule();
+        Destroy(texY);
+        Destroy(texUV);
+        Destroy(blackTex);
     }
 
 

@@ -130,6 +130,10 @@ public class UseRenderingPluginCPU : MonoBehaviour
             m_udpClient.Close();
             m_udpClient = null;
         }
+        if (udpThread != null)
+        {
+            udpThread.Join();
+        }
         tex = null;
         UnInitializeVideoModule();
     }

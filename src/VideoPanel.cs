@@ -54,6 +54,10 @@ public class VideoPanel : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (webTexture != null && webTexture.isPlaying)
+        {
+            webTexture.Stop();
+        }
     }
 
     public void Pause()

@@ -275,24 +275,39 @@ namespace UnityEngine
         public string name { get; internal set; }
     }
 
-    // No camera is attached here: devices is empty and nothing plays.
+    // No camera is attached unless the host plugs one in: devices is empty and nothing plays.
     public sealed class WebCamTexture : Texture
     {
+        private static readonly List<string> s_Devices = new List<string>();
+        private readonly string m_DeviceName;
+
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
         {
+            m_DeviceName = deviceName;
             m_Width = requestedWidth;
             m_Height = requestedHeight;
         }
 
+        // Host side: plugs in (true) or unplugs (false) a camera or capture card.
+        public static void SetDevice(string deviceName, bool plugged)
+        {
+            s_Devices.Remove(deviceName);
+            if (plugged)
+            {
+                s_Devices.Add(deviceName);
+            }
+        }
+
         public static WebCamDevice[] devices
         {
-            get { return new WebCamDevice[0]; }
+            get { return s_Devices.ConvertAll(n => new WebCamDevice { name = n }).ToArray(); }
         }
 
         public bool isPlaying { get; private set; }
 
         public void Play()
         {
+            isPlaying = s_Devices.Contains(m_DeviceName);
         }
 
         public void Stop()

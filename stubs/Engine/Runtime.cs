@@ -396,9 +396,17 @@ namespace UnityEngine
             get { return false; }
         }
 
+        private static string s_GraphicsDeviceVendor = "Stand-in";
+
         public static string graphicsDeviceVendor
         {
-            get { return "Stand-in"; }
+            get { return s_GraphicsDeviceVendor; }
+        }
+
+        // Host side: the vendor of the graphics card the host runs on.
+        public static void SetGraphicsDeviceVendor(string vendor)
+        {
+            s_GraphicsDeviceVendor = vendor;
         }
     }
 

@@ -1,6 +1,8 @@
 /*
  * Stand-in for the native "ffmpeg_writer" plugin (the match-recording writer) that RmRecorder calls
- * through DllImport. It hands the frames on to Debian's ffmpeg: Init starts
+ * through DllImport. It hands the frames on to Debian's ffmpeg: Init first opens the encoder on one
+ * blank frame, as the plugin opens its codec (so an encoder this machine cannot run, e.g. h264_nvenc
+ * without an NVIDIA driver, fails Init), then starts
  *   ffmpeg -f rawvideo -pix_fmt bgra -s WxH -r fps -i - [-vf vflip] -c:v <encoder> <dir>/<name>.mp4
  * (vflip for FORMATE_BGRA_FLIP, the bottom-up frames the script reads back), FeedIMG writes one BGRA
  * frame to its standard input, and Stop / Finished / Release close that input and wait for ffmpeg, so
@@ -54,6 +56,23 @@ static int finish(void)
     return s_ok;
 }
 
+/* 1 when ffmpeg can open the encoder at this size */
+static int encoder_opens(int img_w, int img_h, const char *encodername)
+{
+    char source[64];
+    char *argv[] = { "ffmpeg", "-nostdin", "-hide_banner", "-loglevel", "quiet", "-f", "lavfi", "-i", source,
+        "-frames:v", "1", "-c:v", (char *)encodername, "-pix_fmt", "yuv420p", "-f", "null", "-", NULL };
+    pid_t pid;
+    int status;
+
+    snprintf(source, sizeof source, "nullsrc=s=%dx%d", img_w, img_h);
+    if (posix_spawnp(&pid, "ffmpeg", NULL, NULL, argv, environ) != 0)
+        return 0;
+    while (waitpid(pid, &status, 0) < 0 && errno == EINTR)
+        ;
+    return WIFEXITED(status) && WEXITSTATUS(status) == 0;
+}
+
 int ffmpeg_writer_Init(int img_w, int img_h, int img_type, float fps, const char *filepath, const char *filename, const char *encodername)
 {
     char size[32], rate[32], path[4096];
@@ -63,6 +82,11 @@ int ffmpeg_writer_Init(int img_w, int img_h, int img_type, float fps, const char
 
     finish();
     s_ok = 0;
+    if (!encoder_opens(img_w, img_h, encodername))
+    {
+        log_erro("ffmpeg_writer: cannot open the encoder");
+        return 0;
+    }
     snprintf(size, sizeof size, "%dx%d", img_w, img_h);
     snprintf(rate, sizeof rate, "%g", fps);
     snprintf(path, sizeof path, "%s/%s.mp4", filepath, filename);

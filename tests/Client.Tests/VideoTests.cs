@@ -24,6 +24,12 @@ public class VideoTests : IDisposable
     [DllImport("BRIRERELVideoParserCPU", EntryPoint = "PeekVideoData")]
     static extern int PeekCpu(byte[] data, int cap);
 
+    [DllImport("BRIRERELVideoParser", EntryPoint = "HoldVideoData")]
+    static extern int HoldGpu(int hold);
+
+    [DllImport("BRIRERELVideoParserCPU", EntryPoint = "HoldVideoData")]
+    static extern int HoldCpu(int hold);
+
     [DllImport("VideoCapture")]
     static extern int CaptureEvents(out IntPtr texture);
 
@@ -37,10 +43,12 @@ public class VideoTests : IDisposable
     static extern int close(int fd);
 
     static readonly string s_videoDir = AppDomain.CurrentDomain.BaseDirectory + "/Video/";
+    const string Card = "USB Video Capture";
 
     readonly List<GameObject> m_objects = new List<GameObject>();
     readonly ClientDataManager m_data = ClientDataManager.Instance;
     readonly int m_videoVersion = VideoConfig.Instance.video_version;
+    readonly string m_vendor = SystemInfo.graphicsDeviceVendor;
     readonly bool m_rmClient;
     RMVideoRecoder m_recoder;
 
@@ -52,17 +60,14 @@ public class VideoTests : IDisposable
 
     public void Dispose()
     {
-        // RMVideoRecoder never drops its MainLoop handlers; the scene ends here, so drop them
-        if (m_recoder != null)
-        {
-            ((INotifier)typeof(RMVideoRecoder).GetField("notifier", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_recoder)).Clear();
-        }
         foreach (GameObject go in m_objects)
         {
             UnityEngine.Object.Destroy(go);
         }
         EngineHost.Frame(0.02f);
         VideoConfig.Instance.video_version = m_videoVersion;
+        SystemInfo.SetGraphicsDeviceVendor(m_vendor);
+        WebCamTexture.SetDevice(Card, false);
         m_data.isRMClient = m_rmClient;
         m_data.LoginStatus = 0;
         m_data.IsRecordVideo = 0;
@@ -170,6 +175,56 @@ public class VideoTests : IDisposable
         DestroyFrees8080(panel);
     }
 
+    // destroyed while the receive thread hands a datagram to the decoder: the decoder goes once the thread is done
+    static void DestroyWhileDecoding(GameObject panel, Func<int, int> hold, Func<byte[], int, int> peek)
+    {
+        EngineHost.Frame(0.02f);
+        hold(1);
+        try
+        {
+            using (UdpClient robot = new UdpClient())
+            {
+                robot.Send(new byte[] { 0, 0, 0, 1 }, 4, "127.0.0.1", 8080);
+            }
+            Assert.True(Host.PumpUntil(() => hold(-1) == 1));
+            // the decoder is done with the datagram half a second on
+            System.Threading.Tasks.Task.Delay(500).ContinueWith(_ => hold(0));
+            UnityEngine.Object.Destroy(panel);
+            EngineHost.Frame(0.02f);
+        }
+        finally
+        {
+            hold(0);
+        }
+        Assert.True(Host.PumpUntil(() => hold(-1) == 0));
+        Assert.Equal(0, peek(new byte[4], 4));
+    }
+
+    [Fact]
+    public void LiveVideoPanelsDestroyedMidDatagramTearTheDecoderDownAfterTheReceiveThread()
+    {
+        GameObject cpu = Add("VideoPanel");
+        cpu.AddComponent<UseRenderingPluginCPU>().img = Add("img", cpu).AddComponent<RawImage>();
+        DestroyWhileDecoding(cpu, HoldCpu, PeekCpu);
+        GameObject gpu = Add("VideoPanel");
+        UseRenderingPlugin plugin = gpu.AddComponent<UseRenderingPlugin>();
+        plugin.img = Add("img", gpu).AddComponent<RawImage>();
+        plugin.img_background = Add("background", gpu).AddComponent<RawImage>();
+        DestroyWhileDecoding(gpu, HoldGpu, PeekGpu);
+    }
+
+    [Fact]
+    public void CaptureCardPlaysInTheVideoPanelUntilThePanelIsDestroyed()
+    {
+        WebCamTexture.SetDevice(Card, true);
+        GameObject panel = MainCanvasPanel(0, p => p.AddComponent<VideoPanel>().rawImage = Add("img", p).AddComponent<RawImage>());
+        WebCamTexture card = (WebCamTexture)panel.GetComponentInChildren<RawImage>().texture;
+        Assert.True(card.isPlaying);
+        UnityEngine.Object.Destroy(panel);
+        EngineHost.Frame(0.02f);
+        Assert.False(card.isPlaying);
+    }
+
     [Fact]
     public void CaptureCardPanelsPlayNothingWithoutADeviceAndHandTheirTextureToThePlugin()
     {
@@ -261,6 +316,16 @@ public class VideoTests : IDisposable
     }
 
     [Fact]
+    public void AnEncoderThatCannotOpenLeavesTheRecorderIdle()
+    {
+        // h264_nvenc, which this machine cannot run
+        SystemInfo.SetGraphicsDeviceVendor("NVIDIA");
+        RmRecorder recorder = Recorder();
+        Progress(5);
+        Assert.Equal(0, recorder.IsRecording());
+    }
+
+    [Fact]
     public void Progress5AfterProgress2RestartsTheRecordingWithOneFramePerFrame()
     {
         Recorder();
@@ -274,7 +339,7 @@ public class VideoTests : IDisposable
     }
 
     [Fact]
-    public void RecordingStartsOn2StopsOn1AndOnLogoutAndIsRefusedLoggedOutOrSwitchedOff()
+    public void RecordingStartsOn2StopsOn1AndOnLogoutAndIsRefusedLoggedOutSwitchedOffOrWithTheRecoderGone()
     {
         RmRecorder recorder = Recorder();
         Progress(2);
@@ -292,6 +357,11 @@ public class VideoTests : IDisposable
         m_data.LoginStatus = 1;
         m_data.IsRecordVideo = 0;
         Progress(5);
+        Assert.Equal(0, recorder.IsRecording());
+        m_data.IsRecordVideo = 1;
+        UnityEngine.Object.Destroy(m_recoder.gameObject);
+        EngineHost.Frame(0.02f);
+        Progress(2);
         Assert.Equal(0, recorder.IsRecording());
     }
 
