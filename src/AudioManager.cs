@@ -29,8 +29,8 @@ public class AudioManager : MonoBehaviour {
     {
         if (Instance == null)
         {
-            Instance = new AudioManager();
             GameObject go = new GameObject("Audios");
+            Instance = go.AddComponent<AudioManager>();
             Instance._AudioSource = go.AddComponent<AudioSource>();
             Instance._cas = go.AddComponent<CustomAudioSource>();
         }

@@ -79,7 +79,9 @@ public class ClientManager : MonoBehaviour
                 m_data.IsRecordVideo = 0;
             }
         }
-        catch { 
+        catch (System.Exception e) { 
+            m_data.IsRecordVideo = 0;
+            Debuger.LogError(DebugLogEnum.GAMESERVICE, "读取录屏选项失败: {0}", e.Message);
         }
 
 

@@ -85,7 +85,7 @@ public class LanguageManager
     public List<Font> FontList;
 
     /// <summary>
-    /// 0-简体中文Key, 1-英语, 2-日语.
+    /// 0-Key, 1-简体中文, 2-英语, 3-日语.
     /// </summary>
     public static int LangChoiceIndex = 1;
 
@@ -238,7 +238,7 @@ public class LanguageManager
     }
 
     /// <summary>
-    /// Sets the language choice, 设置上次选择的语言. 0-简体中文Key, 1-英语, 2-日语.
+    /// Sets the language choice, 设置上次选择的语言. 0-Key, 1-简体中文, 2-英语, 3-日语.
     /// </summary>
     /// <param name="path">Path.</param>
     /// <param name="choice">Choice.</param>

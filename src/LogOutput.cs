@@ -105,6 +105,8 @@ public class LogOutput : MonoSingleton<LogOutput>
     private void OnApplicationQuit()
     {
         threadFlag = false;
+        // 后台线程随进程退出被杀掉，等它写完最后的日志并关闭文件（日志不断时最多等3秒）
+        thread.Join(3000);
     }
 
     private void WriteLogs()

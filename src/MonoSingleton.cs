@@ -1,6 +1,7 @@
 /*
  * Gives each MonoBehaviour subclass one shared instance. Awake registers the object and calls
- * Initlize only when it is the sole T in the scene, and OnDestroy pairs that with UnInitlize.
+ * Initlize when it is the sole T in the scene or no other T has registered yet, and OnDestroy pairs
+ * that with UnInitlize.
  * Instance finds an object lazily if none has registered.
  */
 using UnityEngine;
@@ -52,13 +53,12 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
     protected virtual void Awake()
     {
         var instances = FindObjectsOfType<T>();
-        // With two T objects present at Awake, each sees two and destroys its own GameObject, so
-        // neither initialises.
-        isSingle = instances.Length == 1;
+        // 场景载入时同时有多个实例：先醒来（或已登记）的保留并初始化，其余销毁自身
+        isSingle = instances.Length == 1 || instance == null || instance == this;
 
         if (isSingle)
         {
-            instance = instances[0];
+            instance = this as T;
             Initlize();
         }
         else

@@ -273,7 +273,7 @@ public class CommunicationUtility
 
     public static byte GetReceiverType(int id)
     {
-        if (id >= StuComUserID.ROBOT_RED1 && id <= StuComUserID.ROBOT_BLUE7)
+        if (id >= StuComUserID.ROBOT_RED1 && id <= StuComUserID.ROBOT_BLUE9)
             return CommunicationType.Robot;
         else if (id >= StuComUserID.CLIENT_RED1 && id <= StuComUserID.CLIENT_BLUE7)
             return CommunicationType.Client;

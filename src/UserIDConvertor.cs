@@ -18,8 +18,8 @@ public static class UserIDConvertor
 
     static UserIDConvertor()
     {
-        // 150 slots, so only user ids 0 to 149 can be looked up.
-        m_arr = new UserDef[150];
+        // 201 slots, user ids 0 to 200 as SetRobotType accepts them.
+        m_arr = new UserDef[201];
         m_arr[1] = new UserDef(1, 2, 1);
         m_arr[2] = new UserDef(2, 3, 2);
         m_arr[3] = new UserDef(3, 1, 3);
@@ -100,6 +100,13 @@ public static class UserIDConvertor
         {
             _type = 255;
             _id = 255;
+            return;
+        }
+        // A negative id reports type and id 0, as an unfilled slot does.
+        if (_userid < 0)
+        {
+            _type = 0;
+            _id = 0;
             return;
         }
         _type = m_arr[_userid].type;

@@ -122,7 +122,7 @@ public class Utility
     {
         int len = GetPackageLenFromSmallEndian(data, startIndex);
         byte[] buff = new byte[len];
-        Array.Copy(data, 2, buff, 0, len);
+        Array.Copy(data, startIndex + 2, buff, 0, len);
         return buff;
     }
 
@@ -428,10 +428,11 @@ public class Utility
     public static void SendGMOrder(string order, params object[] args)
     {
         order = String.Format(order, args);
+        byte[] cmdBytes = System.Text.Encoding.UTF8.GetBytes(order);
         byte[] bytes = ProtoManager.StructToBytes(new GameMangerCommand()
         {
-            cmd = System.Text.Encoding.UTF8.GetBytes(order),
-            len = (byte)order.Length,
+            cmd = cmdBytes,
+            len = (byte)cmdBytes.Length,
         });
         UINetManager.Instance.SendProto(ProtoDef.GMCommand, bytes);
     }

@@ -43,9 +43,10 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
+        // A component made with new, not by AddComponent, has no native object and compares equal to null, as in the engine.
         private static bool IsNull(Object o)
         {
-            return ReferenceEquals(o, null) || o.m_Destroyed;
+            return ReferenceEquals(o, null) || o.m_Destroyed || o is Component c && c.m_GameObject == null;
         }
 
         public static bool operator ==(Object a, Object b)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -84,5 +85,69 @@ public class BootTests
         GameMangerCommand back = (GameMangerCommand)ProtoManager.BytesToStruct(framed, 2, typeof(GameMangerCommand));
         Assert.Equal(3, back.len);
         Assert.Equal(new byte[] { 1, 2, 3, 0 }, back.cmd[..4]);
+    }
+
+    [Fact]
+    public void ProtocolHelpersReadAFrameAtItsOffsetTakeBlueRobots8And9AsRobotsAndKeepUserIdsUpTo200()
+    {
+        byte[] frame = Utility.SimulatorProtoPack(new byte[] { 7, 8, 9 }, 104);
+        byte[] buffer = new byte[3 + frame.Length];
+        Array.Copy(frame, 0, buffer, 3, frame.Length);
+        Assert.Equal(frame[2..], Utility.GetDataFromBuffer(buffer, 3));
+
+        Assert.Equal(CommunicationType.Robot, CommunicationUtility.GetReceiverType(StuComUserID.ROBOT_BLUE9));
+
+        byte type = 0, id = 0;
+        UserIDConvertor.SetRobotType(160, 3);
+        UserIDConvertor.GetRobotTypeAndID(160, ref type, ref id);
+        Assert.Equal(new byte[] { 3, 160 }, new[] { type, id });
+    }
+
+    class Solo : MonoSingleton<Solo>
+    {
+        public int inits;
+
+        protected override void Initlize()
+        {
+            inits++;
+        }
+    }
+
+    [Fact]
+    public void OfTwoSingletonsInALoadedSceneTheFirstStaysAndInitialises()
+    {
+        GameObject scene = new GameObject("Scene");
+        scene.SetActive(false);
+        Solo[] two = new Solo[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject go = new GameObject("Solo" + i);
+            go.transform.SetParent(scene.transform, false);
+            two[i] = go.AddComponent<Solo>();
+        }
+        scene.SetActive(true);
+        EngineHost.Frame(0.02f);
+        try
+        {
+            Assert.Same(two[0], Solo.Instance);
+            Assert.True(two[0].inits == 1 && two[1] == null);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(scene);
+        }
+    }
+
+    [Fact]
+    public void QuittingWritesTheLastLogLineAndClosesTheLogFile()
+    {
+        Host.Boot();
+        Debug.Log("last line before quit");
+        // the host quitting
+        typeof(LogOutput).GetMethod("OnApplicationQuit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(LogOutput.Instance, null);
+        using (FileStream log = File.Open(LogOutput.GetOutPath(), FileMode.Open, FileAccess.Read, FileShare.None))
+        {
+            Assert.Contains("last line before quit", new StreamReader(log).ReadToEnd());
+        }
     }
 }

@@ -174,6 +174,7 @@ public class SoundAndCustomUITests
             Assert.True(src.clip == rune && src.isPlaying);
             Assert.Equal(0.6f, src.volume, 3);
 
+            Assert.Same(AudioManager.GetInstance(), AudioManager.GetInstance());
             bool ended = false;
             AudioManager.GetInstance().PlayByName("8激活能量机关", () => ended = true);
             Frames(25);
