@@ -541,7 +541,7 @@ public class MessageMaskMapTests : IClassFixture<BattleScene>, IDisposable
             m.MapMarkItem = Make<MarkerMapItem>(m_assets.transform, "MapMarkItem").gameObject;
             m.cursorArray = new Texture2D[26];
         });
-        LoopbackServer server = new LoopbackServer();
+        LoopbackServer server = new LoopbackServer(passOthers: true);
         try
         {
             LogIn();
