@@ -3,9 +3,9 @@ using UnityEngine;
 
 public class ResetAllModuleEvent : BaseEvent
 {
-    public readonly int protoid = 321;
+    public readonly int protoid = GlobalEvent.UIReset;
 
-    public ResetAllModuleEvent() : base(321)
+    public ResetAllModuleEvent() : base(GlobalEvent.UIReset)
     {
 
     }
@@ -26,7 +26,7 @@ public class StudentPcTcpConnectionEvent : BaseEvent
 {
     public TcpClient tcp;
 
-    public StudentPcTcpConnectionEvent() : base(323)
+    public StudentPcTcpConnectionEvent() : base(SerialPortProtoID.SPPID_StudentPcTcpConnection)
     {
     }
 }
@@ -35,11 +35,11 @@ public class SendStudentPcProtoEvent : BaseEvent
 {
     public byte[] data;
 
-    public SendStudentPcProtoEvent() : base(324)
+    public SendStudentPcProtoEvent() : base(BaseEventID.SEND_STUDENTPC_PROTO_EVENT)
     {
     }
 
-    public SendStudentPcProtoEvent(byte[] _data): base(324)
+    public SendStudentPcProtoEvent(byte[] _data): base(BaseEventID.SEND_STUDENTPC_PROTO_EVENT)
     {
         data = _data;
     }

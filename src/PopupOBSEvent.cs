@@ -4,7 +4,7 @@
 public class StartListenUDPEvent : BaseEvent {
 
 
-	public StartListenUDPEvent() : base( 1401) { }
+	public StartListenUDPEvent() : base(BaseEventID.START_LISTEN_UDP) { }
 
 
 }
@@ -13,6 +13,6 @@ public class StartListenUDPEvent : BaseEvent {
 /// </summary>
 public class StopListenUDPEvent : BaseEvent {
 
-    public StopListenUDPEvent() : base(1402) { }
+    public StopListenUDPEvent() : base(BaseEventID.STOP_LISTEN_UDP) { }
 
 }

@@ -1,5 +1,5 @@
 public class QuitAllThreadEvent : BaseEvent {
-	public readonly int protoid = 1000;
+	public readonly int protoid = BaseEventID.QUIT_ALL_THREAD_EVENT;
 
-	public QuitAllThreadEvent() : base(1000) {}
+	public QuitAllThreadEvent() : base(BaseEventID.QUIT_ALL_THREAD_EVENT) {}
 }

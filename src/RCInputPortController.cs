@@ -1,45 +1,45 @@
 public class OpenSerialPortEvent : BaseEvent {
-	public readonly int protoid = 1551;
+	public readonly int protoid = (int)EventType.OpenPort;
 	public string portname;
 
-	public OpenSerialPortEvent() : base( 1551) {    }
+	public OpenSerialPortEvent() : base((int)EventType.OpenPort) {    }
 }
 
 public class CloseSerialPortEvent : BaseEvent {
-    public readonly int protoid = 1552; 
-    public CloseSerialPortEvent() : base(1552) { }
+    public readonly int protoid = (int)EventType.ClosePort; 
+    public CloseSerialPortEvent() : base((int)EventType.ClosePort) { }
 }
 
 
 public class SendSerialProtoEvent : BaseEvent {
 
-	public readonly int protoid = 1553;
+	public readonly int protoid = (int)EventType.SendRCRobotDataToSerialPort;
 	public byte[] data;
 
-	public SendSerialProtoEvent() : base( 1553) {}
+	public SendSerialProtoEvent() : base((int)EventType.SendRCRobotDataToSerialPort) {}
 
 }
 
 public class SendRCInputStatusEvent : BaseEvent {
 
-	public readonly int protoid = 1554;
+	public readonly int protoid = (int)EventType.RCSerialSendLogSignal;
 	public Input_Device_Status_RC input;
 
-	public SendRCInputStatusEvent() : base( 1554) {}
+	public SendRCInputStatusEvent() : base((int)EventType.RCSerialSendLogSignal) {}
 
-	public SendRCInputStatusEvent(Input_Device_Status_RC _input) : base( 1554) {
+	public SendRCInputStatusEvent(Input_Device_Status_RC _input) : base((int)EventType.RCSerialSendLogSignal) {
 		this.input = _input;
 	}
 }
 
 public class UpdateSerialPortStatusEvent : BaseEvent {
 
-	public readonly int protoid = 1555;
+	public readonly int protoid = (int)EventType.UpdateRCPortStatus;
 	public string msg;
 
-	public UpdateSerialPortStatusEvent() : base( 1555) {}
+	public UpdateSerialPortStatusEvent() : base((int)EventType.UpdateRCPortStatus) {}
 
-	public UpdateSerialPortStatusEvent(string _msg) : base( 1555) {
+	public UpdateSerialPortStatusEvent(string _msg) : base((int)EventType.UpdateRCPortStatus) {
 		this.msg = _msg;
 	}
 }
