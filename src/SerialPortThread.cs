@@ -230,7 +230,7 @@ public class SerialPortThread : WorkerThread
 
         Data_Body_Prefix prefix = new Data_Body_Prefix
         {
-             cmd_id= 0x2000,
+             cmd_id= Proto_Prefix.CONTROL_PC_ROBOT,
              sequence_number=0,
         };
         byte[] prefix_arr = ProtoManager.StructToBytes(prefix);

@@ -86,7 +86,7 @@ public class ValidateRobot : MonoBehaviour
                     for (int i = 1; i <= 7; i++)
                     {
                         int tmpIndex = UserIDConvertor.GetRobotIndexByID(i);
-                        if (data.robotsData[i].robotType != 3 && maxValue < data.ResultInfo.RobotsInfo[tmpIndex].totalAttack)
+                        if (data.robotsData[i].robotType != (int)RobotType.ENGINEER && maxValue < data.ResultInfo.RobotsInfo[tmpIndex].totalAttack)
                         {
                             maxValue = data.ResultInfo.RobotsInfo[tmpIndex].totalAttack;
                         }
@@ -97,7 +97,7 @@ public class ValidateRobot : MonoBehaviour
                     for (int i = 101; i <= 107; i++)
                     {
                         int tmpIndex = UserIDConvertor.GetRobotIndexByID(i);
-                        if (data.robotsData[i].robotType != 3 && maxValue < data.ResultInfo.RobotsInfo[tmpIndex].totalAttack)
+                        if (data.robotsData[i].robotType != (int)RobotType.ENGINEER && maxValue < data.ResultInfo.RobotsInfo[tmpIndex].totalAttack)
                         {
                             maxValue = data.ResultInfo.RobotsInfo[tmpIndex].totalAttack;
                         }
@@ -164,15 +164,15 @@ public class ValidateRobot : MonoBehaviour
         var typestr = "";
         // Types 2, 5 and 4 get their own avatars, and every other type, including 3, falls back to
         // infantry; _dead is appended when the robot is not alive.
-        if (data.robotsData[m_id].robotType == 2)
+        if (data.robotsData[m_id].robotType == (int)RobotType.HERO)
         {
             typestr = "hero";
         }
-        else if (data.robotsData[m_id].robotType == 5)
+        else if (data.robotsData[m_id].robotType == (int)RobotType.AERIAL)
         {
             typestr = "airplane";
         }
-        else if (data.robotsData[m_id].robotType == 4)
+        else if (data.robotsData[m_id].robotType == (int)RobotType.Robot_SENTRY)
         {
             typestr = "guard";
         }
@@ -194,7 +194,7 @@ public class ValidateRobot : MonoBehaviour
         {
             tip.sprite = SpriteManager.Get("validate_offline");
         }
-        else if (data.robotsData[m_id].robotStatus.deathSubState == 10)
+        else if (data.robotsData[m_id].robotStatus.deathSubState == (uint)eDeathSubState.SENDOFF)
         {
             tip.sprite = SpriteManager.Get("validate_ban");
         }

@@ -12,7 +12,7 @@ using System.Threading;
 public class VideoSerialPortThread : WorkerThread
 {
     //键鼠状态命令号: 与遥控器串口相同(0x2000), 两个结构体字段一一对应, 是同一条命令走不同链路
-    const ushort TC_INPUT_CMD_ID = 0x2000;
+    const ushort TC_INPUT_CMD_ID = Proto_Prefix.CONTROL_PC_ROBOT;
 
     //心跳包VideoHeartBeat(54字节)中各字段的偏移, 本项目约定, 多字节为小端, 其余字节保留
     const int HB_TX_CONNECT = 0;        //u8  图传连接状态, 4 = 已连接
