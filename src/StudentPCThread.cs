@@ -226,7 +226,7 @@ public StudentPCThread(EventLoop loop):base(loop) { }
 
     private void SearchPackage ()
 	{
-        int v3HeaderLen = Marshal.SizeOf(typeof(FrameHeader));
+        int headerLen = Marshal.SizeOf(typeof(FrameHeader));
         while (true)
         {
             if (m_cacheLen < 0)
@@ -237,7 +237,7 @@ public StudentPCThread(EventLoop loop):base(loop) { }
             {
                 return;       //没有数据
             }
-            if (m_cacheLen < v3HeaderLen)
+            if (m_cacheLen < headerLen)
             {
                 return;       //数据长度 < 帧头的长度，则返回继续接收数据
             }
@@ -250,24 +250,24 @@ public StudentPCThread(EventLoop loop):base(loop) { }
             {
                 FrameHeader header = (FrameHeader)ProtoManager.BytesToStruct(m_cache, 0,typeof(FrameHeader));
 
-                if (m_cacheLen < v3HeaderLen + header.datalen)
+                if (m_cacheLen < headerLen + header.datalen)
                 {
                     return;         //实际数据小于应该接收的数据
                 }
 
-                object dataObj = (CommunicationByteData)ProtoManager.BytesToStruct(m_cache, v3HeaderLen, typeof(CommunicationByteData));
+                object dataObj = ProtoManager.BytesToStruct(m_cache, headerLen, typeof(CommunicationByteData));
                 RecvProtoEvent ev = new RecvProtoEvent(ProtoDef.StudentPCToClient);
                 ev.proto = dataObj;
                 ev.header = header;
                 ThreadPool.MainLoop.PostEvent(ev);
-                if (m_cacheLen == v3HeaderLen + header.datalen)
+                if (m_cacheLen == headerLen + header.datalen)
                 {
                     m_cacheLen = 0;
                 }
                 else
                 {
-                    Array.Copy(m_cache, v3HeaderLen + header.datalen, m_cache, 0, m_cacheLen - v3HeaderLen - header.datalen);
-                    m_cacheLen = m_cacheLen - v3HeaderLen - header.datalen;
+                    Array.Copy(m_cache, headerLen + header.datalen, m_cache, 0, m_cacheLen - headerLen - header.datalen);
+                    m_cacheLen = m_cacheLen - headerLen - header.datalen;
                 }
             }
         }

@@ -44,14 +44,14 @@ public class ThreadPool
     private void InitThreadPool()
     {
         Debuger.Log(DebugLogEnum.GAMESERVICE,"InitThreadPool");
-        var ev = CreateEventLoop("main");
-        ev.name = "main";//方便调试
+        var mainLoop = CreateEventLoop("main");
+        mainLoop.name = "main";//方便调试
         var rmrobotGateLoop = CreateEventLoop("rmrobotGate");
         rmrobotGateLoop.name = "rmrobotGate";
         m_rmRobotGateThread = new RMRobotGateThread(rmrobotGateLoop);
-        var uinnetLoop = CreateEventLoop("uiNet");
-        uinnetLoop.name = "uiNet";
-        m_uiNetThread = new UINetThread(uinnetLoop);
+        var uiNetLoop = CreateEventLoop("uiNet");
+        uiNetLoop.name = "uiNet";
+        m_uiNetThread = new UINetThread(uiNetLoop);
         var studentPcLoop = CreateEventLoop("studentPC");
         m_studentPCThread = new StudentPCThread(studentPcLoop);
     }
