@@ -23,13 +23,13 @@ public static class Video2019ProtoIDConvertor {
 		m_arr [ProtoDef.CMD_ID_SEND_CUSTOM_DATA - offset] = 99;
 	}
 
-	public static int GetProtoDefCmdID (int VideoCmdID)
+	public static int GetProtoDefCmdID (int videoCmdID)
 	{
 		// Linear reverse lookup starting at slot 1; the first matching slot wins, and 0 means no
 		// mapping was found.
-		for (int i = 1; i < 20; i++) {
-			if (m_arr [i] == VideoCmdID) {
-				return i + 400;
+		for (int i = 1; i < m_arr.Length; i++) {
+			if (m_arr [i] == videoCmdID) {
+				return i + offset;
 			}
 		}
 		return 0;
@@ -38,10 +38,10 @@ public static class Video2019ProtoIDConvertor {
 	public static int GetVideoCmdID (int protoDefCmdID)
 	{
 		// Only ids 401 to 419 map to a slot; anything else, or an unset slot in range, yields 0.
-		if (protoDefCmdID <= 400) {
+		if (protoDefCmdID <= offset) {
 			return 0;
 		}
-		if (protoDefCmdID >= 420) {
+		if (protoDefCmdID >= offset + m_arr.Length) {
 			return 0;
 		}
 		return m_arr [protoDefCmdID - offset];
