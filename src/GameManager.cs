@@ -20,9 +20,7 @@ public class GameManager : MonoBehaviour
     {
         m_ins = this;
         gameObject.AddComponent<LogOutput> ();
-		Debuger.Log(DebugLogEnum.GAMESERVICE ,string.Format(
-			"GameManager Start"
-		));
+		Debuger.Log(DebugLogEnum.GAMESERVICE, "GameManager Start");
 
         lanconfig = LanguageManager.Instance;
         configMgr = ConfigManager.Instance;
@@ -36,10 +34,9 @@ public class GameManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
         ClientDataManager ClientDataMgr = ClientDataManager.Instance;
         ThreadPool pool = ThreadPool.Instance;
-        EventLoop loop = ThreadPool.MainLoop;
-        EventLoop m_RMRobotGateLoop = ThreadPool.RMRobotGateLoop;
-        EventLoop m_UINetLoop = ThreadPool.UINetLoop;
-        m_mainLoop = loop;
+        m_mainLoop = ThreadPool.MainLoop;
+        EventLoop rmRobotGateLoop = ThreadPool.RMRobotGateLoop;
+        EventLoop uiNetLoop = ThreadPool.UINetLoop;
         var uinetgateMgr = UINetManager.Instance;
         var prefabConfig = PrefabConfig.Instance;
         var nasConfig = NasConfig.Instance;
