@@ -166,13 +166,12 @@ public class Utility
 
     public static UInt16 BitFromUInt16(UInt16 destInt, int startIndex, int length)
     {
-        UInt16 uint16 = destInt;
         if (startIndex + length > 16)
         {
             return 0;
         }
         UInt16 tempFrontPartLen = System.Convert.ToUInt16(16 - (startIndex + length));
-        return System.Convert.ToUInt16((UInt16)(uint16 << (tempFrontPartLen)) >> (tempFrontPartLen + startIndex));
+        return System.Convert.ToUInt16((UInt16)(destInt << tempFrontPartLen) >> (tempFrontPartLen + startIndex));
     }
 
 
@@ -215,7 +214,7 @@ public class Utility
         if (robotServerData == null) { return false; }
         for (int i = 0; i < robotServerData.buffSlots.Count; i++)
         {
-            if (robotServerData.buffSlots[i].buff_tid == 10009)
+            if (robotServerData.buffSlots[i].buff_tid == (int)ExistFlag.Exist_invincible_buff)
             {
                 return true;
             }
@@ -235,7 +234,7 @@ public class Utility
         if (robotServerData == null) { return false; }
         for (int i = 0; i < robotServerData.buffSlots.Count; i++)
         {
-            if (robotServerData.buffSlots[i].buff_tid == 1001021)
+            if (robotServerData.buffSlots[i].buff_tid == (int)BuffScript.OFFICIAL_BUFF_ACTIVE_SMALL)
             {
                 return true;
             }
@@ -246,7 +245,7 @@ public class Utility
     /// <summary>
     /// 查看指定机器人是否存在圣盾复活buff
     /// </summary>
-    public static bool CheckRebornffExist(int robotId)
+    public static bool CheckRebornBuffExist(int robotId)
     {
         if (robotId < 0 || robotId >= ClientDataManager.Instance.robotsData.Length)
             return false;
@@ -254,7 +253,7 @@ public class Utility
         if (robotServerData == null) { return false; }
         for (int i = 0; i < robotServerData.buffSlots.Count; i++)
         {
-            if (robotServerData.buffSlots[i].buff_tid == 10006)
+            if (robotServerData.buffSlots[i].buff_tid == (int)BuffType.RobotResurgenceBuff)
             {
                 return true;
             }
@@ -357,16 +356,16 @@ public class Utility
     //根据机器人id求得机器人的类型
     public static int GetRobottypeByRobotID(int robotid)
     {
-        int Roottype = 0;
+        int robotType = 0;
         switch (robotid)
         {
             case 1:
             case 101:
-                Roottype = 2;  //英雄
+                robotType = (int)RobotType.HERO;  //英雄
                 break;
             case 2:
             case 102:
-                Roottype = 3;
+                robotType = (int)RobotType.ENGINEER;
                 break;
 
             case 3:
@@ -375,41 +374,41 @@ public class Utility
             case 103:
             case 104:
             case 105:
-                Roottype = 1;
+                robotType = (int)RobotType.INFANTRY;
                 break;
 
             case 6:
             case 106:
-                Roottype = 5;
+                robotType = (int)RobotType.AERIAL;
                 break;
 
             case 7:
             case 107:
-                Roottype = 4;
+                robotType = (int)RobotType.Robot_SENTRY;
                 break;
 
             case 8:
             case 108:
-                Roottype = 6;
+                robotType = (int)RobotType.DART;
                 break;
 
             case 9:
             case 109:
-                Roottype = 7;
+                robotType = 7;
                 break;
             case 10:
             case 110:
-                Roottype = 0x80;
+                robotType = (int)ENTITYTYPE.Base;
                 break;
             case 11:
             case 111:
-                Roottype = 8;
+                robotType = (int)RobotType.Robot_OUTPOST;
                 break;
             default:
                 break;
         }
 
-        return Roottype;
+        return robotType;
     }
 
     public static string GetRobotNameFromRobotID(int robot_id)
