@@ -138,15 +138,15 @@ public class LanguageManager
 
         xmlDoc.Load(path);
 
-        XmlElement nodes2 =
+        XmlElement languageChoose =
             xmlDoc.DocumentElement.GetElementsByTagName("language_choose")[0] as XmlElement;
 
-        // A missing language_choose element leaves nodes2 null, and a missing or non-numeric
+        // A missing language_choose element leaves languageChoose null, and a missing or non-numeric
         // choose attribute makes int.Parse fail. In either case the index resets to 1 before the
         // exception is rethrown.
         try
         {
-            LangChoiceIndex = int.Parse(nodes2.GetAttribute("choose"));
+            LangChoiceIndex = int.Parse(languageChoose.GetAttribute("choose"));
         }
         catch (Exception e)
         {
@@ -254,12 +254,12 @@ public class LanguageManager
 
         xmlDoc.Load(path);
 
-        XmlElement nodes2 =
+        XmlElement languageChoose =
             xmlDoc.DocumentElement.GetElementsByTagName("language_choose")[0] as XmlElement;
 
         // Only the file changes; the choice is written as a decimal string, and a missing choose
         // attribute makes this assignment throw NullReferenceException.
-        nodes2.Attributes["choose"].Value = string.Format("{0}", (int)choice);
+        languageChoose.Attributes["choose"].Value = string.Format("{0}", choice);
 
         xmlDoc.Save(path);
     }
