@@ -18,7 +18,7 @@ public class UILoginManager : MonoBehaviour
 
     private ClientDataManager m_data;
     private float m_time;
-    private float m_heatbeatTime;
+    private float m_heartbeatTime;
     private byte m_robotID;
     private string m_robotName;
     /// <summary>
@@ -75,7 +75,7 @@ public class UILoginManager : MonoBehaviour
     void Update()
     {
         m_time += Time.deltaTime;
-        m_heatbeatTime += Time.deltaTime;
+        m_heartbeatTime += Time.deltaTime;
         if (m_data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
             m_ndiControlTime += Time.deltaTime;
         else
@@ -104,9 +104,9 @@ public class UILoginManager : MonoBehaviour
 
         // The timer resets whether or not a heartbeat is sent, so the first heartbeat after login
         // comes within 0.25 s.
-        if (m_heatbeatTime >= 0.25f)
+        if (m_heartbeatTime >= 0.25f)
         {
-            m_heatbeatTime = 0;
+            m_heartbeatTime = 0;
             if (m_data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
                 SendHeatBeat();
         }
@@ -141,9 +141,9 @@ public class UILoginManager : MonoBehaviour
     {
         // OpenOrCreate creates an empty file if needed; ReadByte then returns -1, which the byte
         // cast turns into 255, and the name stays empty.
-        FileStream ret = File.Open("./Login.bin", FileMode.OpenOrCreate);
-        byte robotID = (byte)ret.ReadByte();
-        ret.Close();
+        FileStream loginFile = File.Open("./Login.bin", FileMode.OpenOrCreate);
+        byte robotID = (byte)loginFile.ReadByte();
+        loginFile.Close();
 
         string robotName = "";
         // Only 1 to 6 and 101 to 106 get names, e.g. 3 gives RED3 and 104 gives BLUE4.
@@ -200,8 +200,7 @@ public class UILoginManager : MonoBehaviour
         // back.
         FileStream file = File.Open("./Login.bin", FileMode.Create);
         file.Seek(0, SeekOrigin.Begin);
-        byte robotIDToWrite = Convert.ToByte(m_robotID);
-        file.WriteByte(robotIDToWrite);
+        file.WriteByte(m_robotID);
         file.Close();
 
         // Connecting does not sign in; the login request goes out from OnConnectSuccess once the
