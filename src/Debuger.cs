@@ -156,7 +156,7 @@ public class DebugLogEnum
 {
     //LogDetails
     public static string GAMESERVICE = "Game";
-    public static string GATEDERFVICE = "GATE";
+    public static string GATESERVICE = "GATE";
 
     public static string VIDEOPORT = "Video-Port";
     public static string CONTROLPORT = "Control-Port";
