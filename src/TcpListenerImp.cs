@@ -61,11 +61,11 @@ public class TcpListenerImp
     private static string GetLocalIPAddress()
     {
         string ipv4 = string.Empty;
-        foreach (IPAddress iPAddress in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
+        foreach (IPAddress address in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
         {
-            if (iPAddress.AddressFamily == AddressFamily.InterNetwork)
+            if (address.AddressFamily == AddressFamily.InterNetwork)
             {
-                 ipv4=iPAddress.ToString();
+                 ipv4=address.ToString();
             }
         }
         return ipv4;
