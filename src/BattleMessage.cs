@@ -145,7 +145,7 @@ public class BattleMessage : MonoBehaviour
     {
         Debuger.Log(DebugLogEnum.GAMESERVICE, message);
 
-        GameObject newMessage = (GameObject)Instantiate(TemplateTextBattleMessageItem, TemplateTextBattleMessageItem.transform);
+        GameObject newMessage = Instantiate(TemplateTextBattleMessageItem, TemplateTextBattleMessageItem.transform);
 
         Text textInfo = newMessage.GetComponent<Text>();
 
@@ -428,7 +428,7 @@ public class BattleMessage : MonoBehaviour
     private void OnRobotResurgence(RecvProtoEvent ev)
     {
         RobotResurgenceNotify resurgenceNotify = (RobotResurgenceNotify)ev.proto;
-        if (Utility.GetTeamByRobotId((int)resurgenceNotify.robotId) == Utility.GetTeamByRobotId(data.rdata.robotID))
+        if (Utility.GetTeamByRobotId(resurgenceNotify.robotId) == Utility.GetTeamByRobotId(data.rdata.robotID))
         {
             AppendMessage(
                 string.Format(LanguageManager.GetString("Message_OurRobotRevived"),

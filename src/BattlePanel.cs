@@ -303,7 +303,7 @@ public class BattlePanel : MonoBehaviour
                 proto.current_freq = m_data.current_freq;
                 proto.tx_connect = m_data.tx_connect;
                 proto.current_speed_rate = m_data.current_speed_rate;
-                UINetManager.Instance.SendProto((ushort)ProtoDef.TuchuanSpeed,
+                UINetManager.Instance.SendProto(ProtoDef.TuchuanSpeed,
                     ProtoManager.StructToBytes(proto));
             }
         }
@@ -470,7 +470,7 @@ public class BattlePanel : MonoBehaviour
         proto.controlCode = (byte)(ctrl + 2);
 
         byte[] controlBytes = ProtoManager.StructToBytes(proto);
-        UINetManager.Instance.SendProto((ushort)ProtoDef.SiloCtrlReq, controlBytes);
+        UINetManager.Instance.SendProto(ProtoDef.SiloCtrlReq, controlBytes);
     }
 
     void CheckSiloStatus()
@@ -1145,7 +1145,7 @@ public class BattlePanel : MonoBehaviour
         ClientVersion ack = new ClientVersion();
         ack.version = m_data.Version;
         byte[] byte1 = ProtoManager.StructToBytes(ack);
-        UINetManager.Instance.SendProto((ushort)ProtoDef.ClientVersionAck, byte1);
+        UINetManager.Instance.SendProto(ProtoDef.ClientVersionAck, byte1);
     }
 
     void OnSundrySync(RecvProtoEvent ev)
@@ -1261,7 +1261,7 @@ public class BattlePanel : MonoBehaviour
                 {
                     return;
                 }
-                UINetManager.Instance.SendProto((ushort)ProtoDef.ClientToServer, ProtoManager.StructToBytes(proto));
+                UINetManager.Instance.SendProto(ProtoDef.ClientToServer, ProtoManager.StructToBytes(proto));
             }
         }
         else
@@ -1270,7 +1270,7 @@ public class BattlePanel : MonoBehaviour
             {
                 return;
             }
-            UINetManager.Instance.SendProto((ushort)ProtoDef.ClientToServer, ProtoManager.StructToBytes(proto));
+            UINetManager.Instance.SendProto(ProtoDef.ClientToServer, ProtoManager.StructToBytes(proto));
         }
     }
     void OnRFIDInvalidTimeSync(RecvProtoEvent ev)

@@ -160,14 +160,14 @@ public class Crosshair : MonoBehaviour
         float fixheat = 0.0f;
 
         if(data.rdata.robotType == 2) {
-            if((int)data.ClientTeamID == (int)TeamID.RED 
-                || (int)data.ClientTeamID == (int)TeamID.BLUE) {
+            if(data.ClientTeamID == (int)TeamID.RED 
+                || data.ClientTeamID == (int)TeamID.BLUE) {
                 bulletNum.text = data.rdata.golfSum.ToString() + "/"
                     + data.rdata.golf_left_sum.ToString();
             }
         } else {
-            if((int)data.ClientTeamID == (int)TeamID.RED 
-                || (int)data.ClientTeamID == (int)TeamID.BLUE) {
+            if(data.ClientTeamID == (int)TeamID.RED 
+                || data.ClientTeamID == (int)TeamID.BLUE) {
                 if(data.rdata.performance.data != null && UserIDConvertor.GetGB2312FromBase64(data.rdata.performance.data[0].性能类型) == "自动底盘") {
                     bulletNum.text = data.rdata.small_shooter1_sum.ToString();
                 }else {
@@ -209,10 +209,10 @@ public class Crosshair : MonoBehaviour
 
         // "枪口热量/固定上限"
         if(fixheat != 0.0f) {
-            singleSlid.fillAmount = (float)(curheat / fixheat);
-            if((float)(curheat) <= (float)(fixheat / 2.0f)) {
+            singleSlid.fillAmount = curheat / fixheat;
+            if(curheat <= fixheat / 2.0f) {
                 singleSlid.sprite = SpriteManager.Get("crosshair_slid_circle_white");
-            } else if((float)(curheat) > (float)(fixheat / 2.0f) && (float)curheat <= (float)(fixheat * 0.75)) {
+            } else if(curheat > fixheat / 2.0f && curheat <= (float)(fixheat * 0.75)) {
                 singleSlid.sprite = SpriteManager.Get("crosshair_slid_circle_yellow");
             } else {
                 singleSlid.sprite = SpriteManager.Get("crosshair_slid_circle_red");
@@ -248,16 +248,16 @@ public class Crosshair : MonoBehaviour
         float rightfixheat = 0.0f;
 
         if(data.rdata.robotType == 2) {
-            if((int)data.ClientTeamID == (int)TeamID.RED 
-                || (int)data.ClientTeamID == (int)TeamID.BLUE) {
+            if(data.ClientTeamID == (int)TeamID.RED 
+                || data.ClientTeamID == (int)TeamID.BLUE) {
                 leftbulletNum.text = data.rdata.golfSum.ToString() + "/"
                     + data.rdata.golf_left_sum.ToString();
                 bulletNum.text = data.rdata.small_shooter1_sum.ToString() + "/"
                     + data.rdata.small_shooter1_left_sum.ToString();
             }
         } else {
-            if((int)data.ClientTeamID == (int)TeamID.RED 
-                || (int)data.ClientTeamID == (int)TeamID.BLUE) {
+            if(data.ClientTeamID == (int)TeamID.RED 
+                || data.ClientTeamID == (int)TeamID.BLUE) {
                 if(data.rdata.performance.data != null && UserIDConvertor.GetGB2312FromBase64(data.rdata.performance.data[0].性能类型) == "自动底盘")
                 {
                     leftbulletNum.text = data.rdata.small_shooter1_sum.ToString();
@@ -330,10 +330,10 @@ public class Crosshair : MonoBehaviour
         }
 
         if(leftfixheat != 0.0f) {
-            doubleSlidleft.fillAmount = (float)(leftcurheat / leftfixheat);
-            if(leftcurheat <= (float)(leftfixheat / 2.0f)) {
+            doubleSlidleft.fillAmount = leftcurheat / leftfixheat;
+            if(leftcurheat <= leftfixheat / 2.0f) {
                 doubleSlidleft.sprite = SpriteManager.Get("crosshair_slid_double_white_left");
-            } else if((float)(leftcurheat) > (float)(leftfixheat / 2.0f) && (float)(leftcurheat) <= (float)(leftfixheat * 0.75)) {
+            } else if(leftcurheat > leftfixheat / 2.0f && leftcurheat <= (float)(leftfixheat * 0.75)) {
                 doubleSlidleft.sprite = SpriteManager.Get("crosshair_slid_double_yellow_left");
             } else {
                 doubleSlidleft.sprite = SpriteManager.Get("crosshair_slid_double_red_left");
@@ -343,10 +343,10 @@ public class Crosshair : MonoBehaviour
         }
 
         if(rightfixheat != 0.0f) {
-            doubleSlidright.fillAmount = (float)(rightcurheat / rightfixheat);
-            if(rightcurheat <= (float)(rightfixheat / 2.0f)) {
+            doubleSlidright.fillAmount = rightcurheat / rightfixheat;
+            if(rightcurheat <= rightfixheat / 2.0f) {
                 doubleSlidright.sprite = SpriteManager.Get("crosshair_slid_double_white_right");
-            } else if((float)(rightcurheat) > (float)(rightfixheat / 2.0f) && (float)rightcurheat <= (float)(rightfixheat * 0.75)) {
+            } else if(rightcurheat > rightfixheat / 2.0f && rightcurheat <= (float)(rightfixheat * 0.75)) {
                 doubleSlidright.sprite = SpriteManager.Get("crosshair_slid_double_yellow_right");
             } else {
                 doubleSlidright.sprite = SpriteManager.Get("crosshair_slid_double_red_right");
@@ -384,7 +384,7 @@ public class Crosshair : MonoBehaviour
             return;
         }
 
-        attackeds[(int)proto.armorNumber].Show();
+        attackeds[proto.armorNumber].Show();
     }
 
     /// <summary>

@@ -60,8 +60,8 @@ public class MapItem : MonoBehaviour
         data = ClientDataManager.Instance;
 
         notifier = new Notifier(ThreadPool.MainLoop);
-        notifier.AddEvent(ProtoDef.MapClickInfo, new Action<RecvProtoEvent>(OnMapClickInfo));
-        notifier.AddEvent(505, new Action<UIBaseBeHitEvent>(OnUIBaseBeHit));
+        notifier.AddEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
+        notifier.AddEvent(505, OnUIBaseBeHit);
 
         //初始化敌方机器人
         enimyrobots = new GameObject[7];
@@ -106,10 +106,10 @@ public class MapItem : MonoBehaviour
                         {
                             if (mapclik.robotid[i] != 0)
                             {
-                                robotidList.Add((int)(mapclik.robotid[i]));
+                                robotidList.Add(mapclik.robotid[i]);
                             }
                         }
-                        if (robotidList.Contains((int)ClientDataManager.Instance.rdata.robotID))
+                        if (robotidList.Contains(ClientDataManager.Instance.rdata.robotID))
                         {
                             SetMarkFromAirplane(mapclik);
                         }
@@ -358,7 +358,7 @@ public class MapItem : MonoBehaviour
 
             if (redcurhp != curhd || redShield != data.baseShield.redShield)
             {
-                if (redcurhp > curhd || redShield > (int)data.baseShield.redShield)
+                if (redcurhp > curhd || redShield > data.baseShield.redShield)
                 {
                     if (redBaseAnimationTick == 0 && data.ClientTeamID == 0 && data.GameProgressStatus == GameProgress.STARTSTARTED)
                     {
@@ -367,7 +367,7 @@ public class MapItem : MonoBehaviour
                     }
                 }
                 redcurhp = curhd;
-                redShield = (int)data.baseShield.redShield;
+                redShield = data.baseShield.redShield;
             }
         }
 
@@ -377,7 +377,7 @@ public class MapItem : MonoBehaviour
 
             if (bluecurhp != curhd || blueShield != data.baseShield.blueShield)
             {
-                if (bluecurhp > curhd || blueShield > (int)data.baseShield.blueShield)
+                if (bluecurhp > curhd || blueShield > data.baseShield.blueShield)
                 {
                     if (blueBaseAnimationTick == 0 && data.ClientTeamID == 1 && data.GameProgressStatus == GameProgress.STARTSTARTED)
                     {
@@ -386,7 +386,7 @@ public class MapItem : MonoBehaviour
                     }
                 }
                 bluecurhp = curhd;
-                blueShield = (int)data.baseShield.blueShield;
+                blueShield = data.baseShield.blueShield;
             }
 
         }
@@ -517,8 +517,8 @@ public class MapItem : MonoBehaviour
     {
         if(notifier != null)
         {
-            notifier.RemoveEvent(ProtoDef.MapClickInfo, new Action<RecvProtoEvent>(OnMapClickInfo));
-            notifier.RemoveEvent(505, new Action<UIBaseBeHitEvent>(OnUIBaseBeHit));
+            notifier.RemoveEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
+            notifier.RemoveEvent(505, OnUIBaseBeHit);
         }
         Debuger.LogFormat(DebugLogEnum.GAMESERVICE, "OnMapClickInfo 回调被释放");
     }

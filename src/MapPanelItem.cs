@@ -108,10 +108,10 @@ public class MapPanelItem : MonoBehaviour
                 {
                     if (info.robotid[i] != 0)
                     {
-                        robotids.Add((int)info.robotid[i]);
+                        robotids.Add(info.robotid[i]);
                     }
                 }
-                if (robotids.Contains((int)data.rdata.robotID))
+                if (robotids.Contains(data.rdata.robotID))
                 {
                     SetMarkFromAirplane(info);
                 }
@@ -411,7 +411,7 @@ public class MapPanelItem : MonoBehaviour
                 if (redcurhp > tmpcurhp || redShield > data.baseShield.redShield)
                 {
                    if(redBaseAnimationTick == 0 && data.ClientTeamID == 0 && data.GameProgressStatus == 5){
-                        redBaseAnimationTick = (int)1 / 2.0f * 60;
+                        redBaseAnimationTick = 1 / 2.0f * 60;
                         redbaseAnimation.Start(5);
                     }
                 }
@@ -427,7 +427,7 @@ public class MapPanelItem : MonoBehaviour
                 if (bluecurhp > tmpcurhp || blueShield > data.baseShield.blueShield)
                 {
                     if(blueBaseAnimationTick == 0 && data.ClientTeamID == 1 && data.GameProgressStatus == 5){
-                        blueBaseAnimationTick = (int)1 / 2.0f * 60;
+                        blueBaseAnimationTick = 1 / 2.0f * 60;
                         bluebaseAnimation.Start(5);
                     }
                 }

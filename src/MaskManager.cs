@@ -54,7 +54,7 @@ public class MaskManager : MonoBehaviour
                 if (data.rdata.robotType == (int)RobotType.INFANTRY)
                 {
                     if (data.ShooterPower == 0) return;
-                    if (data.robotsData[(int)data.rdata.robotID].robotModule.hasExShooter && data.PanPower == 0) return;//有副枪的情况下，底盘功率没开也不用提示
+                    if (data.robotsData[data.rdata.robotID].robotModule.hasExShooter && data.PanPower == 0) return;//有副枪的情况下，底盘功率没开也不用提示
                     if (shooter_power_off == null)
                     {
                         shooter_power_off = UIWidgetFactory.Instance.ShooterPowerOffTip();
@@ -107,7 +107,7 @@ public class MaskManager : MonoBehaviour
         {
             if (data.rdata.robotType == (int)RobotType.INFANTRY)
             {
-                if(data.robotsData[(int)data.rdata.robotID].robotModule.hasExShooter)
+                if(data.robotsData[data.rdata.robotID].robotModule.hasExShooter)
                 {
                     if (data.ShooterPower == 0 || data.PanPower == 0)
                     {

@@ -121,7 +121,7 @@ private void ShowPop(string message, Color color)
 		if (popQue.Count >= 5)
 				Destroy(popQue.Dequeue());
 
-		GameObject go = (GameObject)Instantiate(pop, popGrid.transform, false);
+		GameObject go = Instantiate(pop, popGrid.transform, false);
 		go.transform.SetAsFirstSibling();
 		Text text = go.GetComponent<Text>();
 		text.text = message;
@@ -139,7 +139,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 
 	if (!info.isRobotMessage)
 	{
-		middleMsgShowing = (GameObject)Instantiate(middle, middlePos, false);
+		middleMsgShowing = Instantiate(middle, middlePos, false);
 		middleMsgShowing.GetComponentInChildren<Text>().text = info.message;
 		middleMsgShowing.GetComponentInChildren<Image>().sprite = info.background;
 
@@ -164,7 +164,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 			}else if(info.robotid_death == 108){
 				ShowMiddleBlue("蓝方飞镖系统违规罚下");
 			}else{
-					middleMsgShowing = (GameObject)UnityEngine.GameObject.Instantiate(singleRobot, middlePos, false);
+					middleMsgShowing = UnityEngine.GameObject.Instantiate(singleRobot, middlePos, false);
 					MiddleRobotDeathItem item = middleMsgShowing.GetComponent<MiddleRobotDeathItem>();
 
 					if (info.outlineColor == 1)
@@ -218,7 +218,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 			 || info.robotid_killer == 108 //BLUE_AIR_DART
 		)
 		{
-				middleMsgShowing = (GameObject)UnityEngine.GameObject.Instantiate(singleRobot, middlePos, false);
+				middleMsgShowing = UnityEngine.GameObject.Instantiate(singleRobot, middlePos, false);
 				MiddleRobotDeathItem item = middleMsgShowing.GetComponent<MiddleRobotDeathItem>();
 
 				if (info.outlineColor == 1)
@@ -321,7 +321,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 		//--多机器人死亡
 		else
 		{
-				middleMsgShowing = (GameObject)UnityEngine.GameObject.Instantiate(doubleRobot, middlePos, false);
+				middleMsgShowing = UnityEngine.GameObject.Instantiate(doubleRobot, middlePos, false);
 				MiddleRobotDeathItem item = middleMsgShowing.GetComponent<MiddleRobotDeathItem>();
 
 			if (info.outlineColor == 1)

@@ -54,8 +54,8 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
         leftClick.AddListener(ButtonLeftClick);
         isSelected = false;
         notifier = new Notifier(ThreadPool.MainLoop);
-        notifier.AddEvent(325, new System.Action<RightClieckMapEvent>(OnRightClieckMap));
-        notifier.AddEvent(ProtoDef.MapClickInfo, new System.Action<RecvProtoEvent>(OnMapClickInfo));
+        notifier.AddEvent(325, OnRightClieckMap);
+        notifier.AddEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
     }
     private void OnMapClickInfo(RecvProtoEvent ev)
     {
@@ -75,9 +75,9 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
             for (int i = 0; i < 6; i++)
             {
                 if (protobuf.robotid[i] == 0) continue;
-                robotList.Add((int)protobuf.robotid[i]);
+                robotList.Add(protobuf.robotid[i]);
             }
-            if (robotList.Contains((int)data.rdata.robotID)) 
+            if (robotList.Contains(data.rdata.robotID)) 
             {
                 SetMarkFromAirplane(protobuf);
                 DisplayTip(protobuf);
@@ -171,7 +171,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
             int curTeamID = GetTeamID(m_id);
             mapSecletBG.sprite = SpriteManager.Get("Transparent");
             RightClieckMapEvent notify = new RightClieckMapEvent();
-            notify.robotid = (int)m_id;
+            notify.robotid = m_id;
             notifier.SendEvent(notify);
             //向服务器发送信息
             MapClickInfoNotify protobufData;
@@ -236,7 +236,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
                     string text = "";
                     for (int i = 0; i < MapMarkData.Instance.GetOwnSideCount(); i++)
                     {
-                        text += string.Format("R{0}", (int)MapMarkData.Instance.GetIndex(i));
+                        text += string.Format("R{0}", MapMarkData.Instance.GetIndex(i));
                         text += " ";
                     }
                     MessageCenter.ShowMiddleRed(string.Format("成功向{0}发送机器人标记信息", text));
@@ -246,7 +246,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
                     string text = "";
                     for (int i = 0; i < MapMarkData.Instance.GetOwnSideCount(); i++)
                     {
-                        text += string.Format("B{0}", (int)MapMarkData.Instance.GetIndex(i) - 100);
+                        text += string.Format("B{0}", MapMarkData.Instance.GetIndex(i) - 100);
                         text += " ";
                     }
                     MessageCenter.ShowMiddleBlue(string.Format("成功向{0}发送机器人标记信息", text));
@@ -460,7 +460,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     }
     private void OnDestroy()
     {
-        notifier.RemoveEvent(325, new System.Action<RightClieckMapEvent>(OnRightClieckMap));
-        notifier.RemoveEvent(ProtoDef.MapClickInfo, new System.Action<RecvProtoEvent>(OnMapClickInfo));
+        notifier.RemoveEvent(325, OnRightClieckMap);
+        notifier.RemoveEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
     }
 }

@@ -155,7 +155,7 @@ public class MouseMoveMap : MonoBehaviour,IPointerEnterHandler, IPointerExitHand
                     string text = "";
                     for (int i = 0; i < MapMarkData.Instance.GetOwnSideCount(); i++)
                     {
-                        text += string.Format("R{0}", (int)MapMarkData.Instance.GetIndex(i));
+                        text += string.Format("R{0}", MapMarkData.Instance.GetIndex(i));
                         text += " ";
                     }
                     MessageCenter.ShowMiddleRed(string.Format("成功向{0}发送地图标记点", text));
@@ -164,7 +164,7 @@ public class MouseMoveMap : MonoBehaviour,IPointerEnterHandler, IPointerExitHand
                     string text = "";
                     for (int i = 0; i < MapMarkData.Instance.GetOwnSideCount(); i++)
                     {
-                        text += string.Format("B{0}", (int)MapMarkData.Instance.GetIndex(i)-100);
+                        text += string.Format("B{0}", MapMarkData.Instance.GetIndex(i)-100);
                         text += " ";
                     }
                     MessageCenter.ShowMiddleBlue(string.Format("成功向{0}发送地图标记点", text));
