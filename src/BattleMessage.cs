@@ -224,7 +224,7 @@ public class BattleMessage : MonoBehaviour
             return;
         }
 
-        if(notify.hit_type == 5 && overspeed_timer > TipFixTime)
+        if(notify.hit_type == (int)HitType.SPEED_EXCEED_SHOOTER && overspeed_timer > TipFixTime)
         {
             overspeed_timer = 0f;
 
@@ -236,7 +236,7 @@ public class BattleMessage : MonoBehaviour
 
             AppendMessage(LanguageManager.GetString("Message_OverPowerLimit"), MessageColorType.Red);
         }
-        else if(notify.hit_type == 6 && overheat_timer > TipFixTime)
+        else if(notify.hit_type == (int)HitType.HEAT_EXCEED && overheat_timer > TipFixTime)
         {
             overheat_timer = 0f;
 
@@ -267,7 +267,7 @@ public class BattleMessage : MonoBehaviour
             return;
         }
 
-        if (data.LoginStatus == 1)
+        if (data.LoginStatus == ClientData.HasLogin)
         {
             updateTimeSpan += Time.deltaTime;
 
@@ -348,7 +348,7 @@ public class BattleMessage : MonoBehaviour
     private void OnRobotDeathNotify(RecvProtoEvent ev)
     {
         RobotDeathNotify data = (RobotDeathNotify)ev.proto;
-        if(data.robotid_death == 8 && data.deathReason == 10)
+        if(data.robotid_death == 8 && data.deathReason == (int)RobotDeathReason.Death_SERVER_KILL)
         {
             if (ClientDataManager.Instance.ClientTeamID == 0)
             {
@@ -357,7 +357,7 @@ public class BattleMessage : MonoBehaviour
         }
 
 
-        if (data.robotid_death == 108 && data.deathReason == 10)
+        if (data.robotid_death == 108 && data.deathReason == (int)RobotDeathReason.Death_SERVER_KILL)
         {
             if (ClientDataManager.Instance.ClientTeamID == 1)
             {
@@ -375,23 +375,23 @@ public class BattleMessage : MonoBehaviour
         }
 
         string robotType = "步兵";
-        if (data.robotsData[robotid].robotType == 2)
+        if (data.robotsData[robotid].robotType == (int)RobotType.Robot_HERO)
         {
             robotType = "英雄";
         }
-        else if (data.robotsData[robotid].robotType == 4)
+        else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_SENTRY)
         {
             robotType = "哨兵机器人";
         }
-        else if (data.robotsData[robotid].robotType == 3)
+        else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_ENGINEER)
         {
             robotType = "工程";
         }
-        else if (data.robotsData[robotid].robotType == 8)
+        else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_OUTPOST)
         {
             robotType = "前哨站";
         }
-        else if (data.robotsData[robotid].robotType == 5)
+        else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_UAV)
         {
             robotType = "空中机器人";
         }
@@ -460,7 +460,7 @@ public class BattleMessage : MonoBehaviour
         if (data.curProgress == (int)GameState.BattleBegin_3)//开赛前才弹；
         {
 
-            if (ClientDataManager.Instance.rdata.robotType != 2 && ClientDataManager.Instance.rdata.robotType != 1)
+            if (ClientDataManager.Instance.rdata.robotType != (int)RobotType.HERO && ClientDataManager.Instance.rdata.robotType != (int)RobotType.INFANTRY)
             {
                 return;
             }
@@ -903,7 +903,7 @@ public class BattleMessage : MonoBehaviour
             }
         }
 
-        if (ClientDataManager.Instance.rdata.robotType == 2)
+        if (ClientDataManager.Instance.rdata.robotType == (int)RobotType.HERO)
         {
             //大弹丸
             check = (ShooterModuleFlag & (1 << 1)) == 0;

@@ -236,11 +236,11 @@ public class BattlePanel : MonoBehaviour
         {
             SinglePanel.Hide(helpItem);
         }
-        if (Input.GetKeyDown(KeyCode.O) && m_data.rdata.robotType != 5 && m_data.rdata.robotStatus.connState && m_data.rdata.robotStatus.survivalState)
+        if (Input.GetKeyDown(KeyCode.O) && m_data.rdata.robotType != (int)RobotType.AERIAL && m_data.rdata.robotStatus.connState && m_data.rdata.robotStatus.survivalState)
         {
             SinglePanel.TransEnable(supplyItem);
         }
-        if (Input.GetKeyDown(KeyCode.I) && m_data.rdata.robotType == 2 && m_data.rdata.robotStatus.connState && m_data.rdata.robotStatus.survivalState)
+        if (Input.GetKeyDown(KeyCode.I) && m_data.rdata.robotType == (int)RobotType.HERO && m_data.rdata.robotStatus.connState && m_data.rdata.robotStatus.survivalState)
         {
             SinglePanel.TransEnable(supplyHeroItem);
         }
@@ -264,7 +264,7 @@ public class BattlePanel : MonoBehaviour
         {
             SinglePanel.HideCurrent();
         }
-        if (Input.GetKeyDown(KeyCode.M) && m_data.rdata.robotType == 5 && m_data.LoginStatus == 1)
+        if (Input.GetKeyDown(KeyCode.M) && m_data.rdata.robotType == (int)RobotType.AERIAL && m_data.LoginStatus == ClientData.HasLogin)
         {
             SinglePanel.TransEnable(mapPanel);
         }
@@ -277,7 +277,7 @@ public class BattlePanel : MonoBehaviour
             DataManager.Instance.isMiddleMapShow = false;
         }
 
-        if (m_data.LoginStatus == 1)
+        if (m_data.LoginStatus == ClientData.HasLogin)
         {
             m_heartTime += Time.deltaTime;
             if (m_heartTime > 3)
@@ -290,7 +290,7 @@ public class BattlePanel : MonoBehaviour
             }
         }
 
-        if (m_data.LoginStatus == 1)
+        if (m_data.LoginStatus == ClientData.HasLogin)
         {
             //每间隔 0.5 秒发送给中转
             m_tuchuanTimer += Time.deltaTime;
@@ -322,7 +322,7 @@ public class BattlePanel : MonoBehaviour
             }
         }
 
-        if (m_data.LoginStatus == 1 && m_data.rdata.robotType == 2)
+        if (m_data.LoginStatus == ClientData.HasLogin && m_data.rdata.robotType == (int)RobotType.HERO)
         {
             if (Input.GetKeyDown(KeyCode.Alpha1))
             {
@@ -336,7 +336,7 @@ public class BattlePanel : MonoBehaviour
         }
 
         //检测本端性能测试是否完成，未完成显示提示
-        if (m_data.LoginStatus != 1 || m_data.GameProgressStatus == 5 || m_data.GameProgressStatus == 6 ||
+        if (m_data.LoginStatus != ClientData.HasLogin || m_data.GameProgressStatus == GameProgress.STARTSTARTED || m_data.GameProgressStatus == GameProgressStatus.GameFinished ||
             !m_data.rdata.robotStatus.connState || m_data.gamemode != "STANDARD_MODE")
         {
             if (performance_tip.activeSelf)
@@ -346,7 +346,7 @@ public class BattlePanel : MonoBehaviour
         }
         else if (!CheckPerformanceSet())
         {
-            if (m_data.rdata.robotType == 2 || m_data.rdata.robotType == 1)
+            if (m_data.rdata.robotType == (int)RobotType.HERO || m_data.rdata.robotType == (int)RobotType.INFANTRY)
             {
                 if (!performance_tip.activeSelf)
                 {
@@ -369,7 +369,7 @@ public class BattlePanel : MonoBehaviour
             }
         }
 
-        if (m_data.LoginStatus == 1)
+        if (m_data.LoginStatus == ClientData.HasLogin)
         {
             if (m_data.rdata.robotStatus.connState)
             {
@@ -475,9 +475,9 @@ public class BattlePanel : MonoBehaviour
 
     void CheckSiloStatus()
     {
-        if (m_data.rdata.robotType == 5)
+        if (m_data.rdata.robotType == (int)RobotType.AERIAL)
         {
-            if (m_data.GameProgressStatus == 5 && m_data.GamePassTime < 30)
+            if (m_data.GameProgressStatus == GameProgress.STARTSTARTED && m_data.GamePassTime < 30)
             {
                 if (siloItem != null)
                 {
@@ -487,7 +487,7 @@ public class BattlePanel : MonoBehaviour
             }
             else
             {
-                if (m_data.GameProgressStatus == 5 && m_data.GamePassTime >= 30 && m_data.LoginStatus == 1)
+                if (m_data.GameProgressStatus == GameProgress.STARTSTARTED && m_data.GamePassTime >= 30 && m_data.LoginStatus == ClientData.HasLogin)
                 {
                     if (m_data.siloData.silotDevStatus != null && m_data.siloData.silotDevStatus[m_data.ClientTeamID].opened_time_count < 2 && siloItem == null)
                     {
@@ -616,7 +616,7 @@ public class BattlePanel : MonoBehaviour
 
         m_data.GamePassTime = syncpack.passTime;
 
-        if (m_data.GameProgressStatus == 5)
+        if (m_data.GameProgressStatus == GameProgress.STARTSTARTED)
         {
             m_data.GameLeftTime = syncpack.leftTime;
             m_data.GameCountDownTime = (int)Math.Ceiling(syncpack.leftTime);
@@ -807,7 +807,7 @@ public class BattlePanel : MonoBehaviour
             sundryItem.SetActive(false);
         }
 
-        if (protoInfo.curProgress == 6)
+        if (protoInfo.curProgress == GameProgressStatus.GameFinished)
         {
             SinglePanel.HideCurrent();
         }
@@ -866,7 +866,7 @@ public class BattlePanel : MonoBehaviour
 
     void CreateStatusbar()
     {
-        if (m_data.rdata.robotType == 5)
+        if (m_data.rdata.robotType == (int)RobotType.AERIAL)
         {
             if (robotStatusbar != null)
             {
@@ -911,12 +911,12 @@ public class BattlePanel : MonoBehaviour
     void OnAirplaneStatusNotify(RecvProtoEvent ev)
     {
         AirplaneStatusNotify protoInfo = (AirplaneStatusNotify)ev.proto;
-        if (protoInfo.robotid == 6)
+        if (protoInfo.robotid == (int)ProtoDef.RobotID.ROBOT_ID_AIRPLANE)
         {
             m_data.redAirplaneStatus = protoInfo;
         }
 
-        if (protoInfo.robotid == 106)
+        if (protoInfo.robotid == (int)ProtoDef.RobotID.ROBOT_ID_BLUE_AIRPLANE)
         {
             m_data.blueAirplaneStatus = protoInfo;
         }
@@ -1081,7 +1081,7 @@ public class BattlePanel : MonoBehaviour
     {
         if (Utility.GetTeamByRobotId(robot_id) != m_data.ClientTeamID)
         {
-            if (robot_id == 10 || robot_id == 110)
+            if (robot_id == (int)RobotID.R_ID_BASE || robot_id == (int)RobotID.B_ID_BASE)
             {
                 var miss_hit_item = m_uiFactory.CreateMissleTipItem(panel_0).GetComponent<MissileItem>();
                 miss_hit_item.SetDartHitBase(GetTeamID(robot_id));
@@ -1089,7 +1089,7 @@ public class BattlePanel : MonoBehaviour
         }
         else
         {
-            if (robot_id == 10 || robot_id == 110)
+            if (robot_id == (int)RobotID.R_ID_BASE || robot_id == (int)RobotID.B_ID_BASE)
             {
                 if (missle == null)
                 {
@@ -1257,7 +1257,7 @@ public class BattlePanel : MonoBehaviour
         {
             if (m_data.ClientUserID != CommunicationUtility.TransfromCommunicationID(info.receiverid))
             {
-                if (!(m_data.LoginStatus == 1))
+                if (!(m_data.LoginStatus == ClientData.HasLogin))
                 {
                     return;
                 }
@@ -1266,7 +1266,7 @@ public class BattlePanel : MonoBehaviour
         }
         else
         {
-            if (!(m_data.LoginStatus == 1))
+            if (!(m_data.LoginStatus == ClientData.HasLogin))
             {
                 return;
             }
@@ -1330,7 +1330,7 @@ public class BattlePanel : MonoBehaviour
         var robot = (RobotDeathNotify)ev.proto;
         if (robot.robotid_death == m_data.rdata.robotID)
         {
-            if (m_data.rdata.robotType != 5)
+            if (m_data.rdata.robotType != (int)RobotType.AERIAL)
             {
                 SinglePanel.Show(sundryItem);
             }

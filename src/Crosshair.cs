@@ -117,7 +117,7 @@ public class Crosshair : MonoBehaviour
         SingleShooterType();
 
         // 如果是无人机，隐藏子弹数，只显示发射速度
-        if(data.rdata.robotType == 5) {
+        if(data.rdata.robotType == (int)RobotType.AERIAL) {
             if(data.ClientTeamID == (int) TeamID.RED) {
                 bulletNum.text = data.redAirplaneStatus.curbullet.ToString() + "/"
                     + data.redAirplaneStatus.maxbullet.ToString();
@@ -159,7 +159,7 @@ public class Crosshair : MonoBehaviour
         float curheat = 0.0f;
         float fixheat = 0.0f;
 
-        if(data.rdata.robotType == 2) {
+        if(data.rdata.robotType == (int)RobotType.HERO) {
             if(data.ClientTeamID == (int)TeamID.RED 
                 || data.ClientTeamID == (int)TeamID.BLUE) {
                 bulletNum.text = data.rdata.golfSum.ToString() + "/"
@@ -178,7 +178,7 @@ public class Crosshair : MonoBehaviour
         }
 
         // "发射速度/固定频率"
-        if(data.rdata.robotType == 2) {
+        if(data.rdata.robotType == (int)RobotType.HERO) {
             speed = data.rdata.bigSpeed;
             fixspeed = data.rdata.bigFixSpeed;
             curheat = data.rdata.bigCurHeat;
@@ -247,7 +247,7 @@ public class Crosshair : MonoBehaviour
         float rightcurheat = 0.0f;
         float rightfixheat = 0.0f;
 
-        if(data.rdata.robotType == 2) {
+        if(data.rdata.robotType == (int)RobotType.HERO) {
             if(data.ClientTeamID == (int)TeamID.RED 
                 || data.ClientTeamID == (int)TeamID.BLUE) {
                 leftbulletNum.text = data.rdata.golfSum.ToString() + "/"
@@ -272,7 +272,7 @@ public class Crosshair : MonoBehaviour
             }
         }
 
-        if(data.rdata.robotType == 2) {
+        if(data.rdata.robotType == (int)RobotType.HERO) {
             leftspeed = data.rdata.bigSpeed;
             leftfixspeed = data.rdata.bigFixSpeed;
             leftcurheat = data.rdata.bigCurHeat;
@@ -283,7 +283,7 @@ public class Crosshair : MonoBehaviour
             rightcurheat = data.rdata.smallCurHeat;
             rightfixheat = data.rdata.smallFixHeat;
         }
-        if(data.rdata.robotType == 1) {
+        if(data.rdata.robotType == (int)RobotType.INFANTRY) {
             leftspeed = data.rdata.smallSpeed;
             leftfixspeed = data.rdata.smallFixSpeed;
             leftcurheat = data.rdata.smallCurHeat;

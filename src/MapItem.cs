@@ -61,7 +61,7 @@ public class MapItem : MonoBehaviour
 
         notifier = new Notifier(ThreadPool.MainLoop);
         notifier.AddEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
-        notifier.AddEvent(505, OnUIBaseBeHit);
+        notifier.AddEvent((int)EventId.UIBaseBeHitId, OnUIBaseBeHit);
 
         //初始化敌方机器人
         enimyrobots = new GameObject[7];
@@ -352,9 +352,9 @@ public class MapItem : MonoBehaviour
     /// </summary>
     private void UpdateBaseAnimation()
     {
-        if (data.robotsData[11].robotStatus.survivalState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_RED].robotStatus.survivalState == false)
         {
-            int curhd = data.robotsData[10].curHP;
+            int curhd = data.robotsData[(int)RobotID.R_ID_BASE].curHP;
 
             if (redcurhp != curhd || redShield != data.baseShield.redShield)
             {
@@ -371,9 +371,9 @@ public class MapItem : MonoBehaviour
             }
         }
 
-        if (data.robotsData[111].robotStatus.survivalState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_BLUE].robotStatus.survivalState == false)
         {
-            int curhd = data.robotsData[110].curHP;
+            int curhd = data.robotsData[(int)RobotID.B_ID_BASE].curHP;
 
             if (bluecurhp != curhd || blueShield != data.baseShield.blueShield)
             {
@@ -400,7 +400,7 @@ public class MapItem : MonoBehaviour
             {
                 redAirplane.gameObject.SetActive(true);
             }
-            UpdateRobotPos(6, redAirplane);
+            UpdateRobotPos((int)RobotStatusManager.RobotID.HeroAerial_RED, redAirplane);
         }
         else
         {
@@ -410,11 +410,11 @@ public class MapItem : MonoBehaviour
             }
         }
 
-        if (data.robotsData[6].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.HeroAerial_RED].robotStatus.connState == false)
         {
             redAirplane.color = Color.clear;
         }
-        else if (data.robotsData[6].robotStatus.survivalState == false )
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.HeroAerial_RED].robotStatus.survivalState == false )
         {
             redAirplane.color = new Color(1, 1, 1, 0.3f);
         }
@@ -424,11 +424,11 @@ public class MapItem : MonoBehaviour
         }
 
 
-        if (data.robotsData[7].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Guard_RED].robotStatus.connState == false)
         {
             redGuard.color = Color.clear;
         }
-        else if (data.robotsData[7].robotStatus.survivalState == false)
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.Guard_RED].robotStatus.survivalState == false)
         {
             redGuard.color = new Color(1, 1, 1, 0.3f);
         }
@@ -437,11 +437,11 @@ public class MapItem : MonoBehaviour
             redGuard.color = Color.white;
         }
 
-        if (data.robotsData[11].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_RED].robotStatus.connState == false)
         {
             redOutpost.color = Color.clear;
         }
-        else if (data.robotsData[11].robotStatus.survivalState == false )
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_RED].robotStatus.survivalState == false )
         {
             redOutpost.color = new Color(1, 1, 1, 0.3f);
         }
@@ -460,7 +460,7 @@ public class MapItem : MonoBehaviour
             {
                 blueAirplane.gameObject.SetActive(true);
             }
-            UpdateRobotPos(106, blueAirplane);
+            UpdateRobotPos((int)RobotStatusManager.RobotID.HeroAerial_BLUE, blueAirplane);
         }
         else
         {
@@ -471,11 +471,11 @@ public class MapItem : MonoBehaviour
         }
 
 
-        if (data.robotsData[106].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.HeroAerial_BLUE].robotStatus.connState == false)
         {
             blueAirplane.color = Color.clear;
         }
-        else if (data.robotsData[106].robotStatus.survivalState == false)
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.HeroAerial_BLUE].robotStatus.survivalState == false)
         {
             blueAirplane.color = new Color(1, 1, 1, 0.3f);
         }
@@ -485,11 +485,11 @@ public class MapItem : MonoBehaviour
         }
 
 
-        if (data.robotsData[107].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Guard_BLUE].robotStatus.connState == false)
         {
             blueGuard.color = Color.clear;
         }
-        else if (data.robotsData[107].robotStatus.survivalState == false)
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.Guard_BLUE].robotStatus.survivalState == false)
         {
             blueGuard.color = new Color(1, 1, 1, 0.3f);
         }
@@ -498,11 +498,11 @@ public class MapItem : MonoBehaviour
             blueGuard.color = Color.white;
         }
 
-        if (data.robotsData[111].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_BLUE].robotStatus.connState == false)
         {
             blueOutpost.color = Color.clear;
         }
-        else if (data.robotsData[111].robotStatus.survivalState == false)
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_BLUE].robotStatus.survivalState == false)
         {
             blueOutpost.color = new Color(1, 1, 1, 0.3f);
         }
@@ -518,7 +518,7 @@ public class MapItem : MonoBehaviour
         if(notifier != null)
         {
             notifier.RemoveEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
-            notifier.RemoveEvent(505, OnUIBaseBeHit);
+            notifier.RemoveEvent((int)EventId.UIBaseBeHitId, OnUIBaseBeHit);
         }
         Debuger.LogFormat(DebugLogEnum.GAMESERVICE, "OnMapClickInfo 回调被释放");
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using PowerRune;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -90,13 +91,13 @@ public class MapPanelItem : MonoBehaviour
                 return;
             }
 
-            if (info.type != 1)
+            if (info.type != (byte)CommandType.MAP_SHOW_FLAG)
             {
                 // 不是标点类型,过滤
                 return;
             }
 
-            if (info.isSendAll == 1)
+            if (info.isSendAll == (int)AirplaneMarkerType.ALL)
             {
                 // 全队标记
                 SetMarkFromAirplane(info);
@@ -146,7 +147,7 @@ public class MapPanelItem : MonoBehaviour
 
 
         PrefabMapMarkItem.GetComponent<MarkerMapItem>().SetIcon((MarkMapMode)info.mode);
-        if (5 == info.mode)
+        if ((byte)MarkMapMode.PROMPT == info.mode)
         {
             byte[] bytes = new byte[1];
             bytes[0] = info.ascii;
@@ -216,7 +217,7 @@ public class MapPanelItem : MonoBehaviour
     {
         updateTimeSpan = 0f;
 
-        if (data.LoginStatus != 1)
+        if (data.LoginStatus != ClientData.HasLogin)
         {
             ClearUI();
             return;
@@ -276,24 +277,24 @@ public class MapPanelItem : MonoBehaviour
         rune.color = Color.white;
         runeCountTime.text = string.Empty;
 
-        if (data.redRune.state == 9 || data.redRune.state == 4)
+        if (data.redRune.state == (uint)PowerRuneStatus.ACTIVED || data.redRune.state == (uint)PowerRuneStatus.ACTIVEL)
         {
             runeCountTime.text = data.redRune.time.ToString();
             rune.sprite = SpriteManager.Get("map_island_red");
             return;
         }
 
-        if (data.blueRune.state == 9 || data.blueRune.state == 4)
+        if (data.blueRune.state == (uint)PowerRuneStatus.ACTIVED || data.blueRune.state == (uint)PowerRuneStatus.ACTIVEL)
         {
             runeCountTime.text = data.blueRune.time.ToString();
             rune.sprite = SpriteManager.Get("map_island_blue");
             return;
         }
 
-        if ((data.redRune.state == 7 || data.redRune.state == 8) ||
-            (data.blueRune.state == 7 || data.blueRune.state == 8) ||
-            (data.redRune.state == 2 || data.redRune.state == 3) ||
-            (data.blueRune.state == 2 || data.blueRune.state == 3))
+        if ((data.redRune.state == (uint)PowerRuneStatus.BUFF_SELECT || data.redRune.state == (uint)PowerRuneStatus.RESULT) ||
+            (data.blueRune.state == (uint)PowerRuneStatus.BUFF_SELECT || data.blueRune.state == (uint)PowerRuneStatus.RESULT) ||
+            (data.redRune.state == (uint)PowerRuneStatus.ACTIVEL_START || data.redRune.state == (uint)PowerRuneStatus.ACTIVEL_PRE_END) ||
+            (data.blueRune.state == (uint)PowerRuneStatus.ACTIVEL_START || data.blueRune.state == (uint)PowerRuneStatus.ACTIVEL_PRE_END))
         {
             rune.sprite = SpriteManager.Get("map_island_active");
             return;
@@ -405,12 +406,12 @@ public class MapPanelItem : MonoBehaviour
     {
         if (!data.robotsData[(int)RobotStatusManager.RobotID.Outpost_RED].robotStatus.survivalState)
         {
-            int tmpcurhp = data.robotsData[10].curHP;
+            int tmpcurhp = data.robotsData[(int)RobotID.R_ID_BASE].curHP;
             if (redcurhp != tmpcurhp || redShield != data.baseShield.redShield)
             {
                 if (redcurhp > tmpcurhp || redShield > data.baseShield.redShield)
                 {
-                   if(redBaseAnimationTick == 0 && data.ClientTeamID == 0 && data.GameProgressStatus == 5){
+                   if(redBaseAnimationTick == 0 && data.ClientTeamID == 0 && data.GameProgressStatus == GameProgress.STARTSTARTED){
                         redBaseAnimationTick = 1 / 2.0f * 60;
                         redbaseAnimation.Start(5);
                     }
@@ -421,12 +422,12 @@ public class MapPanelItem : MonoBehaviour
         }
         if (!data.robotsData[(int)RobotStatusManager.RobotID.Outpost_BLUE].robotStatus.survivalState)
         {
-            int tmpcurhp = data.robotsData[110].curHP;
+            int tmpcurhp = data.robotsData[(int)RobotID.B_ID_BASE].curHP;
             if (bluecurhp != tmpcurhp || blueShield != data.baseShield.blueShield)
             {
                 if (bluecurhp > tmpcurhp || blueShield > data.baseShield.blueShield)
                 {
-                    if(blueBaseAnimationTick == 0 && data.ClientTeamID == 1 && data.GameProgressStatus == 5){
+                    if(blueBaseAnimationTick == 0 && data.ClientTeamID == 1 && data.GameProgressStatus == GameProgress.STARTSTARTED){
                         blueBaseAnimationTick = 1 / 2.0f * 60;
                         bluebaseAnimation.Start(5);
                     }

@@ -35,7 +35,7 @@ public class MapTeamItem : MonoBehaviour
     {
         updateTimeSpan = 0f;
 
-        if (data.LoginStatus != 1)
+        if (data.LoginStatus != ClientData.HasLogin)
         {
             ClearUI();
             return;

@@ -450,7 +450,7 @@ private void ShowMiddle(string msg, Sprite bg, int outlineCollorTemp)
 
 		private void OnRobotDeathNotify(RecvProtoEvent ev)
 		{
-		if (ClientDataManager.Instance.GameProgressStatus != 5)
+		if (ClientDataManager.Instance.GameProgressStatus != GameProgress.STARTSTARTED)
 		{
 				return;
 		}

@@ -44,7 +44,7 @@ public class MessageListener : MonoBehaviour
 		// Update is called once per frame
 		void Update ()
 		{
-		if (data.LoginStatus != 1)
+		if (data.LoginStatus != ClientData.HasLogin)
 		{
 				return;
 		}
@@ -110,10 +110,10 @@ public class MessageListener : MonoBehaviour
 				HitNotify proto = (HitNotify)ev.proto;
 
 				//--不是比赛进行阶段直接排除
-				if (data.GameProgressStatus != 5)
+				if (data.GameProgressStatus != GameProgress.STARTSTARTED)
 						return;
 				//-->5则排除（导弹100除外）
-				if(proto.hit_type > 5 && proto.hit_type != 100)
+				if(proto.hit_type > 5 && proto.hit_type != (int)HitType.BOMB_HIT)
 						return;
 
 				//-->基地掉血
@@ -149,7 +149,7 @@ public class MessageListener : MonoBehaviour
 				}
 
 				//-->导弹攻击
-				if (proto.hit_type == 100)
+				if (proto.hit_type == (int)HitType.BOMB_HIT)
 				{
 						if (proto.robot_id == (int)RobotID.R_ID_BASE || proto.robot_id == (int)RobotID.R_ID_OUTPOST || proto.robot_id == (int)RobotID.B_ID_BASE || proto.robot_id == (int)RobotID.B_ID_OUTPOST)
 						{

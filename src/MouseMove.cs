@@ -64,7 +64,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
         {
             return;
         }
-        if(protobuf.isSendAll == 1)
+        if(protobuf.isSendAll == (int)AirplaneMarkerType.ALL)
         {
             SetMarkFromAirplane(protobuf);
             DisplayTip(protobuf);
@@ -87,7 +87,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     public void DisplayTip(MapClickInfoNotify info)
     {
         if (m_id != data.rdata.robotID) return;//标记信息为本机时才显示
-        if(info.type == 1) 
+        if(info.type == (byte)CommandType.MAP_SHOW_FLAG) 
         {
             if (GetTeamID(m_id) == 0)
             {
@@ -132,7 +132,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     }
     private void ButtonLeftClick()
     {
-        if (data.rdata.robotType != 5) return;
+        if (data.rdata.robotType != (int)RobotType.AERIAL) return;
         if (!DataManager.Instance.isMiddleMapShow) return;
         if (GetTeamID(m_id) == data.ClientTeamID)
         {
@@ -163,7 +163,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     /// </summary>
     private void ButtonRightClick()
    {
-        if (data.rdata.robotType != 5) return;
+        if (data.rdata.robotType != (int)RobotType.AERIAL) return;
         if (!DataManager.Instance.isMiddleMapShow) return;
         if (GetTeamID(m_id) != data.ClientTeamID)
         {
@@ -180,7 +180,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
             protobufData.teamid = (curTeamID == 0) ? (byte)1 : (byte)0;//发送给敌对双方的信息
             if (MapMarkData.Instance.GetOwnSideCount() == 0)//没有选中己方时，全员发送
             {
-                protobufData.isSendAll = 1;
+                protobufData.isSendAll = (byte)AirplaneMarkerType.ALL;
             }
             else
             {
@@ -218,7 +218,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
             protobufData.map_x = 0.0f;
             protobufData.map_y = 0.0f;
             //提示信息
-            if (protobufData.isSendAll == 1)//全员提示
+            if (protobufData.isSendAll == (int)AirplaneMarkerType.ALL)//全员提示
             {
                 if (data.ClientTeamID == 0)
                 {
@@ -265,7 +265,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     /// <param name="eventData"></param>
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if (data.rdata.robotType != 5) return;
+        if (data.rdata.robotType != (int)RobotType.AERIAL) return;
         if (!DataManager.Instance.isMiddleMapShow) return;
         if (GetTeamID(m_id) == data.ClientTeamID)
         {
@@ -292,7 +292,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     public void OnPointerExit(PointerEventData eventData)
     {
         if (!DataManager.Instance.isMiddleMapShow) return;
-        if (data.rdata.robotType != 5) return;
+        if (data.rdata.robotType != (int)RobotType.AERIAL) return;
         mode = MarkMapMode.Flag;
         Cursor.SetCursor(null, hotSpot, cursorMode);
         if (GetTeamID(m_id) != data.ClientTeamID)

@@ -99,7 +99,7 @@ public class MouseMoveMap : MonoBehaviour,IPointerEnterHandler, IPointerExitHand
             protobufData.teamid = m_data.ClientTeamID;
             if (MapMarkData.Instance.GetOwnSideCount() == 0)//没有选中己方时，全员发送
             {
-                protobufData.isSendAll = 1;
+                protobufData.isSendAll = (byte)AirplaneMarkerType.ALL;
             }
             else
             {
@@ -110,7 +110,7 @@ public class MouseMoveMap : MonoBehaviour,IPointerEnterHandler, IPointerExitHand
                     protobufData.robotid[i] =(byte)MapMarkData.Instance.GetIndex(i);
                 }
             }
-            protobufData.type = 1;
+            protobufData.type = (byte)CommandType.MAP_SHOW_FLAG;
             protobufData.mode = (byte)mode;
             if(mode == MarkMapMode.Other)
             {
@@ -137,7 +137,7 @@ public class MouseMoveMap : MonoBehaviour,IPointerEnterHandler, IPointerExitHand
             protobufData.map_x = ChangeXToMap(cur_position_x);
             protobufData.map_y = ChangeYToMap(cur_position_y);
             //提示信息
-            if(protobufData.isSendAll == 1)//全员提示
+            if(protobufData.isSendAll == (int)AirplaneMarkerType.ALL)//全员提示
             {
                 if (m_data.ClientTeamID == 0)
                 {
