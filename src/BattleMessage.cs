@@ -610,18 +610,18 @@ public class BattleMessage : MonoBehaviour
             case MarqueeType.S0_WarningCretNofty:
 
                 int robotid_cret = int.Parse(splitStrs[0]);
-                int syseftype_cret = int.Parse(splitStrs[1]);
+                int leftcredit_cret = int.Parse(splitStrs[1]);
 
                 if (robotid_cret != ClientDataManager.Instance.rdata.robotID)
                 {
                     return;
                 }
 
-                if (syseftype_cret == 4)
+                if (leftcredit_cret == 4)
                 {
                     AppendMessage($"注意，违规记分已达4分，违规记分达8分则罚下机器人", MessageColorType.Red);
                 }
-                else if (syseftype_cret == 2)
+                else if (leftcredit_cret == 2)
                 {
                     AppendMessage($"注意，违规记分已达6分，再收到警告则罚下机器人", MessageColorType.Red);
                 }
@@ -724,19 +724,19 @@ public class BattleMessage : MonoBehaviour
                 }
                 break;
             case MarqueeType.S0_GuardDuCengClient://哨兵机器人出框，敌方前哨站装甲开始旋转时会弹此提醒
-                int silder_gain = int.Parse(splitStrs[0]);
+                int coin_gain = int.Parse(splitStrs[0]);
                 if (data.teamid == 0)
                 {
-                    if (silder_gain > 0)
+                    if (coin_gain > 0)
                     {
-                        MessageCenter.ShowMiddleRed(string.Format("敌方前哨站装甲旋转期间我方共获得{0}金币", silder_gain));
+                        MessageCenter.ShowMiddleRed(string.Format("敌方前哨站装甲旋转期间我方共获得{0}金币", coin_gain));
                     }
                 }
                 else if (data.teamid == 1)
                 {
-                    if (silder_gain > 0)
+                    if (coin_gain > 0)
                     {
-                        MessageCenter.ShowMiddleBlue(string.Format("敌方前哨站装甲旋转期间我方共获得{0}金币", silder_gain));
+                        MessageCenter.ShowMiddleBlue(string.Format("敌方前哨站装甲旋转期间我方共获得{0}金币", coin_gain));
                     }
                 }
                 break;
@@ -962,7 +962,7 @@ public class BattleMessage : MonoBehaviour
         ProcessModuleOffline(ref LightModuleFlag, ClientDataManager.Instance.rdata.robotModule.blood[0], LanguageManager.GetString("Message_LightModule"), ClientDataManager.Instance.rdata.robotModule.bloodNum);
     }
 
-    private void ProcessShooterModule(bool result, bool check, int pos, int role)
+    private void ProcessShooterModule(bool result, bool check, int pos, int bit)
     {
         string message;
 
@@ -970,7 +970,7 @@ public class BattleMessage : MonoBehaviour
         {
             Debuger.Log(DebugLogEnum.GAMESERVICE, "机器人射速模块" + pos + "上线前：" + ShooterModuleFlag);
 
-            ShooterModuleFlag = (byte)(ShooterModuleFlag | (1 << role));
+            ShooterModuleFlag = (byte)(ShooterModuleFlag | (1 << bit));
 
             Debuger.Log(DebugLogEnum.GAMESERVICE, "机器人射速模块" + pos + "上线后：" + ShooterModuleFlag);
 
@@ -984,7 +984,7 @@ public class BattleMessage : MonoBehaviour
         {
             Debuger.Log(DebugLogEnum.GAMESERVICE, "机器人射速模块" + pos + "离线前：" + ShooterModuleFlag);
 
-            ShooterModuleFlag = (byte)(ShooterModuleFlag - (1 << role));
+            ShooterModuleFlag = (byte)(ShooterModuleFlag - (1 << bit));
 
             Debuger.Log(DebugLogEnum.GAMESERVICE, "机器人射速模块" + pos + "离线后：" + ShooterModuleFlag);
 

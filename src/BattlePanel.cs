@@ -524,7 +524,7 @@ public class BattlePanel : MonoBehaviour
         return true;
     }
 
-    void UpdateGameSatus()
+    void UpdateGameStatus()
     {
         if (freezeItem != null)
         {
@@ -814,7 +814,7 @@ public class BattlePanel : MonoBehaviour
         m_data.isPaused = protoInfo.isPaused == 1 ? true : false;
         m_data.GameProgressStatus = protoInfo.curProgress;
         CreateStatusbar();
-        UpdateGameSatus();
+        UpdateGameStatus();
     }
 
     private void OnFirstSync(RecvProtoEvent ev)
@@ -837,7 +837,7 @@ public class BattlePanel : MonoBehaviour
         m_data.MapYawOffset = protoInfo.courtYawOffset;
         CreateStatusbar();
         m_data.GameProgressStatus = protoInfo.battleFirstData.progress;
-        UpdateGameSatus();
+        UpdateGameStatus();
 
 
         var ev2 = new GameProgressNotifyEvent();

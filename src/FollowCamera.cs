@@ -32,7 +32,7 @@ public class FollowCamera : MonoBehaviour
         // The target must be assigned before the first Update, because both calculations read its
         // transform unconditionally.
         endPos = CalcFollowPosition();
-        endRotate = CalcFollowRotaton();
+        endRotate = CalcFollowRotation();
         // Lerp clamps t to 0..1, so with timeComplete 1 the step grows from near zero to a full
         // snap onto the goal, then restarts small after the wrap.
         newPos = Vector3.Lerp(transform.position, endPos, time);
@@ -75,7 +75,7 @@ public class FollowCamera : MonoBehaviour
     }
 
     // 计算相机角度
-    Quaternion CalcFollowRotaton()
+    Quaternion CalcFollowRotation()
     {
         return Quaternion.Euler(transform.rotation.eulerAngles.x, target.rotation.eulerAngles.y, transform.rotation.eulerAngles.z);
     }

@@ -11,7 +11,7 @@ public class MapEnemyRobot : MonoBehaviour
     public GameObject mapitem;
     private byte teamid;
     private int m_id;
-    private int _id;
+    private int m_number;
     Vector2 groundSize = new Vector2(28, 15);
     private Color deathColor = new Color(1f, 1f, 1f, 0.3f);
     private ClientDataManager data;
@@ -40,11 +40,11 @@ public class MapEnemyRobot : MonoBehaviour
                 teamid = data.ClientTeamID;
                 if (teamid == 1)
                 {
-                    m_id = _id;
+                    m_id = m_number;
                 }
                 else
                 {
-                    m_id = _id + 100;
+                    m_id = m_number + 100;
                 }
                 Init(m_id);
                 return;
@@ -135,13 +135,13 @@ public class MapEnemyRobot : MonoBehaviour
     }
     private void UpdateRobotPos(RaderInfoToClient info)
     {
-        Vector2 UI = new Vector2(424f, 240f);
+        Vector2 mapSize = new Vector2(424f, 240f);
         Vector2 target = new Vector2(info.targetPosX / groundSize.x, info.targetPosY / groundSize.y);
         target.x = Mathf.Clamp01(target.x);
         target.y = Mathf.Clamp01(target.y);
         arrow.transform.eulerAngles = new Vector3(0, 0, info.torwardAngle - 90);
         //这里的212f和120f是因为显示UI真实的位置从（0，0）开始，而地图时（0，0）位置在（424，240）中心
-        Vector2 position = new Vector2((info.targetPosX / groundSize.x) * UI.x - 212f, (info.targetPosY / groundSize.y) * UI.y - 120f);
+        Vector2 position = new Vector2((info.targetPosX / groundSize.x) * mapSize.x - 212f, (info.targetPosY / groundSize.y) * mapSize.y - 120f);
         position = LimitPos(position);
         transform.localPosition = position;
     }
@@ -173,7 +173,7 @@ public class MapEnemyRobot : MonoBehaviour
     }
     public void SetRobotID(int id)
     {
-        _id = id;
+        m_number = id;
     }
 
     private void OnRaderInfoToClient(RecvProtoEvent ev)

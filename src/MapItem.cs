@@ -42,7 +42,7 @@ public class MapItem : MonoBehaviour
     public GameObject PrefabMapMarkItem;//标记点预设点
 
     List<GameObject> robots;
-    GameObject[] enimyrobots;//敌方机器人
+    GameObject[] enemyRobots;//敌方机器人
     private Vector2 groundSize = new Vector2(28, 15);
 
     //计时
@@ -64,12 +64,12 @@ public class MapItem : MonoBehaviour
         notifier.AddEvent((int)EventId.UIBaseBeHitId, OnUIBaseBeHit);
 
         //初始化敌方机器人
-        enimyrobots = new GameObject[7];
+        enemyRobots = new GameObject[7];
 
-        for (int index = 0; index < enimyrobots.Length; index++)
+        for (int index = 0; index < enemyRobots.Length; index++)
         {
-            enimyrobots[index] = GameObject.Instantiate(prefabEnemyRobot, robotArea, false);
-            enimyrobots[index].GetComponent<MapEnemyRobot>().SetRobotID(index + 1);
+            enemyRobots[index] = GameObject.Instantiate(prefabEnemyRobot, robotArea, false);
+            enemyRobots[index].GetComponent<MapEnemyRobot>().SetRobotID(index + 1);
         }
     }
 

@@ -46,7 +46,7 @@ public class MapPanelItem : MonoBehaviour
     public GameObject PrefabMapMarkItem;//点位的预设
 
     private List<GameObject> robots;    //机器人
-    private GameObject[] enimyrobots;   //敌方机器人
+    private GameObject[] enemyRobots;   //敌方机器人
 
     private float lasttime;             //标点剩余显示时间
     private bool showmarker;            //是否显示标点
@@ -57,12 +57,12 @@ public class MapPanelItem : MonoBehaviour
     {
         robots = new List<GameObject>();
         data = ClientDataManager.Instance;
-        enimyrobots = new GameObject[7];
-        for (int i = 0; i < enimyrobots.Length; i++)
+        enemyRobots = new GameObject[7];
+        for (int i = 0; i < enemyRobots.Length; i++)
         {
-            enimyrobots[i] = Instantiate(prefabEnemyRobot, robotArea, false);
-            enimyrobots[i].GetComponent<MapEnemyRobot>().SetRobotID(i + 1);
-            enimyrobots[i].GetComponent<MapEnemyRobot>().Hide();
+            enemyRobots[i] = Instantiate(prefabEnemyRobot, robotArea, false);
+            enemyRobots[i].GetComponent<MapEnemyRobot>().SetRobotID(i + 1);
+            enemyRobots[i].GetComponent<MapEnemyRobot>().Hide();
         }
 
     }

@@ -183,7 +183,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 					//-击杀音效
 					AudioManager.GetInstance().PlayByName("4-机器人死亡");
 
-					if (info.isFirstboold)
+					if (info.isFirstBlood)
 					{
 							item.SetSingle(LanguageManager.GetString("Death_FirstBlood"), info.robotid_death);
 							AudioManager.GetInstance().PlayByName("firstblood");
@@ -234,7 +234,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 						item.GetComponentInChildren<Text>().GetComponent<Outline>().effectColor = new Color(0.0f, 0.44705883f, 0.4392157f, 0.78431374f);
 				}
 
-				if (info.isFirstboold)
+				if (info.isFirstBlood)
 				{
 						if (data.gamemode != "Individual_MODE")
 						{
@@ -337,7 +337,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 					item.GetComponentInChildren<Text>().GetComponent<Outline>().effectColor = new Color(0.0f, 0.44705883f, 0.4392157f, 0.78431374f);
 			}
 
-			if (info.isFirstboold)
+			if (info.isFirstBlood)
 			{
 					item.SetDouble(LanguageManager.GetString("Message_FirstBlood"), info.robotid_killer, info.robotid_death);
 
@@ -438,13 +438,13 @@ private void CreateMsgInfo(MidMessageInfo info)
 		MessageCenter.self.ShowMiddle(msg, SpriteManager.Get("message_green"), 3);
 }
 
-private void ShowMiddle(string msg, Sprite bg, int outlineCollorTemp)
+private void ShowMiddle(string msg, Sprite bg, int outlineColor)
 {
 		MidMessageInfo info = new MidMessageInfo();
 		info.isRobotMessage = false;
 		info.message = msg;
 		info.background = bg;
-		info.outlineColor = outlineCollorTemp;
+		info.outlineColor = outlineColor;
 		middleQue.Enqueue(info);
 }
 
@@ -465,7 +465,7 @@ private void ShowMiddle(string msg, Sprite bg, int outlineCollorTemp)
 		info.isRobotMessage = true;
 		info.robotid_death = proto.robotid_death;
 		info.robotid_killer = proto.robotid_killer;
-		info.isFirstboold = proto.bFirstBlood == 1;
+		info.isFirstBlood = proto.bFirstBlood == 1;
 		info.deathReason = proto.deathReason;
 		info.kill_count = proto.kill_count;
 
@@ -553,7 +553,7 @@ public class MidMessageInfo
 		public bool isRobotMessage;
 		public byte robotid_death, robotid_killer;
 		public bool isServerKill;
-		public bool isFirstboold;
+		public bool isFirstBlood;
 		public int kill_count;
   public int outlineColor;
   public int deathReason;

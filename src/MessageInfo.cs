@@ -12,7 +12,7 @@ public class MessageInfo {
 
 	public bool isServerKill;
 
-	public bool isFirstboold;
+	public bool isFirstBlood;
 
 	public int outlineColor;
 }

@@ -18,7 +18,7 @@ public class MessageListener : MonoBehaviour
 
 		float updateHitSpan;
 		byte baseShieldRemovedAlready;
-		bool baseCheckReadY;
+		bool baseCheckReady;
 
 		// Use this for initialization
 		void Start ()
@@ -27,10 +27,10 @@ public class MessageListener : MonoBehaviour
 				redBaseLoseInvincible = true;
 				blueBaseLoseInvincible = true;
 				baseShieldRemovedAlready = 0;
-				baseCheckReadY = false;
+				baseCheckReady = false;
 				data = ClientDataManager.Instance;
 				notifier = new Notifier(ThreadPool.MainLoop);
-				notifier.AddEvent(ProtoDef.HitNotify, OnHitNofity);
+				notifier.AddEvent(ProtoDef.HitNotify, OnHitNotify);
 		}
 
 		void OnDestroy()
@@ -105,7 +105,7 @@ public class MessageListener : MonoBehaviour
 		}
 }
 
-		void OnHitNofity(RecvProtoEvent ev)
+		void OnHitNotify(RecvProtoEvent ev)
 		{
 				HitNotify proto = (HitNotify)ev.proto;
 
@@ -250,7 +250,7 @@ public class MessageListener : MonoBehaviour
 		}
 
 
-		void OnBaseHitNofity(RecvProtoEvent ev)
+		void OnBaseHitNotify(RecvProtoEvent ev)
 		{
 				HitNotify proto = (HitNotify)ev.proto;
 
@@ -283,7 +283,7 @@ public class MessageListener : MonoBehaviour
 						if (Utility.CheckBuffExist((int)RobotID.B_ID_BASE, (int)ExistFlag.Exist_invincible_buff)
 						|| Utility.CheckBuffExist((int)RobotID.B_ID_BASE, (int)ExistFlag.Exist_opponent_vehicles_alone_team_resource))
 						{
-								baseCheckReadY = true;
+								baseCheckReady = true;
 						}
 				}
 		}
