@@ -145,7 +145,7 @@ public class BattleMessage : MonoBehaviour
     {
         Debuger.Log(DebugLogEnum.GAMESERVICE, message);
 
-        GameObject newMessage = (GameObject)Instantiate(TemplateTextBattleMessageItem, TemplateTextBattleMessageItem.transform);
+        GameObject newMessage = Instantiate(TemplateTextBattleMessageItem, TemplateTextBattleMessageItem.transform);
 
         Text textInfo = newMessage.GetComponent<Text>();
 
@@ -224,7 +224,7 @@ public class BattleMessage : MonoBehaviour
             return;
         }
 
-        if(notify.hit_type == 5 && overspeed_timer > TipFixTime)
+        if(notify.hit_type == (int)HitType.SPEED_EXCEED_SHOOTER && overspeed_timer > TipFixTime)
         {
             overspeed_timer = 0f;
 
@@ -236,7 +236,7 @@ public class BattleMessage : MonoBehaviour
 
             AppendMessage(LanguageManager.GetString("Message_OverPowerLimit"), MessageColorType.Red);
         }
-        else if(notify.hit_type == 6 && overheat_timer > TipFixTime)
+        else if(notify.hit_type == (int)HitType.HEAT_EXCEED && overheat_timer > TipFixTime)
         {
             overheat_timer = 0f;
 
@@ -267,7 +267,7 @@ public class BattleMessage : MonoBehaviour
             return;
         }
 
-        if (data.LoginStatus == 1)
+        if (data.LoginStatus == ClientData.HasLogin)
         {
             updateTimeSpan += Time.deltaTime;
 
@@ -348,7 +348,7 @@ public class BattleMessage : MonoBehaviour
     private void OnRobotDeathNotify(RecvProtoEvent ev)
     {
         RobotDeathNotify data = (RobotDeathNotify)ev.proto;
-        if(data.robotid_death == 8 && data.deathReason == 10)
+        if(data.robotid_death == 8 && data.deathReason == (int)RobotDeathReason.Death_SERVER_KILL)
         {
             if (ClientDataManager.Instance.ClientTeamID == 0)
             {
@@ -357,7 +357,7 @@ public class BattleMessage : MonoBehaviour
         }
 
 
-        if (data.robotid_death == 108 && data.deathReason == 10)
+        if (data.robotid_death == 108 && data.deathReason == (int)RobotDeathReason.Death_SERVER_KILL)
         {
             if (ClientDataManager.Instance.ClientTeamID == 1)
             {
@@ -375,23 +375,23 @@ public class BattleMessage : MonoBehaviour
         }
 
         string robotType = "步兵";
-        if (data.robotsData[robotid].robotType == 2)
+        if (data.robotsData[robotid].robotType == (int)RobotType.Robot_HERO)
         {
             robotType = "英雄";
         }
-        else if (data.robotsData[robotid].robotType == 4)
+        else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_SENTRY)
         {
             robotType = "哨兵机器人";
         }
-        else if (data.robotsData[robotid].robotType == 3)
+        else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_ENGINEER)
         {
             robotType = "工程";
         }
-        else if (data.robotsData[robotid].robotType == 8)
+        else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_OUTPOST)
         {
             robotType = "前哨站";
         }
-        else if (data.robotsData[robotid].robotType == 5)
+        else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_UAV)
         {
             robotType = "空中机器人";
         }
@@ -428,7 +428,7 @@ public class BattleMessage : MonoBehaviour
     private void OnRobotResurgence(RecvProtoEvent ev)
     {
         RobotResurgenceNotify resurgenceNotify = (RobotResurgenceNotify)ev.proto;
-        if (Utility.GetTeamByRobotId((int)resurgenceNotify.robotId) == Utility.GetTeamByRobotId(data.rdata.robotID))
+        if (Utility.GetTeamByRobotId(resurgenceNotify.robotId) == Utility.GetTeamByRobotId(data.rdata.robotID))
         {
             AppendMessage(
                 string.Format(LanguageManager.GetString("Message_OurRobotRevived"),
@@ -460,7 +460,7 @@ public class BattleMessage : MonoBehaviour
         if (data.curProgress == (int)GameState.BattleBegin_3)//开赛前才弹；
         {
 
-            if (ClientDataManager.Instance.rdata.robotType != 2 && ClientDataManager.Instance.rdata.robotType != 1)
+            if (ClientDataManager.Instance.rdata.robotType != (int)RobotType.HERO && ClientDataManager.Instance.rdata.robotType != (int)RobotType.INFANTRY)
             {
                 return;
             }
@@ -610,18 +610,18 @@ public class BattleMessage : MonoBehaviour
             case MarqueeType.S0_WarningCretNofty:
 
                 int robotid_cret = int.Parse(splitStrs[0]);
-                int syseftype_cret = int.Parse(splitStrs[1]);
+                int leftcredit_cret = int.Parse(splitStrs[1]);
 
                 if (robotid_cret != ClientDataManager.Instance.rdata.robotID)
                 {
                     return;
                 }
 
-                if (syseftype_cret == 4)
+                if (leftcredit_cret == 4)
                 {
                     AppendMessage($"注意，违规记分已达4分，违规记分达8分则罚下机器人", MessageColorType.Red);
                 }
-                else if (syseftype_cret == 2)
+                else if (leftcredit_cret == 2)
                 {
                     AppendMessage($"注意，违规记分已达6分，再收到警告则罚下机器人", MessageColorType.Red);
                 }
@@ -724,19 +724,19 @@ public class BattleMessage : MonoBehaviour
                 }
                 break;
             case MarqueeType.S0_GuardDuCengClient://哨兵机器人出框，敌方前哨站装甲开始旋转时会弹此提醒
-                int silder_gain = int.Parse(splitStrs[0]);
+                int coin_gain = int.Parse(splitStrs[0]);
                 if (data.teamid == 0)
                 {
-                    if (silder_gain > 0)
+                    if (coin_gain > 0)
                     {
-                        MessageCenter.ShowMiddleRed(string.Format("敌方前哨站装甲旋转期间我方共获得{0}金币", silder_gain));
+                        MessageCenter.ShowMiddleRed(string.Format("敌方前哨站装甲旋转期间我方共获得{0}金币", coin_gain));
                     }
                 }
                 else if (data.teamid == 1)
                 {
-                    if (silder_gain > 0)
+                    if (coin_gain > 0)
                     {
-                        MessageCenter.ShowMiddleBlue(string.Format("敌方前哨站装甲旋转期间我方共获得{0}金币", silder_gain));
+                        MessageCenter.ShowMiddleBlue(string.Format("敌方前哨站装甲旋转期间我方共获得{0}金币", coin_gain));
                     }
                 }
                 break;
@@ -903,7 +903,7 @@ public class BattleMessage : MonoBehaviour
             }
         }
 
-        if (ClientDataManager.Instance.rdata.robotType == 2)
+        if (ClientDataManager.Instance.rdata.robotType == (int)RobotType.HERO)
         {
             //大弹丸
             check = (ShooterModuleFlag & (1 << 1)) == 0;
@@ -962,7 +962,7 @@ public class BattleMessage : MonoBehaviour
         ProcessModuleOffline(ref LightModuleFlag, ClientDataManager.Instance.rdata.robotModule.blood[0], LanguageManager.GetString("Message_LightModule"), ClientDataManager.Instance.rdata.robotModule.bloodNum);
     }
 
-    private void ProcessShooterModule(bool result, bool check, int pos, int role)
+    private void ProcessShooterModule(bool result, bool check, int pos, int bit)
     {
         string message;
 
@@ -970,7 +970,7 @@ public class BattleMessage : MonoBehaviour
         {
             Debuger.Log(DebugLogEnum.GAMESERVICE, "机器人射速模块" + pos + "上线前：" + ShooterModuleFlag);
 
-            ShooterModuleFlag = (byte)(ShooterModuleFlag | (1 << role));
+            ShooterModuleFlag = (byte)(ShooterModuleFlag | (1 << bit));
 
             Debuger.Log(DebugLogEnum.GAMESERVICE, "机器人射速模块" + pos + "上线后：" + ShooterModuleFlag);
 
@@ -984,7 +984,7 @@ public class BattleMessage : MonoBehaviour
         {
             Debuger.Log(DebugLogEnum.GAMESERVICE, "机器人射速模块" + pos + "离线前：" + ShooterModuleFlag);
 
-            ShooterModuleFlag = (byte)(ShooterModuleFlag - (1 << role));
+            ShooterModuleFlag = (byte)(ShooterModuleFlag - (1 << bit));
 
             Debuger.Log(DebugLogEnum.GAMESERVICE, "机器人射速模块" + pos + "离线后：" + ShooterModuleFlag);
 

@@ -42,7 +42,7 @@ public class MapItem : MonoBehaviour
     public GameObject PrefabMapMarkItem;//标记点预设点
 
     List<GameObject> robots;
-    GameObject[] enimyrobots;//敌方机器人
+    GameObject[] enemyRobots;//敌方机器人
     private Vector2 groundSize = new Vector2(28, 15);
 
     //计时
@@ -60,16 +60,16 @@ public class MapItem : MonoBehaviour
         data = ClientDataManager.Instance;
 
         notifier = new Notifier(ThreadPool.MainLoop);
-        notifier.AddEvent(ProtoDef.MapClickInfo, new Action<RecvProtoEvent>(OnMapClickInfo));
-        notifier.AddEvent(505, new Action<UIBaseBeHitEvent>(OnUIBaseBeHit));
+        notifier.AddEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
+        notifier.AddEvent((int)EventId.UIBaseBeHitId, OnUIBaseBeHit);
 
         //初始化敌方机器人
-        enimyrobots = new GameObject[7];
+        enemyRobots = new GameObject[7];
 
-        for (int index = 0; index < enimyrobots.Length; index++)
+        for (int index = 0; index < enemyRobots.Length; index++)
         {
-            enimyrobots[index] = GameObject.Instantiate(prefabEnemyRobot, robotArea, false);
-            enimyrobots[index].GetComponent<MapEnemyRobot>().SetRobotID(index + 1);
+            enemyRobots[index] = GameObject.Instantiate(prefabEnemyRobot, robotArea, false);
+            enemyRobots[index].GetComponent<MapEnemyRobot>().SetRobotID(index + 1);
         }
     }
 
@@ -106,10 +106,10 @@ public class MapItem : MonoBehaviour
                         {
                             if (mapclik.robotid[i] != 0)
                             {
-                                robotidList.Add((int)(mapclik.robotid[i]));
+                                robotidList.Add(mapclik.robotid[i]);
                             }
                         }
-                        if (robotidList.Contains((int)ClientDataManager.Instance.rdata.robotID))
+                        if (robotidList.Contains(ClientDataManager.Instance.rdata.robotID))
                         {
                             SetMarkFromAirplane(mapclik);
                         }
@@ -352,13 +352,13 @@ public class MapItem : MonoBehaviour
     /// </summary>
     private void UpdateBaseAnimation()
     {
-        if (data.robotsData[11].robotStatus.survivalState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_RED].robotStatus.survivalState == false)
         {
-            int curhd = data.robotsData[10].curHP;
+            int curhd = data.robotsData[(int)RobotID.R_ID_BASE].curHP;
 
             if (redcurhp != curhd || redShield != data.baseShield.redShield)
             {
-                if (redcurhp > curhd || redShield > (int)data.baseShield.redShield)
+                if (redcurhp > curhd || redShield > data.baseShield.redShield)
                 {
                     if (redBaseAnimationTick == 0 && data.ClientTeamID == 0 && data.GameProgressStatus == GameProgress.STARTSTARTED)
                     {
@@ -367,17 +367,17 @@ public class MapItem : MonoBehaviour
                     }
                 }
                 redcurhp = curhd;
-                redShield = (int)data.baseShield.redShield;
+                redShield = data.baseShield.redShield;
             }
         }
 
-        if (data.robotsData[111].robotStatus.survivalState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_BLUE].robotStatus.survivalState == false)
         {
-            int curhd = data.robotsData[110].curHP;
+            int curhd = data.robotsData[(int)RobotID.B_ID_BASE].curHP;
 
             if (bluecurhp != curhd || blueShield != data.baseShield.blueShield)
             {
-                if (bluecurhp > curhd || blueShield > (int)data.baseShield.blueShield)
+                if (bluecurhp > curhd || blueShield > data.baseShield.blueShield)
                 {
                     if (blueBaseAnimationTick == 0 && data.ClientTeamID == 1 && data.GameProgressStatus == GameProgress.STARTSTARTED)
                     {
@@ -386,7 +386,7 @@ public class MapItem : MonoBehaviour
                     }
                 }
                 bluecurhp = curhd;
-                blueShield = (int)data.baseShield.blueShield;
+                blueShield = data.baseShield.blueShield;
             }
 
         }
@@ -400,7 +400,7 @@ public class MapItem : MonoBehaviour
             {
                 redAirplane.gameObject.SetActive(true);
             }
-            UpdateRobotPos(6, redAirplane);
+            UpdateRobotPos((int)RobotStatusManager.RobotID.HeroAerial_RED, redAirplane);
         }
         else
         {
@@ -410,11 +410,11 @@ public class MapItem : MonoBehaviour
             }
         }
 
-        if (data.robotsData[6].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.HeroAerial_RED].robotStatus.connState == false)
         {
             redAirplane.color = Color.clear;
         }
-        else if (data.robotsData[6].robotStatus.survivalState == false )
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.HeroAerial_RED].robotStatus.survivalState == false )
         {
             redAirplane.color = new Color(1, 1, 1, 0.3f);
         }
@@ -424,11 +424,11 @@ public class MapItem : MonoBehaviour
         }
 
 
-        if (data.robotsData[7].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Guard_RED].robotStatus.connState == false)
         {
             redGuard.color = Color.clear;
         }
-        else if (data.robotsData[7].robotStatus.survivalState == false)
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.Guard_RED].robotStatus.survivalState == false)
         {
             redGuard.color = new Color(1, 1, 1, 0.3f);
         }
@@ -437,11 +437,11 @@ public class MapItem : MonoBehaviour
             redGuard.color = Color.white;
         }
 
-        if (data.robotsData[11].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_RED].robotStatus.connState == false)
         {
             redOutpost.color = Color.clear;
         }
-        else if (data.robotsData[11].robotStatus.survivalState == false )
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_RED].robotStatus.survivalState == false )
         {
             redOutpost.color = new Color(1, 1, 1, 0.3f);
         }
@@ -460,7 +460,7 @@ public class MapItem : MonoBehaviour
             {
                 blueAirplane.gameObject.SetActive(true);
             }
-            UpdateRobotPos(106, blueAirplane);
+            UpdateRobotPos((int)RobotStatusManager.RobotID.HeroAerial_BLUE, blueAirplane);
         }
         else
         {
@@ -471,11 +471,11 @@ public class MapItem : MonoBehaviour
         }
 
 
-        if (data.robotsData[106].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.HeroAerial_BLUE].robotStatus.connState == false)
         {
             blueAirplane.color = Color.clear;
         }
-        else if (data.robotsData[106].robotStatus.survivalState == false)
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.HeroAerial_BLUE].robotStatus.survivalState == false)
         {
             blueAirplane.color = new Color(1, 1, 1, 0.3f);
         }
@@ -485,11 +485,11 @@ public class MapItem : MonoBehaviour
         }
 
 
-        if (data.robotsData[107].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Guard_BLUE].robotStatus.connState == false)
         {
             blueGuard.color = Color.clear;
         }
-        else if (data.robotsData[107].robotStatus.survivalState == false)
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.Guard_BLUE].robotStatus.survivalState == false)
         {
             blueGuard.color = new Color(1, 1, 1, 0.3f);
         }
@@ -498,11 +498,11 @@ public class MapItem : MonoBehaviour
             blueGuard.color = Color.white;
         }
 
-        if (data.robotsData[111].robotStatus.connState == false)
+        if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_BLUE].robotStatus.connState == false)
         {
             blueOutpost.color = Color.clear;
         }
-        else if (data.robotsData[111].robotStatus.survivalState == false)
+        else if (data.robotsData[(int)RobotStatusManager.RobotID.Outpost_BLUE].robotStatus.survivalState == false)
         {
             blueOutpost.color = new Color(1, 1, 1, 0.3f);
         }
@@ -517,8 +517,8 @@ public class MapItem : MonoBehaviour
     {
         if(notifier != null)
         {
-            notifier.RemoveEvent(ProtoDef.MapClickInfo, new Action<RecvProtoEvent>(OnMapClickInfo));
-            notifier.RemoveEvent(505, new Action<UIBaseBeHitEvent>(OnUIBaseBeHit));
+            notifier.RemoveEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
+            notifier.RemoveEvent((int)EventId.UIBaseBeHitId, OnUIBaseBeHit);
         }
         Debuger.LogFormat(DebugLogEnum.GAMESERVICE, "OnMapClickInfo 回调被释放");
     }

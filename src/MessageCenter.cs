@@ -121,7 +121,7 @@ private void ShowPop(string message, Color color)
 		if (popQue.Count >= 5)
 				Destroy(popQue.Dequeue());
 
-		GameObject go = (GameObject)Instantiate(pop, popGrid.transform, false);
+		GameObject go = Instantiate(pop, popGrid.transform, false);
 		go.transform.SetAsFirstSibling();
 		Text text = go.GetComponent<Text>();
 		text.text = message;
@@ -139,7 +139,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 
 	if (!info.isRobotMessage)
 	{
-		middleMsgShowing = (GameObject)Instantiate(middle, middlePos, false);
+		middleMsgShowing = Instantiate(middle, middlePos, false);
 		middleMsgShowing.GetComponentInChildren<Text>().text = info.message;
 		middleMsgShowing.GetComponentInChildren<Image>().sprite = info.background;
 
@@ -164,7 +164,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 			}else if(info.robotid_death == 108){
 				ShowMiddleBlue("蓝方飞镖系统违规罚下");
 			}else{
-					middleMsgShowing = (GameObject)UnityEngine.GameObject.Instantiate(singleRobot, middlePos, false);
+					middleMsgShowing = UnityEngine.GameObject.Instantiate(singleRobot, middlePos, false);
 					MiddleRobotDeathItem item = middleMsgShowing.GetComponent<MiddleRobotDeathItem>();
 
 					if (info.outlineColor == 1)
@@ -183,7 +183,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 					//-击杀音效
 					AudioManager.GetInstance().PlayByName("4-机器人死亡");
 
-					if (info.isFirstboold)
+					if (info.isFirstBlood)
 					{
 							item.SetSingle(LanguageManager.GetString("Death_FirstBlood"), info.robotid_death);
 							AudioManager.GetInstance().PlayByName("firstblood");
@@ -218,7 +218,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 			 || info.robotid_killer == 108 //BLUE_AIR_DART
 		)
 		{
-				middleMsgShowing = (GameObject)UnityEngine.GameObject.Instantiate(singleRobot, middlePos, false);
+				middleMsgShowing = UnityEngine.GameObject.Instantiate(singleRobot, middlePos, false);
 				MiddleRobotDeathItem item = middleMsgShowing.GetComponent<MiddleRobotDeathItem>();
 
 				if (info.outlineColor == 1)
@@ -234,7 +234,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 						item.GetComponentInChildren<Text>().GetComponent<Outline>().effectColor = new Color(0.0f, 0.44705883f, 0.4392157f, 0.78431374f);
 				}
 
-				if (info.isFirstboold)
+				if (info.isFirstBlood)
 				{
 						if (data.gamemode != "Individual_MODE")
 						{
@@ -321,7 +321,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 		//--多机器人死亡
 		else
 		{
-				middleMsgShowing = (GameObject)UnityEngine.GameObject.Instantiate(doubleRobot, middlePos, false);
+				middleMsgShowing = UnityEngine.GameObject.Instantiate(doubleRobot, middlePos, false);
 				MiddleRobotDeathItem item = middleMsgShowing.GetComponent<MiddleRobotDeathItem>();
 
 			if (info.outlineColor == 1)
@@ -337,7 +337,7 @@ private void CreateMsgInfo(MidMessageInfo info)
 					item.GetComponentInChildren<Text>().GetComponent<Outline>().effectColor = new Color(0.0f, 0.44705883f, 0.4392157f, 0.78431374f);
 			}
 
-			if (info.isFirstboold)
+			if (info.isFirstBlood)
 			{
 					item.SetDouble(LanguageManager.GetString("Message_FirstBlood"), info.robotid_killer, info.robotid_death);
 
@@ -438,19 +438,19 @@ private void CreateMsgInfo(MidMessageInfo info)
 		MessageCenter.self.ShowMiddle(msg, SpriteManager.Get("message_green"), 3);
 }
 
-private void ShowMiddle(string msg, Sprite bg, int outlineCollorTemp)
+private void ShowMiddle(string msg, Sprite bg, int outlineColor)
 {
 		MidMessageInfo info = new MidMessageInfo();
 		info.isRobotMessage = false;
 		info.message = msg;
 		info.background = bg;
-		info.outlineColor = outlineCollorTemp;
+		info.outlineColor = outlineColor;
 		middleQue.Enqueue(info);
 }
 
 		private void OnRobotDeathNotify(RecvProtoEvent ev)
 		{
-		if (ClientDataManager.Instance.GameProgressStatus != 5)
+		if (ClientDataManager.Instance.GameProgressStatus != GameProgress.STARTSTARTED)
 		{
 				return;
 		}
@@ -465,7 +465,7 @@ private void ShowMiddle(string msg, Sprite bg, int outlineCollorTemp)
 		info.isRobotMessage = true;
 		info.robotid_death = proto.robotid_death;
 		info.robotid_killer = proto.robotid_killer;
-		info.isFirstboold = proto.bFirstBlood == 1;
+		info.isFirstBlood = proto.bFirstBlood == 1;
 		info.deathReason = proto.deathReason;
 		info.kill_count = proto.kill_count;
 
@@ -553,7 +553,7 @@ public class MidMessageInfo
 		public bool isRobotMessage;
 		public byte robotid_death, robotid_killer;
 		public bool isServerKill;
-		public bool isFirstboold;
+		public bool isFirstBlood;
 		public int kill_count;
   public int outlineColor;
   public int deathReason;

@@ -18,7 +18,7 @@ public class MessageListener : MonoBehaviour
 
 		float updateHitSpan;
 		byte baseShieldRemovedAlready;
-		bool baseCheckReadY;
+		bool baseCheckReady;
 
 		// Use this for initialization
 		void Start ()
@@ -27,10 +27,10 @@ public class MessageListener : MonoBehaviour
 				redBaseLoseInvincible = true;
 				blueBaseLoseInvincible = true;
 				baseShieldRemovedAlready = 0;
-				baseCheckReadY = false;
+				baseCheckReady = false;
 				data = ClientDataManager.Instance;
 				notifier = new Notifier(ThreadPool.MainLoop);
-				notifier.AddEvent(ProtoDef.HitNotify, OnHitNofity);
+				notifier.AddEvent(ProtoDef.HitNotify, OnHitNotify);
 		}
 
 		void OnDestroy()
@@ -44,7 +44,7 @@ public class MessageListener : MonoBehaviour
 		// Update is called once per frame
 		void Update ()
 		{
-		if (data.LoginStatus != 1)
+		if (data.LoginStatus != ClientData.HasLogin)
 		{
 				return;
 		}
@@ -105,15 +105,15 @@ public class MessageListener : MonoBehaviour
 		}
 }
 
-		void OnHitNofity(RecvProtoEvent ev)
+		void OnHitNotify(RecvProtoEvent ev)
 		{
 				HitNotify proto = (HitNotify)ev.proto;
 
 				//--不是比赛进行阶段直接排除
-				if (data.GameProgressStatus != 5)
+				if (data.GameProgressStatus != GameProgress.STARTSTARTED)
 						return;
 				//-->5则排除（导弹100除外）
-				if(proto.hit_type > 5 && proto.hit_type != 100)
+				if(proto.hit_type > 5 && proto.hit_type != (int)HitType.BOMB_HIT)
 						return;
 
 				//-->基地掉血
@@ -149,7 +149,7 @@ public class MessageListener : MonoBehaviour
 				}
 
 				//-->导弹攻击
-				if (proto.hit_type == 100)
+				if (proto.hit_type == (int)HitType.BOMB_HIT)
 				{
 						if (proto.robot_id == (int)RobotID.R_ID_BASE || proto.robot_id == (int)RobotID.R_ID_OUTPOST || proto.robot_id == (int)RobotID.B_ID_BASE || proto.robot_id == (int)RobotID.B_ID_OUTPOST)
 						{
@@ -250,7 +250,7 @@ public class MessageListener : MonoBehaviour
 		}
 
 
-		void OnBaseHitNofity(RecvProtoEvent ev)
+		void OnBaseHitNotify(RecvProtoEvent ev)
 		{
 				HitNotify proto = (HitNotify)ev.proto;
 
@@ -283,7 +283,7 @@ public class MessageListener : MonoBehaviour
 						if (Utility.CheckBuffExist((int)RobotID.B_ID_BASE, (int)ExistFlag.Exist_invincible_buff)
 						|| Utility.CheckBuffExist((int)RobotID.B_ID_BASE, (int)ExistFlag.Exist_opponent_vehicles_alone_team_resource))
 						{
-								baseCheckReadY = true;
+								baseCheckReady = true;
 						}
 				}
 		}

@@ -54,8 +54,8 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
         leftClick.AddListener(ButtonLeftClick);
         isSelected = false;
         notifier = new Notifier(ThreadPool.MainLoop);
-        notifier.AddEvent(325, new System.Action<RightClieckMapEvent>(OnRightClieckMap));
-        notifier.AddEvent(ProtoDef.MapClickInfo, new System.Action<RecvProtoEvent>(OnMapClickInfo));
+        notifier.AddEvent(325, OnRightClieckMap);
+        notifier.AddEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
     }
     private void OnMapClickInfo(RecvProtoEvent ev)
     {
@@ -64,7 +64,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
         {
             return;
         }
-        if(protobuf.isSendAll == 1)
+        if(protobuf.isSendAll == (int)AirplaneMarkerType.ALL)
         {
             SetMarkFromAirplane(protobuf);
             DisplayTip(protobuf);
@@ -75,9 +75,9 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
             for (int i = 0; i < 6; i++)
             {
                 if (protobuf.robotid[i] == 0) continue;
-                robotList.Add((int)protobuf.robotid[i]);
+                robotList.Add(protobuf.robotid[i]);
             }
-            if (robotList.Contains((int)data.rdata.robotID)) 
+            if (robotList.Contains(data.rdata.robotID)) 
             {
                 SetMarkFromAirplane(protobuf);
                 DisplayTip(protobuf);
@@ -87,7 +87,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     public void DisplayTip(MapClickInfoNotify info)
     {
         if (m_id != data.rdata.robotID) return;//标记信息为本机时才显示
-        if(info.type == 1) 
+        if(info.type == (byte)CommandType.MAP_SHOW_FLAG) 
         {
             if (GetTeamID(m_id) == 0)
             {
@@ -132,7 +132,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     }
     private void ButtonLeftClick()
     {
-        if (data.rdata.robotType != 5) return;
+        if (data.rdata.robotType != (int)RobotType.AERIAL) return;
         if (!DataManager.Instance.isMiddleMapShow) return;
         if (GetTeamID(m_id) == data.ClientTeamID)
         {
@@ -163,7 +163,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     /// </summary>
     private void ButtonRightClick()
    {
-        if (data.rdata.robotType != 5) return;
+        if (data.rdata.robotType != (int)RobotType.AERIAL) return;
         if (!DataManager.Instance.isMiddleMapShow) return;
         if (GetTeamID(m_id) != data.ClientTeamID)
         {
@@ -171,7 +171,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
             int curTeamID = GetTeamID(m_id);
             mapSecletBG.sprite = SpriteManager.Get("Transparent");
             RightClieckMapEvent notify = new RightClieckMapEvent();
-            notify.robotid = (int)m_id;
+            notify.robotid = m_id;
             notifier.SendEvent(notify);
             //向服务器发送信息
             MapClickInfoNotify protobufData;
@@ -180,7 +180,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
             protobufData.teamid = (curTeamID == 0) ? (byte)1 : (byte)0;//发送给敌对双方的信息
             if (MapMarkData.Instance.GetOwnSideCount() == 0)//没有选中己方时，全员发送
             {
-                protobufData.isSendAll = 1;
+                protobufData.isSendAll = (byte)AirplaneMarkerType.ALL;
             }
             else
             {
@@ -218,7 +218,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
             protobufData.map_x = 0.0f;
             protobufData.map_y = 0.0f;
             //提示信息
-            if (protobufData.isSendAll == 1)//全员提示
+            if (protobufData.isSendAll == (int)AirplaneMarkerType.ALL)//全员提示
             {
                 if (data.ClientTeamID == 0)
                 {
@@ -236,7 +236,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
                     string text = "";
                     for (int i = 0; i < MapMarkData.Instance.GetOwnSideCount(); i++)
                     {
-                        text += string.Format("R{0}", (int)MapMarkData.Instance.GetIndex(i));
+                        text += string.Format("R{0}", MapMarkData.Instance.GetIndex(i));
                         text += " ";
                     }
                     MessageCenter.ShowMiddleRed(string.Format("成功向{0}发送机器人标记信息", text));
@@ -246,7 +246,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
                     string text = "";
                     for (int i = 0; i < MapMarkData.Instance.GetOwnSideCount(); i++)
                     {
-                        text += string.Format("B{0}", (int)MapMarkData.Instance.GetIndex(i) - 100);
+                        text += string.Format("B{0}", MapMarkData.Instance.GetIndex(i) - 100);
                         text += " ";
                     }
                     MessageCenter.ShowMiddleBlue(string.Format("成功向{0}发送机器人标记信息", text));
@@ -265,7 +265,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     /// <param name="eventData"></param>
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if (data.rdata.robotType != 5) return;
+        if (data.rdata.robotType != (int)RobotType.AERIAL) return;
         if (!DataManager.Instance.isMiddleMapShow) return;
         if (GetTeamID(m_id) == data.ClientTeamID)
         {
@@ -292,7 +292,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     public void OnPointerExit(PointerEventData eventData)
     {
         if (!DataManager.Instance.isMiddleMapShow) return;
-        if (data.rdata.robotType != 5) return;
+        if (data.rdata.robotType != (int)RobotType.AERIAL) return;
         mode = MarkMapMode.Flag;
         Cursor.SetCursor(null, hotSpot, cursorMode);
         if (GetTeamID(m_id) != data.ClientTeamID)
@@ -460,7 +460,7 @@ public class MouseMove : MonoBehaviour, IPointerClickHandler,IPointerEnterHandle
     }
     private void OnDestroy()
     {
-        notifier.RemoveEvent(325, new System.Action<RightClieckMapEvent>(OnRightClieckMap));
-        notifier.RemoveEvent(ProtoDef.MapClickInfo, new System.Action<RecvProtoEvent>(OnMapClickInfo));
+        notifier.RemoveEvent(325, OnRightClieckMap);
+        notifier.RemoveEvent(ProtoDef.MapClickInfo, OnMapClickInfo);
     }
 }
