@@ -86,11 +86,11 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		slid1.rectTransform.sizeDelta = Vector2.zero;
 		slid2.rectTransform.sizeDelta = Vector2.zero;
 
-		if (data.ClientTeamID == 0) {
+		if (data.ClientTeamID == TEAM.RED) {
 			avatar.sprite = SpriteManager.Get ("red_statusbar_avatar_empty");
 		}
 		
-		if (data.ClientTeamID == 1) {
+		if (data.ClientTeamID == TEAM.BLUE) {
 			avatar.sprite = SpriteManager.Get ("blue_statusbar_avatar_empty");
 		}
 
@@ -129,7 +129,7 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		updateTimeSpan = 0f;
 
 
-		if (data.LoginStatus != 1) {
+		if (data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS) {
 
 			UpdateOffline ();
 			return;
@@ -184,7 +184,7 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		
 		
 		//是否显示受击Text
-		if(data.GameProgressStatus == 5){
+		if(data.GameProgressStatus == (int)eGameStatus.GAMING){
 			if(!h.activeSelf)
 				h.gameObject.SetActive(true);
 		}else{

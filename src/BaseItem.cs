@@ -168,8 +168,8 @@ public class BaseItem : MonoBehaviour {
 
     void UpdateRedBlood() {
         // Red base health comes from robotsData entry 10; blue uses entry 110.
-        int redVal = data.robotsData[10].curHP;
-		int redFix = data.robotsData[10].fixHP;
+        int redVal = data.robotsData[(int)ProtoDef.RobotID.ROBOT_ID_BASE].curHP;
+		int redFix = data.robotsData[(int)ProtoDef.RobotID.ROBOT_ID_BASE].fixHP;
 		if (redVal == 0 || redFix == 0) {
 			bloodAnimation.gameObject.SetActive(false);
 			blood.rectTransform.sizeDelta = Vector2.zero;
@@ -308,8 +308,8 @@ public class BaseItem : MonoBehaviour {
     }
 
     void UpdateBlueBlood() {
-        int blueVal = data.robotsData[110].curHP;
-		int blueFix = data.robotsData[110].fixHP;
+        int blueVal = data.robotsData[(int)ProtoDef.RobotID.ROBOT_ID_BLUE_BASE].curHP;
+		int blueFix = data.robotsData[(int)ProtoDef.RobotID.ROBOT_ID_BLUE_BASE].fixHP;
 		if (blueVal == 0 || blueFix == 0) {
 			bloodAnimation.gameObject.SetActive(false);
 			blood.rectTransform.sizeDelta = Vector2.zero;

@@ -43,7 +43,7 @@ public class CallHelp : MonoBehaviour
 
     public void GetAirplaneData()
     {
-        if (m_data.ClientTeamID == 0)
+        if (m_data.ClientTeamID == TEAM.RED)
         {
             leftShootingTime = m_data.redAirplaneStatus.curshoottime;
             if (leftShootingTime < 0) leftShootingTime = 0;
@@ -69,7 +69,7 @@ public class CallHelp : MonoBehaviour
             }
         }
 
-        if (m_data.ClientTeamID == 1)
+        if (m_data.ClientTeamID == TEAM.BLUE)
         {
             leftShootingTime = m_data.blueAirplaneStatus.curshoottime;
             if (leftShootingTime < 0) leftShootingTime = 0;
@@ -228,7 +228,7 @@ public class CallHelp : MonoBehaviour
     private void CheckGameStatus()
     {
         if (!m_data.rdata.robotStatus.connState || !m_data.rdata.robotStatus.joinState ||
-            m_data.GameProgressStatus != 5 || m_data.LoginStatus != 1 || !m_data.rdata.robotStatus.survivalState ||
+            m_data.GameProgressStatus != (int)eGameStatus.GAMING || m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || !m_data.rdata.robotStatus.survivalState ||
             !cancallhelp)
         {
             if (Check.activeSelf)

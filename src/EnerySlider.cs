@@ -33,7 +33,7 @@ public class EnerySlider : MonoBehaviour
             txt_enery.text = string.Format( "{0:F}W", m_power );
         }
         
-        if (m_data.rdata.robotType == 3) {
+        if (m_data.rdata.robotType == ROBOT_TYPE.ENGINEER) {
             imgSlider.color = Color.white;
             txt_enery.color = Color.white;
             imgSlider.fillAmount =  1f;

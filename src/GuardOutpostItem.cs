@@ -31,12 +31,12 @@ public class GuardOutpostItem : MonoBehaviour
     {
         data = ClientDataManager.Instance;
 
-        if (robotId == 7||robotId==11)
+        if (robotId == (int)RobotStatusManager.RobotID.Guard_RED || robotId == (int)RobotStatusManager.RobotID.Outpost_RED)
         {
             teamType = "red";
         }
 
-        if (robotId == 107|| robotId == 111)
+        if (robotId == (int)RobotStatusManager.RobotID.Guard_BLUE || robotId == (int)RobotStatusManager.RobotID.Outpost_BLUE)
         {
             teamType = "blue";
         }
@@ -111,7 +111,7 @@ public class GuardOutpostItem : MonoBehaviour
             return;
         }
 		RobotDynamicStatus status = data.robotsData[robotId].robotStatus;
-        bool openDrivingState = (robotId == 7 || robotId == 107) && !status.joinState;
+        bool openDrivingState = (robotId == (int)RobotStatusManager.RobotID.Guard_RED || robotId == (int)RobotStatusManager.RobotID.Guard_BLUE) && !status.joinState;
         int bulletLeft = data.robotsData[robotId].small_shooter1_left_sum;
 
         bullet.text = openDrivingState == true ? "-" :  "" + (bulletLeft > 0 ? bulletLeft : 0);

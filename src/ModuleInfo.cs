@@ -40,10 +40,10 @@ public class ModuleInfo : MonoBehaviour
     }
 
     void DoUpdate(){
-        if(data.LoginStatus == 1 && data.rdata.robotType == (int)RobotType.DART){
+        if(data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS && data.rdata.robotType == (int)RobotType.DART){
             UpdateDartModule();
         }
-        if(data.LoginStatus != 1 || !data.rdata.robotStatus.connState){
+        if(data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || !data.rdata.robotStatus.connState){
             DestroyModule();
             return;
         }
@@ -194,7 +194,7 @@ public class ModuleInfo : MonoBehaviour
     }
     void UpdateDartModule(){
         if(dart != null){
-            if(data.ClientTeamID == 0){
+            if(data.ClientTeamID == TEAM.RED){
                 if(data.robotsData[8].robotStatus.connState){
                     dart.img.sprite = SpriteManager.Get("sundry_online");
                 }
@@ -202,7 +202,7 @@ public class ModuleInfo : MonoBehaviour
                     dart.img.sprite = SpriteManager.Get("sundry_offline");
                 }
             }
-            if(data.ClientTeamID == 1){
+            if(data.ClientTeamID == TEAM.BLUE){
                 if(data.robotsData[108].robotStatus.connState){
                     dart.img.sprite = SpriteManager.Get("sundry_online");
                 }

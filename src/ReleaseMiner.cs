@@ -33,7 +33,7 @@ public class ReleaseMiner : MonoBehaviour
     void OnCurGameProgress(RecvProtoEvent ev)
     {
         CurrentProgress proto = (CurrentProgress)ev.proto;
-        if (proto.curProgress == 5 && progress != 5) {
+        if (proto.curProgress == (int)eGameStatus.GAMING && progress != (int)eGameStatus.GAMING) {
             //新的游戏开始后
             count = 0;
         }
@@ -75,7 +75,7 @@ public class ReleaseMiner : MonoBehaviour
             UPressedCountTimer = 0;
         }
 
-        if (m_data.GameProgressStatus != 5) {
+        if (m_data.GameProgressStatus != (int)eGameStatus.GAMING) {
             tip.text = "比赛未开始，无法使用";
             bg.sprite = Unable;
         } else {
@@ -123,8 +123,8 @@ public class ReleaseMiner : MonoBehaviour
     {
         if (m_data.rdata.robotStatus.connState == false
             || m_data.rdata.robotStatus.joinState == false
-            || m_data.GameProgressStatus != 5
-            || m_data.LoginStatus != 1
+            || m_data.GameProgressStatus != (int)eGameStatus.GAMING
+            || m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS
             || m_data.rdata.robotStatus.survivalState == false) {
             if (Check.activeSelf) {
                 Check.SetActive(false);

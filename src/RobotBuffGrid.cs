@@ -99,7 +99,7 @@ private void OnUIBuffChange(UIBuffChangeEvent ev)
 
     void DoUpdate(){
         updateTimeSpan  = 0f;
-        if(data.LoginStatus != 1 || m_id == 0){
+        if(data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || m_id == 0){
             DestroyAllBuff();
         }
     }

@@ -115,42 +115,42 @@ public class Signallamp : MonoBehaviour {
 			}
 		}
 
-		if (data.ChassisPower == 0 && data.rdata.robotStatus.connState && data.LoginStatus == 1) {
+		if (data.ChassisPower == 0 && data.rdata.robotStatus.connState && data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS) {
 			chassis.sprite = SpriteManager.Get ("statusbar_signallamp_green_single");
 			if (chassisAlphaItem.IsRunning ()) {
 				chassisAlphaItem.StopAndFull ();
 			}
-		} else if(data.ChassisPower != 0 || data.LoginStatus != 1 || !data.rdata.robotStatus.connState) {
+		} else if(data.ChassisPower != 0 || data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || !data.rdata.robotStatus.connState) {
 			chassis.sprite = SpriteManager.Get ("statusbar_signallamp_red_single");
 			if (!chassisAlphaItem.IsRunning ()) {
 				chassisAlphaItem.StartByOne ();
 			}
 		}
 
-		if (data.ShooterPower == 0 && data.rdata.robotStatus.connState && data.LoginStatus == 1) {
+		if (data.ShooterPower == 0 && data.rdata.robotStatus.connState && data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS) {
 			shooter.sprite = SpriteManager.Get ("statusbar_signallamp_green_single");
 			if (shooterAlphaItem.IsRunning ()) {
 				shooterAlphaItem.StopAndFull ();
 			}
-		} else if(data.ShooterPower != 0 || data.LoginStatus != 1 || !data.rdata.robotStatus.connState) {
+		} else if(data.ShooterPower != 0 || data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || !data.rdata.robotStatus.connState) {
 			shooter.sprite = SpriteManager.Get ("statusbar_signallamp_red_single");
 			if (!shooterAlphaItem.IsRunning ()) {
 				shooterAlphaItem.StartByOne ();
 			}
 		}
 
-		if (data.PanPower == 0 && data.rdata.robotStatus.connState && data.LoginStatus == 1) {
+		if (data.PanPower == 0 && data.rdata.robotStatus.connState && data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS) {
 			pan.sprite = SpriteManager.Get ("statusbar_signallamp_green_single");
 			if (panAlphaItem.IsRunning ()) {
 				panAlphaItem.StopAndFull ();
 			}
-		} else if(data.PanPower != 0 || data.LoginStatus != 1 || !data.rdata.robotStatus.connState) {
+		} else if(data.PanPower != 0 || data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || !data.rdata.robotStatus.connState) {
 			pan.sprite = SpriteManager.Get ("statusbar_signallamp_red_single");
 			if (!panAlphaItem.IsRunning ()) {
 				panAlphaItem.StartByOne ();
 			}
 		}
-		if (data.rdata.robotType == 2) {
+		if (data.rdata.robotType == ROBOT_TYPE.HERO) {
 			shooterLabel.text = LanguageManager.GetString ("Message_ShooterBig");
 			panLabel.text = LanguageManager.GetString ("Message_ShooterSmall");
 			shooterObject.transform.localPosition = right;
@@ -175,21 +175,21 @@ public class Signallamp : MonoBehaviour {
 		}
 
 		if (!data.rdata.robotModule.hasExShooter) {
-			if (data.rdata.robotType == 2) {
+			if (data.rdata.robotType == ROBOT_TYPE.HERO) {
 				if (!data.rdata.robotModule.bigShooterDetect) {
 					return false;
 				}
-			} else if (data.rdata.robotType == 1) {
+			} else if (data.rdata.robotType == ROBOT_TYPE.INFANTRY) {
 				if (!data.rdata.robotModule.smallShooterDetect [0]) {
 					return false;
 				}
 			}
 		} else {
-			if (data.rdata.robotType == 5) {
+			if (data.rdata.robotType == (int)RobotType.AERIAL) {
 				if (!data.rdata.robotModule.smallShooterDetect [0]) {
 					return false;
 				}
-			} else if (data.rdata.robotType == 2) {
+			} else if (data.rdata.robotType == ROBOT_TYPE.HERO) {
 				if (!data.rdata.robotModule.smallShooterDetect [0]) {
 					return false;
 				}

@@ -45,7 +45,7 @@ public class SiloItem : MonoBehaviour {
     }
 	
 	void Update () {
-        if (data.LoginStatus != 1)
+        if (data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             Destroy(gameObject);
             return;
@@ -69,11 +69,11 @@ public class SiloItem : MonoBehaviour {
 
     void CheckDartSentof()
     {
-        if(data.GameProgressStatus == 5)
+        if(data.GameProgressStatus == (int)eGameStatus.GAMING)
         {
-            if (data.ClientTeamID == 0)
+            if (data.ClientTeamID == TEAM.RED)
             {
-                if (data.robotsData[8].robotStatus.deathSubState == 10 && data.robotsData[8].curHP <= 0)
+                if (data.robotsData[8].robotStatus.deathSubState == (uint)eDeathSubState.SENDOFF && data.robotsData[8].curHP <= 0)
                 {
                     SentOfLabel.text = "<color=#ff0000>飞镖已被罚下</color>";
                 }
@@ -84,7 +84,7 @@ public class SiloItem : MonoBehaviour {
             }
             else
             {
-                if (data.robotsData[108].robotStatus.deathSubState == 10 && data.robotsData[108].curHP <= 0)
+                if (data.robotsData[108].robotStatus.deathSubState == (uint)eDeathSubState.SENDOFF && data.robotsData[108].curHP <= 0)
                 {
                     SentOfLabel.text = "<color=#ff0000>飞镖已被罚下</color>";
                 }

@@ -50,9 +50,9 @@ public class SiloStatus_Close : SiloStatus
             if (Input.GetKeyDown(KeyCode.F) && parent.siloAnimation == SiloAnimation.None && DataManager.Instance.isMiddleMapShow == false)
             {
                 
-                if (parent.data.ClientTeamID == 0)
+                if (parent.data.ClientTeamID == TEAM.RED)
                 {
-                    if (data.robotsData[8].robotStatus.deathSubState != 10)
+                    if (data.robotsData[8].robotStatus.deathSubState != (uint)eDeathSubState.SENDOFF)
                     {
                         if (parent.silo.opened_time_count >= 2)
                         {
@@ -66,9 +66,9 @@ public class SiloStatus_Close : SiloStatus
                     }
 
                 }
-                if (parent.data.ClientTeamID == 1)
+                if (parent.data.ClientTeamID == TEAM.BLUE)
                 {
-                    if (data.robotsData[108].robotStatus.deathSubState != 10)
+                    if (data.robotsData[108].robotStatus.deathSubState != (uint)eDeathSubState.SENDOFF)
                     {
                         if (parent.silo.opened_time_count >= 2)
                         {
@@ -91,9 +91,9 @@ public class SiloStatus_Close : SiloStatus
             {
                 if (parent.background.rectTransform.sizeDelta.y > 300)
                 {
-                    if (data.ClientTeamID == 0)
+                    if (data.ClientTeamID == TEAM.RED)
                     {
-                        if (data.robotsData[8].robotStatus.deathSubState != 10)
+                        if (data.robotsData[8].robotStatus.deathSubState != (uint)eDeathSubState.SENDOFF)
                         {
                             parent.ControlGate(0);
                             isYPressed = true;
@@ -101,7 +101,7 @@ public class SiloStatus_Close : SiloStatus
                     }
                     else
                     {
-                        if (data.robotsData[108].robotStatus.deathSubState != 10)
+                        if (data.robotsData[108].robotStatus.deathSubState != (uint)eDeathSubState.SENDOFF)
                         {
                             parent.ControlGate(0);
                             isYPressed = true;

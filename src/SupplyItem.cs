@@ -222,12 +222,12 @@ public class SupplyItem : MonoBehaviour
             }
         }
         // Any other team id keeps the previous indices, which are 0 on a fresh component.
-        if (data.ClientTeamID == 0)
+        if (data.ClientTeamID == TEAM.RED)
         {
             leftIndex = 1;
             rightIndex = 2;
         }
-        if (data.ClientTeamID == 1)
+        if (data.ClientTeamID == TEAM.BLUE)
         {
             leftIndex = 3;
             rightIndex = 4;
@@ -261,10 +261,10 @@ public class SupplyItem : MonoBehaviour
     private void UpdateData() {
         leftData.Supply = data.supplyStatus[leftIndex];
         rightData.Supply = data.supplyStatus[rightIndex];
-        if (data.ClientTeamID == 0) {
+        if (data.ClientTeamID == TEAM.RED) {
             allBullets = data.teamInfos[0].SmallBulletCanBuyNum;
         }
-        else if (data.ClientTeamID == 1) {
+        else if (data.ClientTeamID == TEAM.BLUE) {
             allBullets = data.teamInfos[1].SmallBulletCanBuyNum;
         }
     }

@@ -37,13 +37,13 @@ public class Terminate2020Animation : MonoBehaviour
             winteam = 3;
         }
         if (winteam == 1) {
-            if (ClientDataManager.Instance.ClientTeamID == 0) {
+            if (ClientDataManager.Instance.ClientTeamID == TEAM.RED) {
                 resultLabel1.text = LanguageManager.GetString("Message_Win");
             } else {
                 resultLabel1.text = LanguageManager.GetString("Message_Failed");
             }
         } else if (winteam == 2) {
-            if (ClientDataManager.Instance.ClientTeamID == 0) {
+            if (ClientDataManager.Instance.ClientTeamID == TEAM.RED) {
                 resultLabel1.text = LanguageManager.GetString("Message_Failed");
             } else {
                 resultLabel1.text = LanguageManager.GetString("Message_Win");
@@ -58,13 +58,13 @@ public class Terminate2020Animation : MonoBehaviour
         switch (ClientDataManager.Instance.GameOverReason) {
             case (int)GameResultType.GameType_DestoryBase:
                 if (winteam == 1) {
-                    if (ClientDataManager.Instance.ClientTeamID == 0) {
+                    if (ClientDataManager.Instance.ClientTeamID == TEAM.RED) {
                         resultLabel2.text = LanguageManager.GetString("Message_DestoryEnemyBase");
                     } else {
                         resultLabel2.text = LanguageManager.GetString("Message_OurBaseDestoryed");
                     }
                 } else if (winteam == 2) {
-                    if (ClientDataManager.Instance.ClientTeamID == 0) {
+                    if (ClientDataManager.Instance.ClientTeamID == TEAM.RED) {
                         resultLabel2.text = LanguageManager.GetString("Message_OurBaseDestoryed");
                     } else {
                         resultLabel2.text = LanguageManager.GetString("Message_DestoryEnemyBase");
@@ -135,11 +135,11 @@ public class Terminate2020Animation : MonoBehaviour
             isTextPlayed = true;
             if (winteam == 1 || winteam == 2) {
                 Sequence sequenceText = DOTween.Sequence();
-                if (m_data.WinTeamID == 1 && ClientDataManager.Instance.ClientTeamID != 0) {
+                if (m_data.WinTeamID == 1 && ClientDataManager.Instance.ClientTeamID != TEAM.RED) {
                     this.resultLabel2.gameObject.GetComponent<Shadow>().enabled = false;
                     this.resultLabel2.gameObject.GetComponent<Outline>().enabled = false;
                     sequenceText.AppendInterval(1.5f);
-                } else if (m_data.WinTeamID == 2 && ClientDataManager.Instance.ClientTeamID != 1) {
+                } else if (m_data.WinTeamID == 2 && ClientDataManager.Instance.ClientTeamID != TEAM.BLUE) {
                     this.resultLabel2.gameObject.GetComponent<Shadow>().enabled = false;
                     this.resultLabel2.gameObject.GetComponent<Outline>().enabled = false;
                     sequenceText.AppendInterval(1.5f);
