@@ -197,12 +197,12 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		float shootTime = 0f;
 		float CoolingTimevalue = 0f;
 
-		bool isBullet = false;
+		bool isFire = false;
 
 		if (data.rdata.robotID == (int)ProtoDef.RobotID.ROBOT_ID_AIRPLANE) {
 
 			int Energy = data.redAirplaneStatus.energy;
-			isBullet = data.redAirplaneStatus.isFire == 1 ? true : false;
+			isFire = data.redAirplaneStatus.isFire == 1 ? true : false;
 			fixBullet = data.redAirplaneStatus.maxbullet;
 			curBullet = data.redAirplaneStatus.curbullet;
 			
@@ -218,7 +218,7 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		if (data.rdata.robotID == (int)ProtoDef.RobotID.ROBOT_ID_BLUE_AIRPLANE) {
 
 			int Energy = data.blueAirplaneStatus.energy;
-			isBullet = data.blueAirplaneStatus.isFire == 1 ? true : false;
+			isFire = data.blueAirplaneStatus.isFire == 1 ? true : false;
 			fixBullet = data.blueAirplaneStatus.maxbullet;
 			curBullet = data.blueAirplaneStatus.curbullet;
 			
@@ -261,7 +261,7 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		}
 
 		// Icons stay empty unless the isFire flag is set, though the count text still shows.
-		if (isBullet) {
+		if (isFire) {
 			UpdateBullets((int)curBullet, (int)fixBullet);
 		}else{
 			UpdateBullets(0, (int)fixBullet);

@@ -119,20 +119,20 @@ public class BaseItem : MonoBehaviour {
         // Length limits are 16 characters for the college name and 14 for the team name, or 9 and
         // 8 when any CJK ideograph is present; e.g. a 20-letter Latin college name keeps 16
         // letters plus "..".
-        int cache1 = 16;
+        int collegeNameLimit = 16;
         
 		if (regex.IsMatch(collegeNameString))
-			cache1 = 9;
+			collegeNameLimit = 9;
 
-        if (collegeNameString.Length > cache1)
-            collegeNameString = string.Format("{0}..", collegeNameString.Substring(0,cache1));
+        if (collegeNameString.Length > collegeNameLimit)
+            collegeNameString = string.Format("{0}..", collegeNameString.Substring(0,collegeNameLimit));
 
-        int cache2 = 14;
+        int schoolNameLimit = 14;
 		if (regex.IsMatch(schoolNameString))
-			cache2 = 8;
+			schoolNameLimit = 8;
 
-        if (schoolNameString.Length > cache2)
-            schoolNameString = string.Format("{0}..", schoolNameString.Substring(0, cache2));
+        if (schoolNameString.Length > schoolNameLimit)
+            schoolNameString = string.Format("{0}..", schoolNameString.Substring(0, schoolNameLimit));
 
 		// Red lists team then college; the blue panel uses the mirrored order.
 		schoolName.text = string.Format("{0}   {1}", schoolNameString, collegeNameString);
@@ -267,17 +267,17 @@ public class BaseItem : MonoBehaviour {
 		schoolNameString = schoolNameString == "default" ? "蓝队" : schoolNameString;
 		collegeNameString = collegeNameString == "default" ? "蓝队" : collegeNameString;
 
-		int cache1 = 16;
+		int collegeNameLimit = 16;
 		if (regex.IsMatch(collegeNameString))
-			cache1 = 9;
-		if (collegeNameString.Length > cache1)
-			collegeNameString = string.Format("{0}..", collegeNameString.Substring(0, cache1));
+			collegeNameLimit = 9;
+		if (collegeNameString.Length > collegeNameLimit)
+			collegeNameString = string.Format("{0}..", collegeNameString.Substring(0, collegeNameLimit));
 
-		int cache2 = 14;
+		int schoolNameLimit = 14;
 		if (regex.IsMatch(schoolNameString))
-			cache2 = 8;
-		if (schoolNameString.Length > cache2)
-			schoolNameString = string.Format("{0}..", schoolNameString.Substring(0, cache2));
+			schoolNameLimit = 8;
+		if (schoolNameString.Length > schoolNameLimit)
+			schoolNameString = string.Format("{0}..", schoolNameString.Substring(0, schoolNameLimit));
 
 		schoolName.text = string.Format("{0}   {1}", collegeNameString, schoolNameString);
 	}

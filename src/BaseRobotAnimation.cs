@@ -40,11 +40,11 @@ public class BaseRobotAnimation : MonoBehaviour {
             }
             else
             {
-                float nscale1 = (1 - tickTiming) * 0.5f + 1;
+                float scale = (1 - tickTiming) * 0.5f + 1;
                 foreach (Image item in imgs)
                 {
                     item.color = new Color(1, 1, 1, tickTiming);
-                    item.rectTransform.localScale = new Vector3(nscale1, nscale1, nscale1);
+                    item.rectTransform.localScale = new Vector3(scale, scale, scale);
                 }
             }
 

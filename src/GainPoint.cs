@@ -128,10 +128,10 @@ public class GainPoint : MonoBehaviour
 				this.middleIcon.sprite = SpriteManager.Get("Elements-BloodPack-Mid-Norm@2x");
 			}
 
-			float redInitToX = (float)m_data.teamInfos[(int)TeamID.Left].gainPointData / 100f;
-			float blueInitToX = (float)m_data.teamInfos[(int)TeamID.Right].gainPointData / 100f;
-			redBar.rectTransform.localScale = new Vector2(redInitToX, 1.0f);
-			blueBar.rectTransform.localScale = new Vector2(blueInitToX, 1.0f);
+			float redScaleX = (float)m_data.teamInfos[(int)TeamID.Left].gainPointData / 100f;
+			float blueScaleX = (float)m_data.teamInfos[(int)TeamID.Right].gainPointData / 100f;
+			redBar.rectTransform.localScale = new Vector2(redScaleX, 1.0f);
+			blueBar.rectTransform.localScale = new Vector2(blueScaleX, 1.0f);
 		}
 	}
 

@@ -318,7 +318,7 @@ public class GuardOutpostItem : MonoBehaviour
         return false;
     }
 
-    void CheckOtherState(int id, ref string avatar)
+    void CheckOtherState(int id, ref string keyAvatar)
     {
         string key = "";
         RobotDynamicStatus status = data.robotsData[id].robotStatus;
@@ -334,7 +334,7 @@ public class GuardOutpostItem : MonoBehaviour
 
         if (key != "")
         {
-            avatar = key;
+            keyAvatar = key;
         }
     }
 }

@@ -52,7 +52,7 @@ public class HurtInfo : MonoBehaviour
         int byOverHeat = data.rdata.RTSHpChangeVal.byoverheat;
         int byOverSpeed = data.rdata.RTSHpChangeVal.byoverspeed;
         int byOverPower = data.rdata.RTSHpChangeVal.byoverpower;
-        int byModuleOffled = data.rdata.RTSHpChangeVal.bymoduleoffline;
+        int byModuleOffline = data.rdata.RTSHpChangeVal.bymoduleoffline;
         int byWarning = data.rdata.RTSHpChangeVal.bypunish;
         int byKillWarning = data.rdata.RTSHpChangeVal.bykill;
         int byWifiOffline = data.rdata.RTSHpChangeVal.bywifioffline;
@@ -65,7 +65,7 @@ public class HurtInfo : MonoBehaviour
             value_overheat.text = byOverHeat + "";
             value_overspeed.text = byOverSpeed + "";
             value_overpower.text = byOverPower + "";
-            value_moduleoffline.text = (byModuleOffled + byWifiOffline) + "";
+            value_moduleoffline.text = (byModuleOffline + byWifiOffline) + "";
             value_warning.text = (byWarning + byKillWarning) + "";
 
             int byBulletPercent = (int)(((float)byBullet / (float)hurtSum) * 100.0f);
@@ -74,10 +74,10 @@ public class HurtInfo : MonoBehaviour
             int byOverheatPercent = (int)(((float)byOverHeat / (float)hurtSum) * 100.0f);
             int byOverSpeedPercent = (int)(((float)byOverSpeed / (float)hurtSum) * 100.0f);
             int byOverPowerPrecent = (int)(((float)byOverPower / (float)hurtSum) * 100.0f);
-            int byModuleOffline = (int)(((float)(byModuleOffled + byWifiOffline) / (float)hurtSum) * 100.0f);
+            int byModuleOfflinePercent = (int)(((float)(byModuleOffline + byWifiOffline) / (float)hurtSum) * 100.0f);
             int byWaringPercent = (int)(((float)(byWarning + byKillWarning) / (float)hurtSum) * 100.0f);
 
-            if (byBulletPercent + byGolfPercent + byCrashPercent + byOverheatPercent + byOverSpeedPercent + byOverPowerPrecent + byModuleOffline + byWaringPercent != 100)
+            if (byBulletPercent + byGolfPercent + byCrashPercent + byOverheatPercent + byOverSpeedPercent + byOverPowerPrecent + byModuleOfflinePercent + byWaringPercent != 100)
             {
                 if (byBulletPercent != 0 && byBulletPercent != 100)
                 {
@@ -103,9 +103,9 @@ public class HurtInfo : MonoBehaviour
                 {
                     byOverPowerPrecent += 1;
                 }
-                else if (byModuleOffline != 0 && byModuleOffline != 100)
+                else if (byModuleOfflinePercent != 0 && byModuleOfflinePercent != 100)
                 {
-                    byModuleOffline += 1;
+                    byModuleOfflinePercent += 1;
                 }
                 else if (byWaringPercent != 0 && byWaringPercent != 100)
                 {
@@ -119,7 +119,7 @@ public class HurtInfo : MonoBehaviour
             percent_overheat.text = byOverheatPercent + "%";
             percen_overspeed.text = byOverSpeedPercent + "%";
             percent_overpower.text = byOverPowerPrecent + "%";
-            percent_moduleoffline.text = byModuleOffline + "%";
+            percent_moduleoffline.text = byModuleOfflinePercent + "%";
             percent_warning.text = byWaringPercent + "%";
         }
         else

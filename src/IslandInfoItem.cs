@@ -341,7 +341,7 @@ public class IslandInfoItem : MonoBehaviour
 
         int count = (int)Math.Floor(tempvalue);
 
-        float item = tempvalue - count;
+        float rest = tempvalue - count;
 
         int i = 0;
         for (; i < count; i++)
@@ -360,7 +360,7 @@ public class IslandInfoItem : MonoBehaviour
         {
             tempArr[i].SetNativeSize();
             Vector2 size = tempArr[i].rectTransform.sizeDelta;
-            size.x = item * size.x;
+            size.x = rest * size.x;
             tempArr[i].rectTransform.sizeDelta = size;
         }
     }

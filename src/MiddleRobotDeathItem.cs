@@ -94,34 +94,34 @@ public class MiddleRobotDeathItem : MonoBehaviour {
 						team = "blue";
 				}
 
-				string z = "infantry";
+				string type = "infantry";
 				if (data.robotsData[robotid].robotType == (int)RobotType.Robot_HERO)
 				{
-						z = "hero";
+						type = "hero";
 				}
 				else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_SENTRY)
 				{
-						z = "guard";
+						type = "guard";
 				}
 				else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_ENGINEER)
 				{
-						z = "sapper";
+						type = "sapper";
 				}
 				else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_OUTPOST)
 				{
-						z = "outpost";
+						type = "outpost";
 				}
 				else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_UAV)
 				{
-						z = "airplane";
+						type = "airplane";
 				}
 				else if (data.robotsData[robotid].robotType == (int)RobotType.Robot_HIELD_TREBUCHET)
 				{
-						z = "launcher";
+						type = "launcher";
 				}
 
 
-				return string.Format("{0}_message_{1}", team, z);
+				return string.Format("{0}_message_{1}", team, type);
 
 		}
 

@@ -14,8 +14,8 @@ public class ReleaseMiner : MonoBehaviour
     private int usefultime;
     private bool isfiring = false;
     public ClientDataManager m_data;
-    private bool isYUressed;  //是否按下Y键
-    private float UPressedCountTimer;
+    private bool isYPressed;  //是否按下Y键
+    private float YPressedCountTimer;
     private int count;
     private int progress;
     private INotifier notifier;
@@ -23,8 +23,8 @@ public class ReleaseMiner : MonoBehaviour
     void Start()
     {
         m_data = ClientDataManager.Instance;
-        isYUressed = false;
-        UPressedCountTimer = 0;
+        isYPressed = false;
+        YPressedCountTimer = 0;
         count = 0;
         progress = m_data.GameProgressStatus;
         notifier = new Notifier(ThreadPool.MainLoop);
@@ -44,7 +44,7 @@ public class ReleaseMiner : MonoBehaviour
     void Update()
     {
         CheckGameStatus();
-        CheckUPressd();
+        CheckYPressd();
 
         if (Input.GetKeyDown(KeyCode.N) && Check.activeSelf) {
             Check.SetActive(false);
@@ -71,8 +71,8 @@ public class ReleaseMiner : MonoBehaviour
             if (!Tip.activeSelf) {
                 Tip.SetActive(true);
             }
-            isYUressed = true;
-            UPressedCountTimer = 0;
+            isYPressed = true;
+            YPressedCountTimer = 0;
         }
 
         if (m_data.GameProgressStatus != (int)eGameStatus.GAMING) {
@@ -99,7 +99,7 @@ public class ReleaseMiner : MonoBehaviour
             if (count > 1) {
                 return;
             }
-            if (Input.GetKeyDown(KeyCode.U) && isYUressed == false && m_data.rdata.robotStatus.joinState && m_data.rdata.robotStatus.connState && m_data.rdata.robotStatus.survivalState) {
+            if (Input.GetKeyDown(KeyCode.U) && isYPressed == false && m_data.rdata.robotStatus.joinState && m_data.rdata.robotStatus.connState && m_data.rdata.robotStatus.survivalState) {
                 if (!Check.activeSelf) {
                     Check.SetActive(true);
                 }
@@ -109,13 +109,13 @@ public class ReleaseMiner : MonoBehaviour
             }
         }
     }
-    void CheckUPressd()
+    void CheckYPressd()
     {
-        if (isYUressed) {
-            UPressedCountTimer += Time.deltaTime;
-            if (UPressedCountTimer > 0.1f) {
-                isYUressed = false;
-                UPressedCountTimer = 0;
+        if (isYPressed) {
+            YPressedCountTimer += Time.deltaTime;
+            if (YPressedCountTimer > 0.1f) {
+                isYPressed = false;
+                YPressedCountTimer = 0;
             }
         }
     }

@@ -148,10 +148,10 @@ public class SiloItem : MonoBehaviour {
 		count.text = ""+silo.missileCount;
 	}
 
-	private void SetStatus(System.Type type, params System.Object[] arryParas)
+	private void SetStatus(System.Type type, params System.Object[] args)
 	{
 		siloStatus = null;
-        siloStatus = System.Activator.CreateInstance(type, arryParas) as SiloStatus;
+        siloStatus = System.Activator.CreateInstance(type, args) as SiloStatus;
     }
 
 

@@ -3,13 +3,13 @@ using UnityEngine.UI;
 
 public class SiloStatus_Opend : SiloStatus
 {
-    private int mislleCount;
+    private int missileCount;
     public SiloStatus_Opend(SiloItem _parent) : base(_parent)
     {
         status = SiloSatusType.Opend;
         parent.speed.color = Color.white;
 
-        mislleCount = this.data.siloData.silotDevStatus[(int)this.data.ClientTeamID].missileCount;
+        missileCount = this.data.siloData.silotDevStatus[(int)this.data.ClientTeamID].missileCount;
         if (this.data.GameProgressStatus == (int)GAME_PROCESS_FLAG.SCHEDULE_AT_COMPETITING) {
             if (parent.data.ClientTeamID == TEAM.RED) {
                 MessageCenter.ShowMiddleRed(LanguageManager.GetString("Message_SiloGateFullyOpened"));
@@ -32,8 +32,8 @@ public class SiloStatus_Opend : SiloStatus
         if (data.siloData.silotDevStatus[(int)data.ClientTeamID].speed > 180) {
             parent.speed.color = Color.red;
         }
-        if (this.mislleCount != this.data.siloData.silotDevStatus[(int)data.ClientTeamID].missileCount) {
-            this.mislleCount = this.data.siloData.silotDevStatus[(int)data.ClientTeamID].missileCount;
+        if (this.missileCount != this.data.siloData.silotDevStatus[(int)data.ClientTeamID].missileCount) {
+            this.missileCount = this.data.siloData.silotDevStatus[(int)data.ClientTeamID].missileCount;
             if (parent.speed.color == Color.red) {
                 MessageCenter.ShowRedPop(LanguageManager.GetString("Message_DartLaunchingInvalid"));
             } else {
