@@ -113,11 +113,9 @@ public class AirplaneItem : MonoBehaviour {
 
 		if (team == TeamType.Red) {
 
-			int Energy = data.redAirplaneStatus.energy;
-			isFire = data.redAirplaneStatus.isFire == 1 ? true : false;
+			isFire = data.redAirplaneStatus.isFire == 1;
 			curBullet = data.redAirplaneStatus.curbullet;
 			
-			int fixShootTime = data.redAirplaneStatus.fixshoottime;
 			shootTime = data.redAirplaneStatus.curshoottime;
 
 			// Negative times from the server are clamped so fill amounts never go below 0.
@@ -133,11 +131,9 @@ public class AirplaneItem : MonoBehaviour {
 		
 		if (team == TeamType.Blue) {
 
-			int Energy = data.blueAirplaneStatus.energy;
-			isFire = data.blueAirplaneStatus.isFire == 1 ? true : false;
+			isFire = data.blueAirplaneStatus.isFire == 1;
 			curBullet = data.blueAirplaneStatus.curbullet;
 			
-			int fixShootTime = data.blueAirplaneStatus.fixshoottime;
 			shootTime = data.blueAirplaneStatus.curshoottime;
 
 			if(shootTime < 0)

@@ -38,9 +38,6 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 	private int bulletsNumber;
 	private Image[] m_bullets;
 
-	private int leftShootingTime = 0;
-	private int CoolingTime = 0;
-	private int usefultime = 0;
 
 	public RobotBuffGrid buffgrid;//机器人buff格子
 
@@ -116,7 +113,7 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		
 		for (int i = 0; i < bulletsNumber; i++) {
 			
-			GameObject b = (GameObject)Instantiate(bullet, bullets, false); 
+			GameObject b = Instantiate(bullet, bullets, false); 
 			
 			m_bullets[i] = b.GetComponent<Image>();
 			
@@ -201,12 +198,10 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 
 		if (data.rdata.robotID == (int)ProtoDef.RobotID.ROBOT_ID_AIRPLANE) {
 
-			int Energy = data.redAirplaneStatus.energy;
-			isFire = data.redAirplaneStatus.isFire == 1 ? true : false;
+			isFire = data.redAirplaneStatus.isFire == 1;
 			fixBullet = data.redAirplaneStatus.maxbullet;
 			curBullet = data.redAirplaneStatus.curbullet;
 			
-			int fixShootTime = data.redAirplaneStatus.fixshoottime;
 			shootTime = data.redAirplaneStatus.curshoottime;
 
 			CoolingTimevalue = data.redAirplaneStatus.cdleft;
@@ -217,12 +212,10 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 
 		if (data.rdata.robotID == (int)ProtoDef.RobotID.ROBOT_ID_BLUE_AIRPLANE) {
 
-			int Energy = data.blueAirplaneStatus.energy;
-			isFire = data.blueAirplaneStatus.isFire == 1 ? true : false;
+			isFire = data.blueAirplaneStatus.isFire == 1;
 			fixBullet = data.blueAirplaneStatus.maxbullet;
 			curBullet = data.blueAirplaneStatus.curbullet;
 			
-			int fixShootTime = data.blueAirplaneStatus.fixshoottime;
 			shootTime = data.blueAirplaneStatus.curshoottime;
 
 			CoolingTimevalue = data.blueAirplaneStatus.cdleft;
@@ -282,7 +275,7 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		}
 
 		//设置子弹图片的亮度
-		float fillNumber = (float)cur / (float)max * bulletsNumber;
+		float fillNumber = (float)cur / max * bulletsNumber;
 
 		int number = (int) Math.Floor (fillNumber) ; //设置满图片亮度的数量
 

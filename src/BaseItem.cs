@@ -187,7 +187,7 @@ public class BaseItem : MonoBehaviour {
 		else {
 			// Width is 39 px plus a share of 841, so any nonzero health stays visible and full
 			// health is 880; e.g. 500 of 2000 gives 0.25*841+39 = 249.25 px.
-			blood.rectTransform.sizeDelta = new Vector2((float)redVal/(float)redFix * 841f + 39f, 80f);
+			blood.rectTransform.sizeDelta = new Vector2((float)redVal/redFix * 841f + 39f, 80f);
 			// Low-health look at 20% or less, e.g. 400 of 2000; the trailing bar is hidden and the
 			// alarm started only once.
 			if (redVal <= redFix * 0.2f) {
@@ -325,7 +325,7 @@ public class BaseItem : MonoBehaviour {
         }
 		else {
 			// Same rule as the red bar: 39 px plus a share of 841.
-			blood.rectTransform.sizeDelta = new Vector2((float)blueVal/(float)blueFix * 841f + 39f, 80f);
+			blood.rectTransform.sizeDelta = new Vector2((float)blueVal/blueFix * 841f + 39f, 80f);
 			if (blueVal <= blueFix * 0.2f) {
 				bloodAnimation.gameObject.SetActive(false);
 				if (!lowBloodEffect.running) {

@@ -53,7 +53,7 @@ public class CallHelp : MonoBehaviour
 
             usefultime = m_data.redAirplaneStatus.countleft;
 
-            isfiring = m_data.redAirplaneStatus.isFire == 1 ? true: false;
+            isfiring = m_data.redAirplaneStatus.isFire == 1;
 
             if (usefultime == 3)
             {
@@ -79,7 +79,7 @@ public class CallHelp : MonoBehaviour
 
             usefultime = m_data.blueAirplaneStatus.countleft;
 
-            isfiring = m_data.blueAirplaneStatus.isFire == 1 ? true: false;
+            isfiring = m_data.blueAirplaneStatus.isFire == 1;
 
             if (usefultime == 3)
             {
@@ -170,7 +170,7 @@ public class CallHelp : MonoBehaviour
             return;
         }
 
-        if (m_data.teamInfos[(int)m_data.ClientTeamID].coinNum < callHelpCost && usefultime > 0 && leftShootingTime <= 0)
+        if (m_data.teamInfos[m_data.ClientTeamID].coinNum < callHelpCost && usefultime > 0 && leftShootingTime <= 0)
         {
             tip.text = ($"金币不足, 无法召唤空中支援");
             bg.sprite = Unable;
@@ -186,7 +186,7 @@ public class CallHelp : MonoBehaviour
             return;
         }
 
-        if(m_data.teamInfos[(int)m_data.ClientTeamID].coinNum >= callHelpCost && usefultime > 0 && leftShootingTime <= 0)
+        if(m_data.teamInfos[m_data.ClientTeamID].coinNum >= callHelpCost && usefultime > 0 && leftShootingTime <= 0)
         {
             tip.text = ($"按下\"H\"使用{callHelpCost}金币召唤空中支援");
             bg.sprite = Able;
@@ -194,7 +194,7 @@ public class CallHelp : MonoBehaviour
         }
 
         if (Input.GetKeyDown(KeyCode.H) && !isYPressed && !DataManager.Instance.isMiddleMapShow 
-            && m_data.teamInfos[(int)m_data.ClientTeamID].coinNum >= callHelpCost && usefultime > 0 && leftShootingTime <= 0
+            && m_data.teamInfos[m_data.ClientTeamID].coinNum >= callHelpCost && usefultime > 0 && leftShootingTime <= 0
             && (m_data.rdata.robotStatus.joinState && m_data.rdata.robotStatus.connState && m_data.rdata.robotStatus.survivalState))
         {
             //显示内容
@@ -245,7 +245,7 @@ public class CallHelp : MonoBehaviour
     private void CheckCoinNum()
     {
 
-        if (m_data.teamInfos[(int)m_data.ClientTeamID].coinNum < callHelpCost && Check.activeSelf)
+        if (m_data.teamInfos[m_data.ClientTeamID].coinNum < callHelpCost && Check.activeSelf)
         {
             Check.SetActive(false);
         }

@@ -119,7 +119,7 @@ public class GainPoint : MonoBehaviour
 			redBloodPackNumLable.text = m_data.teamInfos[(int)TeamID.Left].bloodPackNum.ToString();
 			blueBloodPackNumLable.text = m_data.teamInfos[(int)TeamID.Right].bloodPackNum.ToString();
 
-			double ceilingNum = System.Math.Ceiling((double)(m_data.中心增益点冷却时间 / 1000f));
+			double ceilingNum = System.Math.Ceiling(m_data.中心增益点冷却时间 / 1000f);
 			gainponitcooltime = (int)ceilingNum;
 			gainPonitCoolTimeLabel.text = gainponitcooltime.ToString() + "S";
 			if (gainponitcooltime == 0)
@@ -128,8 +128,8 @@ public class GainPoint : MonoBehaviour
 				this.middleIcon.sprite = SpriteManager.Get("Elements-BloodPack-Mid-Norm@2x");
 			}
 
-			float redScaleX = (float)m_data.teamInfos[(int)TeamID.Left].gainPointData / 100f;
-			float blueScaleX = (float)m_data.teamInfos[(int)TeamID.Right].gainPointData / 100f;
+			float redScaleX = m_data.teamInfos[(int)TeamID.Left].gainPointData / 100f;
+			float blueScaleX = m_data.teamInfos[(int)TeamID.Right].gainPointData / 100f;
 			redBar.rectTransform.localScale = new Vector2(redScaleX, 1.0f);
 			blueBar.rectTransform.localScale = new Vector2(blueScaleX, 1.0f);
 		}

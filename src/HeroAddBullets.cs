@@ -146,7 +146,7 @@ public class HeroAddBullets : MonoBehaviour
             return;
         }
 
-        if (m_data.teamInfos[(int)m_data.ClientTeamID].coinNum < 75)
+        if (m_data.teamInfos[m_data.ClientTeamID].coinNum < 75)
         {
             PlayAnimation();
             middle_messgeLabel.text = LanguageManager.GetString("ReloadingPanel_NoEnoughCoin");
@@ -165,7 +165,7 @@ public class HeroAddBullets : MonoBehaviour
         StopAnimation();
         middle_messgeLabel.text = string.Empty;
         // 可买数量同时受剩余可购弹量和金币（每发15金币）限制
-        int canBuyNum = System.Math.Min(m_data.teamInfos[(int)m_data.ClientTeamID].BigBulletCanBuyNum, m_data.teamInfos[(int)m_data.ClientTeamID].coinNum / 15);
+        int canBuyNum = System.Math.Min(m_data.teamInfos[m_data.ClientTeamID].BigBulletCanBuyNum, m_data.teamInfos[m_data.ClientTeamID].coinNum / 15);
 
         if (canBuyNum >= 100)
         {
@@ -256,7 +256,7 @@ public class HeroAddBullets : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        AvailableBullets.text = m_data.teamInfos[(int)m_data.ClientTeamID].BigBulletCanBuyNum.ToString();
+        AvailableBullets.text = m_data.teamInfos[m_data.ClientTeamID].BigBulletCanBuyNum.ToString();
         CheckAvailable();
 	}
 

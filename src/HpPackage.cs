@@ -162,7 +162,7 @@ public class HpPackage : MonoBehaviour
             return false;
         }
         // 药包数量
-        if (m_data.teamInfos[(int)m_data.ClientTeamID].bloodPackNum <= 0)
+        if (m_data.teamInfos[m_data.ClientTeamID].bloodPackNum <= 0)
         {
             tip.text = LanguageManager.GetString("Message_hpbag_5");
             return false;

@@ -68,14 +68,14 @@ public class HurtInfo : MonoBehaviour
             value_moduleoffline.text = (byModuleOffline + byWifiOffline) + "";
             value_warning.text = (byWarning + byKillWarning) + "";
 
-            int byBulletPercent = (int)(((float)byBullet / (float)hurtSum) * 100.0f);
-            int byGolfPercent = (int)(((float)byGolf / (float)hurtSum) * 100.0f);
-            int byCrashPercent = (int)(((float)byCrash / (float)hurtSum) * 100.0f);
-            int byOverheatPercent = (int)(((float)byOverHeat / (float)hurtSum) * 100.0f);
-            int byOverSpeedPercent = (int)(((float)byOverSpeed / (float)hurtSum) * 100.0f);
-            int byOverPowerPrecent = (int)(((float)byOverPower / (float)hurtSum) * 100.0f);
-            int byModuleOfflinePercent = (int)(((float)(byModuleOffline + byWifiOffline) / (float)hurtSum) * 100.0f);
-            int byWaringPercent = (int)(((float)(byWarning + byKillWarning) / (float)hurtSum) * 100.0f);
+            int byBulletPercent = (int)(((float)byBullet / hurtSum) * 100.0f);
+            int byGolfPercent = (int)(((float)byGolf / hurtSum) * 100.0f);
+            int byCrashPercent = (int)(((float)byCrash / hurtSum) * 100.0f);
+            int byOverheatPercent = (int)(((float)byOverHeat / hurtSum) * 100.0f);
+            int byOverSpeedPercent = (int)(((float)byOverSpeed / hurtSum) * 100.0f);
+            int byOverPowerPrecent = (int)(((float)byOverPower / hurtSum) * 100.0f);
+            int byModuleOfflinePercent = (int)(((float)(byModuleOffline + byWifiOffline) / hurtSum) * 100.0f);
+            int byWaringPercent = (int)(((float)(byWarning + byKillWarning) / hurtSum) * 100.0f);
 
             if (byBulletPercent + byGolfPercent + byCrashPercent + byOverheatPercent + byOverSpeedPercent + byOverPowerPrecent + byModuleOfflinePercent + byWaringPercent != 100)
             {

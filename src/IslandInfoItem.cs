@@ -212,7 +212,7 @@ public class IslandInfoItem : MonoBehaviour
     {
         if (data.islandInfo.captureId == 1)
         {
-            value_red.text = (200).ToString();
+            value_red.text = "200";
             foreach (var img in redFixArr)
             {
                 img.SetNativeSize();
@@ -247,7 +247,7 @@ public class IslandInfoItem : MonoBehaviour
 
         if (data.islandInfo.captureId == 2)
         {
-            value_blue.text = (200).ToString();
+            value_blue.text = "200";
             foreach (var img in blueFixArr)
             {
                 img.SetNativeSize();

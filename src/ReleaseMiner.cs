@@ -9,10 +9,6 @@ public class ReleaseMiner : MonoBehaviour
     public Image bg;
     public Sprite Able;
     public Sprite Unable;
-    private float leftShootingTime = 0f;
-    private float CoolingTime = 0.0f;
-    private int usefultime;
-    private bool isfiring = false;
     public ClientDataManager m_data;
     private bool isYPressed;  //是否按下Y键
     private float YPressedCountTimer;

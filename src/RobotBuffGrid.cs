@@ -12,12 +12,10 @@ public class RobotBuffGrid : MonoBehaviour {
     private ClientDataManager m_data;
     private INotifier notifier;
     float updateTimeSpan;
-    ClientDataManager data;
 
     void Start() {
         m_data = ClientDataManager.Instance;
         updateTimeSpan  = 0f;
-        data = ClientDataManager.Instance;
 
         bufflist = new List<RobotBuffItem>();
         InitListenEvent();
@@ -99,7 +97,7 @@ private void OnUIBuffChange(UIBuffChangeEvent ev)
 
     void DoUpdate(){
         updateTimeSpan  = 0f;
-        if(data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || m_id == 0){
+        if(m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || m_id == 0){
             DestroyAllBuff();
         }
     }

@@ -103,7 +103,7 @@ public class SiloItem : MonoBehaviour {
 	private void DoUpdate () {
         if (data.siloData.silotDevStatus != null)
         {
-            silo = data.siloData.silotDevStatus[(int)data.ClientTeamID];
+            silo = data.siloData.silotDevStatus[data.ClientTeamID];
         }
         else
         {

@@ -124,7 +124,7 @@ public class SiloStatus_Freeze : SiloStatus
         parent.info.SetActive(false);
 		parent.loading.SetActive (false);
         parent.SetYesAndNoEnable(false);
-        parent.title.text = string.Format("<size=60>{0}s</size>  "+ LanguageManager.GetString("DartPanel_DartStationCooling"), (int)data.siloData.silotDevStatus[(int)data.ClientTeamID].silo_cooldown);
+        parent.title.text = string.Format("<size=60>{0}s</size>  "+ LanguageManager.GetString("DartPanel_DartStationCooling"), (int)data.siloData.silotDevStatus[data.ClientTeamID].silo_cooldown);
     }
 }
 

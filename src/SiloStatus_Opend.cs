@@ -9,7 +9,7 @@ public class SiloStatus_Opend : SiloStatus
         status = SiloSatusType.Opend;
         parent.speed.color = Color.white;
 
-        missileCount = this.data.siloData.silotDevStatus[(int)this.data.ClientTeamID].missileCount;
+        missileCount = this.data.siloData.silotDevStatus[this.data.ClientTeamID].missileCount;
         if (this.data.GameProgressStatus == (int)GAME_PROCESS_FLAG.SCHEDULE_AT_COMPETITING) {
             if (parent.data.ClientTeamID == TEAM.RED) {
                 MessageCenter.ShowMiddleRed(LanguageManager.GetString("Message_SiloGateFullyOpened"));
@@ -28,12 +28,12 @@ public class SiloStatus_Opend : SiloStatus
         parent.SetYesAndNoEnable(false);
         parent.loading.SetActive(false);
         parent.title.text = LanguageManager.GetString("DartsPanel_FireDart");
-        parent.validTiming.text = $"{(int)Mathf.Ceil(data.siloData.silotDevStatus[(int)data.ClientTeamID].countdown_time)}";
-        if (data.siloData.silotDevStatus[(int)data.ClientTeamID].speed > 180) {
+        parent.validTiming.text = $"{(int)Mathf.Ceil(data.siloData.silotDevStatus[data.ClientTeamID].countdown_time)}";
+        if (data.siloData.silotDevStatus[data.ClientTeamID].speed > 180) {
             parent.speed.color = Color.red;
         }
-        if (this.missileCount != this.data.siloData.silotDevStatus[(int)data.ClientTeamID].missileCount) {
-            this.missileCount = this.data.siloData.silotDevStatus[(int)data.ClientTeamID].missileCount;
+        if (this.missileCount != this.data.siloData.silotDevStatus[data.ClientTeamID].missileCount) {
+            this.missileCount = this.data.siloData.silotDevStatus[data.ClientTeamID].missileCount;
             if (parent.speed.color == Color.red) {
                 MessageCenter.ShowRedPop(LanguageManager.GetString("Message_DartLaunchingInvalid"));
             } else {

@@ -89,7 +89,7 @@ public class StandSupplyItem2023RMUL : MonoBehaviour {
             StopAnimation();
             middle_messgeLabel.text = string.Empty;
         }
-        else if (m_data.teamInfos[(int)m_data.ClientTeamID].coinNum < 50) {
+        else if (m_data.teamInfos[m_data.ClientTeamID].coinNum < 50) {
             PlayAnimation();
             middle_messgeLabel.text = LanguageManager.GetString("ReloadingPanel_NoEnoughCoin");
 
@@ -113,28 +113,28 @@ public class StandSupplyItem2023RMUL : MonoBehaviour {
             AvailableBullets.color = Color.white;
             StopAnimation();
             middle_messgeLabel.text = string.Empty;
-            if (m_data.teamInfos[(int)m_data.ClientTeamID].coinNum >= 200) {
+            if (m_data.teamInfos[m_data.ClientTeamID].coinNum >= 200) {
                 StopAnimation();
                 SetButtonEnable(this.Add50, true);
                 SetButtonEnable(this.Add100, true);
                 SetButtonEnable(this.Add150, true);
                 SetButtonEnable(this.Add200, true);
             }
-            else if (m_data.teamInfos[(int)m_data.ClientTeamID].coinNum >= 150) {
+            else if (m_data.teamInfos[m_data.ClientTeamID].coinNum >= 150) {
                 StopAnimation();
                 SetButtonEnable(this.Add50, true);
                 SetButtonEnable(this.Add100, true);
                 SetButtonEnable(this.Add150, true);
                 SetButtonEnable(this.Add200, false);
             }
-            else if (m_data.teamInfos[(int)m_data.ClientTeamID].coinNum >= 100) {
+            else if (m_data.teamInfos[m_data.ClientTeamID].coinNum >= 100) {
                 StopAnimation();
                 SetButtonEnable(this.Add50, true);
                 SetButtonEnable(this.Add100, true);
                 SetButtonEnable(this.Add150, false);
                 SetButtonEnable(this.Add200, false);
             }
-            else if (m_data.teamInfos[(int)m_data.ClientTeamID].coinNum >= 50) {
+            else if (m_data.teamInfos[m_data.ClientTeamID].coinNum >= 50) {
                 StopAnimation();
                 SetButtonEnable(this.Add50, true);
                 SetButtonEnable(this.Add100, false);
@@ -155,7 +155,7 @@ public class StandSupplyItem2023RMUL : MonoBehaviour {
     }
 
     void Update() {
-        this.AvailableBullets.text = m_data.teamInfos[(int)m_data.ClientTeamID].coinNum.ToString();
+        this.AvailableBullets.text = m_data.teamInfos[m_data.ClientTeamID].coinNum.ToString();
 
         CheckAvailable();
     }
