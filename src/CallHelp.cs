@@ -14,7 +14,7 @@ public class CallHelp : MonoBehaviour
     public Sprite Unable;
     private float leftShootingTime;
     private float CoolingTime;
-    private int usefultime;
+    private int countLeft;
     private bool isfiring;
 
     public static int callHelpCost = 300;
@@ -51,19 +51,19 @@ public class CallHelp : MonoBehaviour
             CoolingTime = m_data.redAirplaneStatus.cdleft;
             if (CoolingTime < 0) CoolingTime = 0;
 
-            usefultime = m_data.redAirplaneStatus.countleft;
+            countLeft = m_data.redAirplaneStatus.countleft;
 
             isfiring = m_data.redAirplaneStatus.isFire == 1;
 
-            if (usefultime == 3)
+            if (countLeft == 3)
             {
                 callHelpCost = 0;
             } // 第一次免费
-            else if (usefultime == 2)
+            else if (countLeft == 2)
             {
                 callHelpCost = 300;
             }
-            else if (usefultime == 1)
+            else if (countLeft == 1)
             {
                 callHelpCost = 300;
             }
@@ -77,19 +77,19 @@ public class CallHelp : MonoBehaviour
             CoolingTime = m_data.blueAirplaneStatus.cdleft;
             if (CoolingTime < 0) CoolingTime = 0;
 
-            usefultime = m_data.blueAirplaneStatus.countleft;
+            countLeft = m_data.blueAirplaneStatus.countleft;
 
             isfiring = m_data.blueAirplaneStatus.isFire == 1;
 
-            if (usefultime == 3)
+            if (countLeft == 3)
             {
                 callHelpCost = 0;
             } // 第一次免费
-            else if (usefultime == 2)
+            else if (countLeft == 2)
             {
                 callHelpCost = 300;
             }
-            else if (usefultime == 1)
+            else if (countLeft == 1)
             {
                 callHelpCost = 300;
             }
@@ -162,7 +162,7 @@ public class CallHelp : MonoBehaviour
             return;
         }
 
-        if (usefultime <= 0)
+        if (countLeft <= 0)
         {
             tip.text = "空中支援机会已耗尽";
             bg.sprite = Unable;
@@ -170,9 +170,9 @@ public class CallHelp : MonoBehaviour
             return;
         }
 
-        if (m_data.teamInfos[m_data.ClientTeamID].coinNum < callHelpCost && usefultime > 0 && leftShootingTime <= 0)
+        if (m_data.teamInfos[m_data.ClientTeamID].coinNum < callHelpCost && countLeft > 0 && leftShootingTime <= 0)
         {
-            tip.text = ($"金币不足, 无法召唤空中支援");
+            tip.text = "金币不足, 无法召唤空中支援";
             bg.sprite = Unable;
             cancallhelp = false;
             return;
@@ -180,21 +180,21 @@ public class CallHelp : MonoBehaviour
 
         if (leftShootingTime > 0)
         {
-            tip.text = ($"空中支援进行中");
+            tip.text = "空中支援进行中";
             bg.sprite = Unable;
             cancallhelp = false;
             return;
         }
 
-        if(m_data.teamInfos[m_data.ClientTeamID].coinNum >= callHelpCost && usefultime > 0 && leftShootingTime <= 0)
+        if(m_data.teamInfos[m_data.ClientTeamID].coinNum >= callHelpCost && countLeft > 0 && leftShootingTime <= 0)
         {
-            tip.text = ($"按下\"H\"使用{callHelpCost}金币召唤空中支援");
+            tip.text = $"按下\"H\"使用{callHelpCost}金币召唤空中支援";
             bg.sprite = Able;
             cancallhelp = true;
         }
 
         if (Input.GetKeyDown(KeyCode.H) && !isYPressed && !DataManager.Instance.isMiddleMapShow 
-            && m_data.teamInfos[m_data.ClientTeamID].coinNum >= callHelpCost && usefultime > 0 && leftShootingTime <= 0
+            && m_data.teamInfos[m_data.ClientTeamID].coinNum >= callHelpCost && countLeft > 0 && leftShootingTime <= 0
             && (m_data.rdata.robotStatus.joinState && m_data.rdata.robotStatus.connState && m_data.rdata.robotStatus.survivalState))
         {
             //显示内容
