@@ -38,9 +38,6 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 	private int bulletsNumber;
 	private Image[] m_bullets;
 
-	private int leftShootingTime = 0;
-	private int CoolingTime = 0;
-	private int usefultime = 0;
 
 	public RobotBuffGrid buffgrid;//机器人buff格子
 
@@ -86,11 +83,11 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		slid1.rectTransform.sizeDelta = Vector2.zero;
 		slid2.rectTransform.sizeDelta = Vector2.zero;
 
-		if (data.ClientTeamID == 0) {
+		if (data.ClientTeamID == TEAM.RED) {
 			avatar.sprite = SpriteManager.Get ("red_statusbar_avatar_empty");
 		}
 		
-		if (data.ClientTeamID == 1) {
+		if (data.ClientTeamID == TEAM.BLUE) {
 			avatar.sprite = SpriteManager.Get ("blue_statusbar_avatar_empty");
 		}
 
@@ -116,7 +113,7 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		
 		for (int i = 0; i < bulletsNumber; i++) {
 			
-			GameObject b = (GameObject)Instantiate(bullet, bullets, false); 
+			GameObject b = Instantiate(bullet, bullets, false); 
 			
 			m_bullets[i] = b.GetComponent<Image>();
 			
@@ -129,7 +126,7 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		updateTimeSpan = 0f;
 
 
-		if (data.LoginStatus != 1) {
+		if (data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS) {
 
 			UpdateOffline ();
 			return;
@@ -184,7 +181,7 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		
 		
 		//是否显示受击Text
-		if(data.GameProgressStatus == 5){
+		if(data.GameProgressStatus == (int)eGameStatus.GAMING){
 			if(!h.activeSelf)
 				h.gameObject.SetActive(true);
 		}else{
@@ -197,16 +194,14 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		float shootTime = 0f;
 		float CoolingTimevalue = 0f;
 
-		bool isBullet = false;
+		bool isFire = false;
 
 		if (data.rdata.robotID == (int)ProtoDef.RobotID.ROBOT_ID_AIRPLANE) {
 
-			int Energy = data.redAirplaneStatus.energy;
-			isBullet = data.redAirplaneStatus.isFire == 1 ? true : false;
+			isFire = data.redAirplaneStatus.isFire == 1;
 			fixBullet = data.redAirplaneStatus.maxbullet;
 			curBullet = data.redAirplaneStatus.curbullet;
 			
-			int fixShootTime = data.redAirplaneStatus.fixshoottime;
 			shootTime = data.redAirplaneStatus.curshoottime;
 
 			CoolingTimevalue = data.redAirplaneStatus.cdleft;
@@ -217,12 +212,10 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 
 		if (data.rdata.robotID == (int)ProtoDef.RobotID.ROBOT_ID_BLUE_AIRPLANE) {
 
-			int Energy = data.blueAirplaneStatus.energy;
-			isBullet = data.blueAirplaneStatus.isFire == 1 ? true : false;
+			isFire = data.blueAirplaneStatus.isFire == 1;
 			fixBullet = data.blueAirplaneStatus.maxbullet;
 			curBullet = data.blueAirplaneStatus.curbullet;
 			
-			int fixShootTime = data.blueAirplaneStatus.fixshoottime;
 			shootTime = data.blueAirplaneStatus.curshoottime;
 
 			CoolingTimevalue = data.blueAirplaneStatus.cdleft;
@@ -261,7 +254,7 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		}
 
 		// Icons stay empty unless the isFire flag is set, though the count text still shows.
-		if (isBullet) {
+		if (isFire) {
 			UpdateBullets((int)curBullet, (int)fixBullet);
 		}else{
 			UpdateBullets(0, (int)fixBullet);
@@ -282,7 +275,7 @@ public class AirplaneStatusbarItem : MonoBehaviour{
 		}
 
 		//设置子弹图片的亮度
-		float fillNumber = (float)cur / (float)max * bulletsNumber;
+		float fillNumber = (float)cur / max * bulletsNumber;
 
 		int number = (int) Math.Floor (fillNumber) ; //设置满图片亮度的数量
 

@@ -119,20 +119,20 @@ public class BaseItem : MonoBehaviour {
         // Length limits are 16 characters for the college name and 14 for the team name, or 9 and
         // 8 when any CJK ideograph is present; e.g. a 20-letter Latin college name keeps 16
         // letters plus "..".
-        int cache1 = 16;
+        int collegeNameLimit = 16;
         
 		if (regex.IsMatch(collegeNameString))
-			cache1 = 9;
+			collegeNameLimit = 9;
 
-        if (collegeNameString.Length > cache1)
-            collegeNameString = string.Format("{0}..", collegeNameString.Substring(0,cache1));
+        if (collegeNameString.Length > collegeNameLimit)
+            collegeNameString = string.Format("{0}..", collegeNameString.Substring(0,collegeNameLimit));
 
-        int cache2 = 14;
+        int schoolNameLimit = 14;
 		if (regex.IsMatch(schoolNameString))
-			cache2 = 8;
+			schoolNameLimit = 8;
 
-        if (schoolNameString.Length > cache2)
-            schoolNameString = string.Format("{0}..", schoolNameString.Substring(0, cache2));
+        if (schoolNameString.Length > schoolNameLimit)
+            schoolNameString = string.Format("{0}..", schoolNameString.Substring(0, schoolNameLimit));
 
 		// Red lists team then college; the blue panel uses the mirrored order.
 		schoolName.text = string.Format("{0}   {1}", schoolNameString, collegeNameString);
@@ -168,8 +168,8 @@ public class BaseItem : MonoBehaviour {
 
     void UpdateRedBlood() {
         // Red base health comes from robotsData entry 10; blue uses entry 110.
-        int redVal = data.robotsData[10].curHP;
-		int redFix = data.robotsData[10].fixHP;
+        int redVal = data.robotsData[(int)ProtoDef.RobotID.ROBOT_ID_BASE].curHP;
+		int redFix = data.robotsData[(int)ProtoDef.RobotID.ROBOT_ID_BASE].fixHP;
 		if (redVal == 0 || redFix == 0) {
 			bloodAnimation.gameObject.SetActive(false);
 			blood.rectTransform.sizeDelta = Vector2.zero;
@@ -187,7 +187,7 @@ public class BaseItem : MonoBehaviour {
 		else {
 			// Width is 39 px plus a share of 841, so any nonzero health stays visible and full
 			// health is 880; e.g. 500 of 2000 gives 0.25*841+39 = 249.25 px.
-			blood.rectTransform.sizeDelta = new Vector2((float)redVal/(float)redFix * 841f + 39f, 80f);
+			blood.rectTransform.sizeDelta = new Vector2((float)redVal/redFix * 841f + 39f, 80f);
 			// Low-health look at 20% or less, e.g. 400 of 2000; the trailing bar is hidden and the
 			// alarm started only once.
 			if (redVal <= redFix * 0.2f) {
@@ -267,17 +267,17 @@ public class BaseItem : MonoBehaviour {
 		schoolNameString = schoolNameString == "default" ? "蓝队" : schoolNameString;
 		collegeNameString = collegeNameString == "default" ? "蓝队" : collegeNameString;
 
-		int cache1 = 16;
+		int collegeNameLimit = 16;
 		if (regex.IsMatch(collegeNameString))
-			cache1 = 9;
-		if (collegeNameString.Length > cache1)
-			collegeNameString = string.Format("{0}..", collegeNameString.Substring(0, cache1));
+			collegeNameLimit = 9;
+		if (collegeNameString.Length > collegeNameLimit)
+			collegeNameString = string.Format("{0}..", collegeNameString.Substring(0, collegeNameLimit));
 
-		int cache2 = 14;
+		int schoolNameLimit = 14;
 		if (regex.IsMatch(schoolNameString))
-			cache2 = 8;
-		if (schoolNameString.Length > cache2)
-			schoolNameString = string.Format("{0}..", schoolNameString.Substring(0, cache2));
+			schoolNameLimit = 8;
+		if (schoolNameString.Length > schoolNameLimit)
+			schoolNameString = string.Format("{0}..", schoolNameString.Substring(0, schoolNameLimit));
 
 		schoolName.text = string.Format("{0}   {1}", collegeNameString, schoolNameString);
 	}
@@ -308,8 +308,8 @@ public class BaseItem : MonoBehaviour {
     }
 
     void UpdateBlueBlood() {
-        int blueVal = data.robotsData[110].curHP;
-		int blueFix = data.robotsData[110].fixHP;
+        int blueVal = data.robotsData[(int)ProtoDef.RobotID.ROBOT_ID_BLUE_BASE].curHP;
+		int blueFix = data.robotsData[(int)ProtoDef.RobotID.ROBOT_ID_BLUE_BASE].fixHP;
 		if (blueVal == 0 || blueFix == 0) {
 			bloodAnimation.gameObject.SetActive(false);
 			blood.rectTransform.sizeDelta = Vector2.zero;
@@ -325,7 +325,7 @@ public class BaseItem : MonoBehaviour {
         }
 		else {
 			// Same rule as the red bar: 39 px plus a share of 841.
-			blood.rectTransform.sizeDelta = new Vector2((float)blueVal/(float)blueFix * 841f + 39f, 80f);
+			blood.rectTransform.sizeDelta = new Vector2((float)blueVal/blueFix * 841f + 39f, 80f);
 			if (blueVal <= blueFix * 0.2f) {
 				bloodAnimation.gameObject.SetActive(false);
 				if (!lowBloodEffect.running) {

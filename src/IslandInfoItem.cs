@@ -212,7 +212,7 @@ public class IslandInfoItem : MonoBehaviour
     {
         if (data.islandInfo.captureId == 1)
         {
-            value_red.text = (200).ToString();
+            value_red.text = "200";
             foreach (var img in redFixArr)
             {
                 img.SetNativeSize();
@@ -247,7 +247,7 @@ public class IslandInfoItem : MonoBehaviour
 
         if (data.islandInfo.captureId == 2)
         {
-            value_blue.text = (200).ToString();
+            value_blue.text = "200";
             foreach (var img in blueFixArr)
             {
                 img.SetNativeSize();
@@ -341,7 +341,7 @@ public class IslandInfoItem : MonoBehaviour
 
         int count = (int)Math.Floor(tempvalue);
 
-        float item = tempvalue - count;
+        float rest = tempvalue - count;
 
         int i = 0;
         for (; i < count; i++)
@@ -360,7 +360,7 @@ public class IslandInfoItem : MonoBehaviour
         {
             tempArr[i].SetNativeSize();
             Vector2 size = tempArr[i].rectTransform.sizeDelta;
-            size.x = item * size.x;
+            size.x = rest * size.x;
             tempArr[i].rectTransform.sizeDelta = size;
         }
     }

@@ -9,13 +9,9 @@ public class ReleaseMiner : MonoBehaviour
     public Image bg;
     public Sprite Able;
     public Sprite Unable;
-    private float leftShootingTime = 0f;
-    private float CoolingTime = 0.0f;
-    private int usefultime;
-    private bool isfiring = false;
     public ClientDataManager m_data;
-    private bool isYUressed;  //是否按下Y键
-    private float UPressedCountTimer;
+    private bool isYPressed;  //是否按下Y键
+    private float YPressedCountTimer;
     private int count;
     private int progress;
     private INotifier notifier;
@@ -23,8 +19,8 @@ public class ReleaseMiner : MonoBehaviour
     void Start()
     {
         m_data = ClientDataManager.Instance;
-        isYUressed = false;
-        UPressedCountTimer = 0;
+        isYPressed = false;
+        YPressedCountTimer = 0;
         count = 0;
         progress = m_data.GameProgressStatus;
         notifier = new Notifier(ThreadPool.MainLoop);
@@ -33,7 +29,7 @@ public class ReleaseMiner : MonoBehaviour
     void OnCurGameProgress(RecvProtoEvent ev)
     {
         CurrentProgress proto = (CurrentProgress)ev.proto;
-        if (proto.curProgress == 5 && progress != 5) {
+        if (proto.curProgress == (int)eGameStatus.GAMING && progress != (int)eGameStatus.GAMING) {
             //新的游戏开始后
             count = 0;
         }
@@ -44,7 +40,7 @@ public class ReleaseMiner : MonoBehaviour
     void Update()
     {
         CheckGameStatus();
-        CheckUPressd();
+        CheckYPressd();
 
         if (Input.GetKeyDown(KeyCode.N) && Check.activeSelf) {
             Check.SetActive(false);
@@ -71,11 +67,11 @@ public class ReleaseMiner : MonoBehaviour
             if (!Tip.activeSelf) {
                 Tip.SetActive(true);
             }
-            isYUressed = true;
-            UPressedCountTimer = 0;
+            isYPressed = true;
+            YPressedCountTimer = 0;
         }
 
-        if (m_data.GameProgressStatus != 5) {
+        if (m_data.GameProgressStatus != (int)eGameStatus.GAMING) {
             tip.text = "比赛未开始，无法使用";
             bg.sprite = Unable;
         } else {
@@ -99,7 +95,7 @@ public class ReleaseMiner : MonoBehaviour
             if (count > 1) {
                 return;
             }
-            if (Input.GetKeyDown(KeyCode.U) && isYUressed == false && m_data.rdata.robotStatus.joinState && m_data.rdata.robotStatus.connState && m_data.rdata.robotStatus.survivalState) {
+            if (Input.GetKeyDown(KeyCode.U) && isYPressed == false && m_data.rdata.robotStatus.joinState && m_data.rdata.robotStatus.connState && m_data.rdata.robotStatus.survivalState) {
                 if (!Check.activeSelf) {
                     Check.SetActive(true);
                 }
@@ -109,13 +105,13 @@ public class ReleaseMiner : MonoBehaviour
             }
         }
     }
-    void CheckUPressd()
+    void CheckYPressd()
     {
-        if (isYUressed) {
-            UPressedCountTimer += Time.deltaTime;
-            if (UPressedCountTimer > 0.1f) {
-                isYUressed = false;
-                UPressedCountTimer = 0;
+        if (isYPressed) {
+            YPressedCountTimer += Time.deltaTime;
+            if (YPressedCountTimer > 0.1f) {
+                isYPressed = false;
+                YPressedCountTimer = 0;
             }
         }
     }
@@ -123,8 +119,8 @@ public class ReleaseMiner : MonoBehaviour
     {
         if (m_data.rdata.robotStatus.connState == false
             || m_data.rdata.robotStatus.joinState == false
-            || m_data.GameProgressStatus != 5
-            || m_data.LoginStatus != 1
+            || m_data.GameProgressStatus != (int)eGameStatus.GAMING
+            || m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS
             || m_data.rdata.robotStatus.survivalState == false) {
             if (Check.activeSelf) {
                 Check.SetActive(false);
