@@ -65,8 +65,8 @@ public class CustomUICtl : MonoBehaviour
         m_data = ClientDataManager.Instance;
         screen_width = Screen.width;
         screen_height = Screen.height;
-        width_scale = (float)screen_width / 1920.0f;
-        height_scale = (float)screen_height / 1080.0f;
+        width_scale = screen_width / 1920.0f;
+        height_scale = screen_height / 1080.0f;
         InitDrawCustomUICanvas();
 
         notifier = new Notifier(ThreadPool.MainLoop);
@@ -100,7 +100,7 @@ public class CustomUICtl : MonoBehaviour
         }
 
         // 画完之后再清空
-        tmpData.operate_type = 5;
+        tmpData.operate_type = (byte)UIOperateTypeE.CLEAN;
         DrawCustomUI(tmpData);
     }
 
@@ -111,7 +111,7 @@ public class CustomUICtl : MonoBehaviour
 
         // 超出图层数量
         int layer = 0;
-        if (operate_type != 5)
+        if (operate_type != (int)UIOperateTypeE.CLEAN)
         {
             layer = Convert.ToInt32(UI_data.layer);
             if (layer >= MAX_CustomUI_Layer || layer < 0)
@@ -219,11 +219,10 @@ public class CustomUICtl : MonoBehaviour
         {
             case 0:
                 {
-                    string tmpName = name;
                     List<Vector2> points = new List<Vector2>();
                     points.Add(new Vector2(tmpUIData.start_x, tmpUIData.start_y));
                     points.Add(new Vector2(tmpUIData.end_x, tmpUIData.end_y));
-                    VectorLine line = new VectorLine(tmpName, points, wid, LineType.Discrete, Joins.Weld);
+                    VectorLine line = new VectorLine(name, points, wid, LineType.Discrete, Joins.Weld);
                     line.SetColor(UI_Color[color_type]);
                     line.SetCanvas(VectorLine_Canvas_ins);
                     line.Draw();
@@ -233,8 +232,7 @@ public class CustomUICtl : MonoBehaviour
                 break;
             case 1:
                 {
-                    string tmpName = name;
-                    VectorLine rectangle = new VectorLine(tmpName, new List<Vector2>(8), wid, LineType.Discrete, Joins.Weld);
+                    VectorLine rectangle = new VectorLine(name, new List<Vector2>(8), wid, LineType.Discrete, Joins.Weld);
                     rectangle.MakeRect(new Vector2(tmpUIData.start_x, tmpUIData.start_y), new Vector2(tmpUIData.end_x, tmpUIData.end_y));
                     rectangle.SetColor(UI_Color[color_type]);
                     rectangle.SetCanvas(VectorLine_Canvas_ins);
@@ -245,8 +243,7 @@ public class CustomUICtl : MonoBehaviour
                 break;
             case 2:
                 {
-                    string tmpName = name;
-                    VectorLine circle = new VectorLine(tmpName, new List<Vector2>(200), wid, LineType.Discrete);
+                    VectorLine circle = new VectorLine(name, new List<Vector2>(200), wid, LineType.Discrete);
                     circle.MakeCircle(new Vector2(tmpUIData.start_x, tmpUIData.start_y), tmpUIData.radius);
                     circle.SetColor(UI_Color[color_type]);
                     circle.SetCanvas(VectorLine_Canvas_ins);
@@ -257,8 +254,7 @@ public class CustomUICtl : MonoBehaviour
                 break;
             case 3:
                 {
-                    string tmpName = name;
-                    VectorLine ellipse = new VectorLine(tmpName, new List<Vector2>(200), wid, LineType.Discrete, Joins.Weld);
+                    VectorLine ellipse = new VectorLine(name, new List<Vector2>(200), wid, LineType.Discrete, Joins.Weld);
                     ellipse.MakeEllipse(new Vector2(tmpUIData.start_x, tmpUIData.start_y), tmpUIData.end_x, tmpUIData.end_y);
                     ellipse.SetColor(UI_Color[color_type]);
                     ellipse.SetCanvas(VectorLine_Canvas_ins);
@@ -269,8 +265,7 @@ public class CustomUICtl : MonoBehaviour
                 break;
             case 4:
                 {
-                    string tmpName = name;
-                    VectorLine arc = new VectorLine(tmpName, new List<Vector2>(200), wid, LineType.Discrete, Joins.Weld);
+                    VectorLine arc = new VectorLine(name, new List<Vector2>(200), wid, LineType.Discrete, Joins.Weld);
                     arc.MakeArc(new Vector2(tmpUIData.start_x, tmpUIData.start_y), tmpUIData.end_x, tmpUIData.end_y, tmpUIData.start_angle, tmpUIData.end_angle);
                     arc.SetColor(UI_Color[color_type]);
                     arc.SetCanvas(VectorLine_Canvas_ins);
@@ -281,8 +276,7 @@ public class CustomUICtl : MonoBehaviour
                 break;
             case 5:
                 {
-                    string tmpName = name;
-                    VectorLine floatNum = new VectorLine(tmpName, new List<Vector2>(3), wid, LineType.Discrete, Joins.Weld);
+                    VectorLine floatNum = new VectorLine(name, new List<Vector2>(3), wid, LineType.Discrete, Joins.Weld);
                     string str = ((int)tmpUIData.innerData3 / 1000.0f).ToString();
                     floatNum.MakeText(str, new Vector2(tmpUIData.start_x, tmpUIData.start_y), tmpUIData.start_angle);
                     floatNum.SetColor(UI_Color[color_type]);
@@ -294,8 +288,7 @@ public class CustomUICtl : MonoBehaviour
                 break;
             case 6:
                 {
-                    string tmpName = name;
-                    VectorLine number = new VectorLine(tmpName, new List<Vector2>(3), wid, LineType.Discrete, Joins.Weld);
+                    VectorLine number = new VectorLine(name, new List<Vector2>(3), wid, LineType.Discrete, Joins.Weld);
                     string str = ((int)tmpUIData.innerData3).ToString();
                     number.MakeText(str, new Vector2(tmpUIData.start_x, tmpUIData.start_y), tmpUIData.start_angle);
                     number.SetColor(UI_Color[color_type]);
@@ -309,8 +302,7 @@ public class CustomUICtl : MonoBehaviour
                 {
                     if(text != null)
                     {
-                        string tmpName = name;
-                        VectorLine text1 = new VectorLine(tmpName, new List<Vector2>(3), wid, LineType.Discrete, Joins.Weld);
+                        VectorLine text1 = new VectorLine(name, new List<Vector2>(3), wid, LineType.Discrete, Joins.Weld);
                         int length = (text.Length > 30) ? 30 : text.Length;
                         byte[] content_tmp = new byte[length];
                         Array.Copy(text, content_tmp, length);
@@ -382,7 +374,7 @@ public class CustomUICtl : MonoBehaviour
 
         Communication comm = (Communication)ProtoManager.BytesToStruct(proto.data, 0, typeof(Communication));
 
-        if (CommunicationUtility.GetReceiverType(comm.receiverid) == 2)
+        if (CommunicationUtility.GetReceiverType(comm.receiverid) == CommunicationType.Client)
         {
             OnCommunication(proto, comm);
         }
@@ -429,8 +421,7 @@ public class CustomUICtl : MonoBehaviour
                     int offset = Marshal.SizeOf(typeof(Communication));
                     CustomUIDrawOne data =
                         (CustomUIDrawOne)ProtoManager.BytesToStruct(proto.data, offset, typeof(CustomUIDrawOne));
-                    CustomUIRawData tmpUIData = data.uiRawData1;
-                    DrawCustomUI(tmpUIData);
+                    DrawCustomUI(data.uiRawData1);
                 }
                 break;
             case 258:
@@ -438,10 +429,8 @@ public class CustomUICtl : MonoBehaviour
                     int offset = Marshal.SizeOf(typeof(Communication));
                     CustomUIDrawTwo data =
                         (CustomUIDrawTwo)ProtoManager.BytesToStruct(proto.data, offset, typeof(CustomUIDrawTwo));
-                    CustomUIRawData tmpUIData1 = data.uiRawData1;
-                    DrawCustomUI(tmpUIData1);
-                    CustomUIRawData tmpUIData2 = data.uiRawData2;
-                    DrawCustomUI(tmpUIData2);
+                    DrawCustomUI(data.uiRawData1);
+                    DrawCustomUI(data.uiRawData2);
                 }
                 break;
             case 259:
@@ -449,16 +438,11 @@ public class CustomUICtl : MonoBehaviour
                     int offset = Marshal.SizeOf(typeof(Communication));
                     CustomUIDrawFive data =
                         (CustomUIDrawFive)ProtoManager.BytesToStruct(proto.data, offset, typeof(CustomUIDrawFive));
-                    CustomUIRawData tmpUIData1 = data.uiRawData1;
-                    DrawCustomUI(tmpUIData1);
-                    CustomUIRawData tmpUIData2 = data.uiRawData2;
-                    DrawCustomUI(tmpUIData2);
-                    CustomUIRawData tmpUIData3 = data.uiRawData3;
-                    DrawCustomUI(tmpUIData3);
-                    CustomUIRawData tmpUIData4 = data.uiRawData4;
-                    DrawCustomUI(tmpUIData4);
-                    CustomUIRawData tmpUIData5 = data.uiRawData5;
-                    DrawCustomUI(tmpUIData5);
+                    DrawCustomUI(data.uiRawData1);
+                    DrawCustomUI(data.uiRawData2);
+                    DrawCustomUI(data.uiRawData3);
+                    DrawCustomUI(data.uiRawData4);
+                    DrawCustomUI(data.uiRawData5);
                 }
                 break;
             case 260:
@@ -466,20 +450,13 @@ public class CustomUICtl : MonoBehaviour
                     int offset = Marshal.SizeOf(typeof(Communication));
                     CustomUIDrawSeven data =
                         (CustomUIDrawSeven)ProtoManager.BytesToStruct(proto.data, offset, typeof(CustomUIDrawSeven));
-                    CustomUIRawData tmpUIData1 = data.uiRawData1;
-                    DrawCustomUI(tmpUIData1);
-                    CustomUIRawData tmpUIData2 = data.uiRawData2;
-                    DrawCustomUI(tmpUIData2);
-                    CustomUIRawData tmpUIData3 = data.uiRawData3;
-                    DrawCustomUI(tmpUIData3);
-                    CustomUIRawData tmpUIData4 = data.uiRawData4;
-                    DrawCustomUI(tmpUIData4);
-                    CustomUIRawData tmpUIData5 = data.uiRawData5;
-                    DrawCustomUI(tmpUIData5);
-                    CustomUIRawData tmpUIData6 = data.uiRawData6;
-                    DrawCustomUI(tmpUIData6);
-                    CustomUIRawData tmpUIData7 = data.uiRawData7;
-                    DrawCustomUI(tmpUIData7);
+                    DrawCustomUI(data.uiRawData1);
+                    DrawCustomUI(data.uiRawData2);
+                    DrawCustomUI(data.uiRawData3);
+                    DrawCustomUI(data.uiRawData4);
+                    DrawCustomUI(data.uiRawData5);
+                    DrawCustomUI(data.uiRawData6);
+                    DrawCustomUI(data.uiRawData7);
                 }
                 break;
             case 272:
@@ -487,8 +464,7 @@ public class CustomUICtl : MonoBehaviour
                     int offset = Marshal.SizeOf(typeof(Communication));
                     CustomUIDrawText data =
                         (CustomUIDrawText)ProtoManager.BytesToStruct(proto.data, offset, typeof(CustomUIDrawText));
-                    CustomUIRawData tmpUIData1 = data.uiRawData1;
-                    DrawCustomUI(tmpUIData1, data.text);
+                    DrawCustomUI(data.uiRawData1, data.text);
                 }
                 break;
 

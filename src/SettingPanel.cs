@@ -28,9 +28,8 @@ public class SettingPanel : MonoBehaviour
 
     public SettingPanel()
     {
-        Dictionary<int,string> country_model = new Dictionary<int,string>
+        this.country_model = new Dictionary<int,string>
                                 {  {0, LanguageManager.GetString("Message_Race")}, {1, LanguageManager.GetString("Message_ModeOne")}, {2, LanguageManager.GetString("Message_ModeTwo")}, {255, LanguageManager.GetString("Message_Inactivated")} };
-        this.country_model = country_model;
     }
 
     // Start is called before the first frame update

@@ -107,9 +107,9 @@ public class SettingPanel_UI : MonoBehaviour {
 			return;
 		}
 
-		CustomUIRawData data = new CustomUIRawData ();
-		data.operate_type = 5;
-        customUIObj.GetComponent<CustomUICtl>().DrawCustomUI (data, null);
+		CustomUIRawData clearAll = new CustomUIRawData ();
+		clearAll.operate_type = (byte)UIOperateTypeE.CLEAN;
+        customUIObj.GetComponent<CustomUICtl>().DrawCustomUI (clearAll, null);
 	}
 
 	private void OnShowCorss () {
