@@ -12,7 +12,6 @@ using UnityEngine;
 public class AudioPlayer : MonoBehaviour
 {
     private ClientDataManager m_data;
-    private ClientDataManager data;
     bool isleft5 = false;
 
     private Notifier notifier = null;
@@ -34,7 +33,6 @@ public class AudioPlayer : MonoBehaviour
     void Start()
     {
         m_data = ClientDataManager.Instance;
-        data = ClientDataManager.Instance;
         isleft5 = false;
         BGVolume = 50;
 
@@ -69,7 +67,7 @@ public class AudioPlayer : MonoBehaviour
             source.volume = BGVolume/100.0f;
         }
 
-        if (m_data.GameLeftTime > 0 && m_data.GameLeftTime < 6 && (!isleft5) && m_data.GameProgressStatus == 5)
+        if (m_data.GameLeftTime > 0 && m_data.GameLeftTime < 6 && (!isleft5) && m_data.GameProgressStatus == (int)eGameStatus.GAMING)
         {
             isleft5 = true;
             AudioManager.GetInstance().PlayByName("2自检", false);
@@ -77,14 +75,14 @@ public class AudioPlayer : MonoBehaviour
 
         // Any login status other than 1 silences the music and skips all later music logic for
         // this frame.
-        if (m_data.LoginStatus != 1)
+        if (m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             if (source.isPlaying)
                 source.Stop();
             return;
         }
 
-        if(m_data.GameProgressStatus == 5 )
+        if(m_data.GameProgressStatus == (int)eGameStatus.GAMING )
         {
             // While the non-looping countdown clip is still playing, the game track waits; once it
             // finishes, the check below restarts the source with Music_Game on loop.
@@ -107,14 +105,14 @@ public class AudioPlayer : MonoBehaviour
 
 
         // Death sounds play only while progress status is 5, and only for robot ids 10 and 110.
-        if (m_data.GameProgressStatus != 5)
+        if (m_data.GameProgressStatus != (int)eGameStatus.GAMING)
             return;
 
         RobotDeathNotify notify = (RobotDeathNotify)ev.proto;
 
 
 
-        if (notify.robotid_death == 10 || notify.robotid_death == 110)
+        if (notify.robotid_death == (int)RobotID.R_ID_BASE || notify.robotid_death == (int)RobotID.B_ID_BASE)
         {
             AudioManager.GetInstance().PlayByName("7-2基地被打爆", false);
             return;
@@ -135,7 +133,7 @@ public class AudioPlayer : MonoBehaviour
 
         HitNotify notify = (HitNotify)ev.proto;
 
-        if (notify.hit_type == 4)//飞镖
+        if (notify.hit_type == (int)HitType.DART_HIT)//飞镖
         {
             AudioManager.GetInstance().PlayByName("5飞镖命中", false);
             return;
@@ -145,7 +143,7 @@ public class AudioPlayer : MonoBehaviour
         // plays for any robot, and any other hit type is silent.
         if (notify.hit_type == 2)//42MM
         {
-            if (data.rdata.robotID != notify.robot_id){
+            if (m_data.rdata.robotID != notify.robot_id){
 
                 return;
             }
@@ -157,7 +155,7 @@ public class AudioPlayer : MonoBehaviour
 
         if (notify.hit_type == 1)//17MM
         {
-            if (data.rdata.robotID != notify.robot_id)
+            if (m_data.rdata.robotID != notify.robot_id)
                 return;
 
             AudioManager.GetInstance().PlayByName("16-2被17mm弹丸打中", false);
@@ -214,7 +212,7 @@ public class AudioPlayer : MonoBehaviour
         WeaponFireNotify noti = (WeaponFireNotify)ev.proto;
         // Shot sounds are limited to the local robot; bullet types 2 and 1 pick different clips,
         // and other types play nothing.
-        if (data.rdata.robotID != noti.robotid)
+        if (m_data.rdata.robotID != noti.robotid)
         {
             return;
         }
