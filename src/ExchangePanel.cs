@@ -99,7 +99,7 @@ public class ExchangePanel : MonoBehaviour
             cur_status.DoUpdate();
         }
 
-        if (m_data.LoginStatus != 1 || !m_data.rdata.robotStatus.connState || m_data.exchange_pro_data[(int)m_data.ClientTeamID].is_online == 0)
+        if (m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || !m_data.rdata.robotStatus.connState || m_data.exchange_pro_data[(int)m_data.ClientTeamID].is_online == 0)
         {
             if(cur_status.status != ExchangeState.Init)
             {
@@ -335,7 +335,7 @@ public class ExchangeStatusInit : ExchangeBaseStatus
 
     public override void DoUpdate()
     {
-        if(parent.m_data.LoginStatus != 1)
+        if(parent.m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             parent.p1_label.text = "客户端未登录，无法兑换";
             parent.H_bg.sprite = parent.h_unable;

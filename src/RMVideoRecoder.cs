@@ -65,7 +65,7 @@ public class RMVideoRecoder : MonoBehaviour {
     }
     // Update is called once per frame
     void Update () {
-        if (RmRecorder.Instance.IsRecording() == 1 && mBattleData.LoginStatus != 1) {
+        if (RmRecorder.Instance.IsRecording() == 1 && mBattleData.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS) {
             progress = -1;
             StopRecording();
         }
@@ -112,7 +112,7 @@ public class RMVideoRecoder : MonoBehaviour {
     }
     public bool CanRecording()
     {
-        if (mBattleData.LoginStatus != 1)
+        if (mBattleData.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
             return false;
         return true;
     }

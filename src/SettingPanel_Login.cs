@@ -71,12 +71,12 @@ public class SettingPanel_Login : MonoBehaviour
             if (this.state != this.data.LoginStatus)
             {
                 state = data.LoginStatus;
-                if (this.state == 0)
+                if (this.state == (int)LoginStatusEnum.LOGSTATUS_INIT)
                 {
                     combobox.enabled = true;
                     LoginLabel.text = LanguageManager.GetString("Message_Login");
                 }
-                else if (this.state == 1)
+                else if (this.state == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
                 {
                     combobox.enabled = false;
                     LoginLabel.text = LanguageManager.GetString("Button_Logout");
@@ -124,7 +124,7 @@ public class SettingPanel_Login : MonoBehaviour
 
     private void OnBtnClick_Login()
     {
-        if (this.data.LoginStatus != 1)
+        if (this.data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             byte id = 0;
             if (combobox.value >= 0 && combobox.value <= 5)

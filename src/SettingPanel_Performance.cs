@@ -113,7 +113,7 @@ public class SettingPanel_Performance : MonoBehaviour
             return;
         if (m_data.rdata.performance.data == null)
             return;
-        if (m_data.LoginStatus !=1)
+        if (m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
             return;
 
         if (m_data.rdata.robotType != 2 && m_data.rdata.robotType != 1)
@@ -425,7 +425,7 @@ public class SettingPanel_Performance : MonoBehaviour
     {
         if (m_data.rdata.robotType == 2 || m_data.rdata.robotType == 1)
         {
-            if (m_active == true && m_data.LoginStatus != 1)
+            if (m_active == true && m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
             {
                 m_active = false;
                 ChassisText.color = gray;
@@ -435,7 +435,7 @@ public class SettingPanel_Performance : MonoBehaviour
                 DisableDropDown(Shoot1);
                 DisableDropDown(Shoot2);
             }
-            if (m_active == false && m_data.LoginStatus == 1)
+            if (m_active == false && m_data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
             {
                 m_active = true;
                 ChassisText.color = white;

@@ -27,7 +27,7 @@ public class VideoPanel2019CPU : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (ClientDataManager.Instance.LoginStatus == 1)
+        if (ClientDataManager.Instance.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             CheckTimer += Time.deltaTime;
             if (CheckTimer >= 5)
