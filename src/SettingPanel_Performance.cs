@@ -75,7 +75,7 @@ public class SettingPanel_Performance : MonoBehaviour
         if (m_data == null)
             return;
         
-        if (m_data.rdata.robotType == 2)
+        if (m_data.rdata.robotType == ROBOT_TYPE.HERO)
         {
             Chassis.ClearOptions();
             Chassis.AddOptions(new List<Dropdown.OptionData>
@@ -116,7 +116,7 @@ public class SettingPanel_Performance : MonoBehaviour
         if (m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
             return;
 
-        if (m_data.rdata.robotType != 2 && m_data.rdata.robotType != 1)
+        if (m_data.rdata.robotType != ROBOT_TYPE.HERO && m_data.rdata.robotType != ROBOT_TYPE.INFANTRY)
             return;
         string attr;
         if (m_data.GameProgressStatus == 5)//准备阶段只可看不可切换
@@ -293,7 +293,7 @@ public class SettingPanel_Performance : MonoBehaviour
     private void OnChangeShoot1(int arg0)
     {
 
-        if (m_data.rdata.robotType != 2&& m_data.rdata.robotType != 1)
+        if (m_data.rdata.robotType != ROBOT_TYPE.HERO && m_data.rdata.robotType != ROBOT_TYPE.INFANTRY)
         {
             Debuger.LogFormat(DebugLogEnum.GAMESERVICE, "该机器人类型无法设置枪口 机器人类型{0}", m_data.rdata.robotType);
             return;
@@ -325,7 +325,7 @@ public class SettingPanel_Performance : MonoBehaviour
         var pkg = new C2S_性能体系_Req_设置性能类型();
         pkg.clientid = m_data.rdata.robotID;
         pkg.性能类型 =  UserIDConvertor.GetBase64FromStr(strShoot1Type);
-        if (m_data.rdata.robotType == 2)
+        if (m_data.rdata.robotType == ROBOT_TYPE.HERO)
         {
             pkg.目标类型 = UserIDConvertor.GetBase64FromStr("42mm");
         }
@@ -338,7 +338,7 @@ public class SettingPanel_Performance : MonoBehaviour
     }
     private void OnChangeShoot2(int arg0)
     {
-        if (m_data.rdata.robotType != 2&& m_data.rdata.robotType != 1)
+        if (m_data.rdata.robotType != ROBOT_TYPE.HERO && m_data.rdata.robotType != ROBOT_TYPE.INFANTRY)
         {
             Debuger.LogFormat(DebugLogEnum.GAMESERVICE, "该机器人类型无法设置枪口 机器人类型{0}", m_data.rdata.robotType);
             return;
@@ -378,7 +378,7 @@ public class SettingPanel_Performance : MonoBehaviour
 
     private void OnChangeChassis(int arg0)
     {
-        if (m_data.rdata.robotType != 2&& m_data.rdata.robotType != 1)
+        if (m_data.rdata.robotType != ROBOT_TYPE.HERO && m_data.rdata.robotType != ROBOT_TYPE.INFANTRY)
         {
             Debuger.LogFormat(DebugLogEnum.GAMESERVICE, "该机器人类型无法设置底盘 机器人类型{0}", m_data.rdata.robotType);
             return;
@@ -410,7 +410,7 @@ public class SettingPanel_Performance : MonoBehaviour
         var pkg = new C2S_性能体系_Req_设置性能类型();
         pkg.clientid = m_data.rdata.robotID;
         pkg.性能类型 = UserIDConvertor.GetBase64FromStr( strChassisType);
-        if (m_data.rdata.robotType == 2)
+        if (m_data.rdata.robotType == ROBOT_TYPE.HERO)
         {
             pkg.目标类型 = UserIDConvertor.GetBase64FromStr( "英雄");
         }
@@ -423,7 +423,7 @@ public class SettingPanel_Performance : MonoBehaviour
 
     private void Update()
     {
-        if (m_data.rdata.robotType == 2 || m_data.rdata.robotType == 1)
+        if (m_data.rdata.robotType == ROBOT_TYPE.HERO || m_data.rdata.robotType == ROBOT_TYPE.INFANTRY)
         {
             if (m_active == true && m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
             {
@@ -517,7 +517,7 @@ public class SettingPanel_Performance : MonoBehaviour
     public void EnableDropDownChassis(Dropdown dp)
     {
         dp.ClearOptions();
-        if (m_data.rdata.robotType == 2)
+        if (m_data.rdata.robotType == ROBOT_TYPE.HERO)
         {
             dp.AddOptions(new List<Dropdown.OptionData>
             {
@@ -562,7 +562,7 @@ public class SettingPanel_Performance : MonoBehaviour
     public void EnableDropDownShoot(Dropdown dp)
     {
         dp.ClearOptions();
-        if (m_data.rdata.robotType == 2 && dp.name == "Shoot1Op")
+        if (m_data.rdata.robotType == ROBOT_TYPE.HERO && dp.name == "Shoot1Op")
         {
             dp.ClearOptions();
             dp.AddOptions(new List<Dropdown.OptionData>
