@@ -23,15 +23,15 @@ public class RMVideoRecoder : MonoBehaviour {
         mBattleData.GameProgressStatus = proto.battleFirstData.progress;
         progress = proto.battleFirstData.progress;
         Debuger.Log(DebugLogEnum.GAMESERVICE, string.Format("*************OnFirstSync progress:{0} *************", progress));
-        if (mBattleData.GameProgressStatus == 5)                                 //游戏开始
+        if (mBattleData.GameProgressStatus == (int)eGameStatus.GAMING)                                 //游戏开始
         {
             StartCoroutine(StartRecording());
-        } else if (mBattleData.GameProgressStatus == 6)
+        } else if (mBattleData.GameProgressStatus == (int)EGameProgressStatus.GameEnd)
         {
             StartCoroutine(StopRecordingDelay());
-        } else if (mBattleData.GameProgressStatus == 2 || mBattleData.GameProgressStatus == 3) {
+        } else if (mBattleData.GameProgressStatus == (int)eGameStatus.READY || mBattleData.GameProgressStatus == (int)eGameStatus.CHECK_PAUSE) {
             StartCoroutine(StartRecording());
-        } else if (mBattleData.GameProgressStatus == 1) {
+        } else if (mBattleData.GameProgressStatus == (int)EGameProgressStatus.GameBegin) {
             StopRecording();
         }
        
@@ -44,14 +44,14 @@ public class RMVideoRecoder : MonoBehaviour {
         }
         Debuger.Log(DebugLogEnum.GAMESERVICE, string.Format("*************OnCurGameProgress progress:{0} *************", progress));
         progress = proto.curProgress;
-        if (proto.curProgress == 5)                                //游戏开始
+        if (proto.curProgress == (int)eGameStatus.GAMING)                                //游戏开始
         {
             StartCoroutine(StartRecording());
-        } else if (proto.curProgress == 6) {
+        } else if (proto.curProgress == (int)EGameProgressStatus.GameEnd) {
             StartCoroutine(StopRecordingDelay());
-        } else if (proto.curProgress == 2) {
+        } else if (proto.curProgress == (int)eGameStatus.READY) {
             StartCoroutine(StartRecording());
-        } else if (proto.curProgress == 1) {
+        } else if (proto.curProgress == (int)EGameProgressStatus.GameBegin) {
             StopRecording();
         }
     }
