@@ -107,7 +107,7 @@ public class CustomUICtl : MonoBehaviour
     public void DrawCustomUI(CustomUIRawData UI_data, byte[] text = null)
     {
         int operate_type = Convert.ToInt32(UI_data.operate_type);
-        UI_Color[0] = m_data.ClientTeamID ==0?UI_color_red : UI_color_blue;
+        UI_Color[0] = m_data.ClientTeamID == TEAM.RED ? UI_color_red : UI_color_blue;
 
         // 超出图层数量
         int layer = 0;

@@ -194,7 +194,7 @@ public class ExchangePanel : MonoBehaviour
 
     public int GetExchangeRobotID()
     {
-        if (m_data.ClientTeamID == 0)
+        if (m_data.ClientTeamID == TEAM.RED)
         {
             return 13;
         }

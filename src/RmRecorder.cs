@@ -268,18 +268,18 @@ public class RmRecorder : MonoSingleton<RmRecorder>
         if (blue_college == null || blue_college == "") {
             blue_college = "blue_college";
         }
-        string str_ = " 第" + BattleData.currentRound + "OF" + BattleData.totalRound + "局 ";
-        string str = "N";
-        if (BattleData.ClientTeamID == 0) {
-            str = "R";
-            str += BattleData.rdata.robotID;
-        } else if (BattleData.ClientTeamID == 1) {
-            str = "B";
-            str += (BattleData.rdata.robotID-100);
+        string roundLabel = " 第" + BattleData.currentRound + "OF" + BattleData.totalRound + "局 ";
+        string robotLabel = "N";
+        if (BattleData.ClientTeamID == TEAM.RED) {
+            robotLabel = "R";
+            robotLabel += BattleData.rdata.robotID;
+        } else if (BattleData.ClientTeamID == TEAM.BLUE) {
+            robotLabel = "B";
+            robotLabel += (BattleData.rdata.robotID-100);
         }
-        string vedioSaveFileName = nowTime + (red_college.Length > 18 ? red_college.Substring(0, 18) : red_college) + "VS" + (blue_college.Length > 18 ? blue_college.Substring(0, 18) : blue_college) + str_ + str;
+        string vedioSaveFileName = nowTime + (red_college.Length > 18 ? red_college.Substring(0, 18) : red_college) + "VS" + (blue_college.Length > 18 ? blue_college.Substring(0, 18) : blue_college) + roundLabel + robotLabel;
         if (!IsFileNameValid(vedioSaveFileName)) {
-            vedioSaveFileName = nowTime + "Red VS Blue" + str_ + str;
+            vedioSaveFileName = nowTime + "Red VS Blue" + roundLabel + robotLabel;
         }
         vedioSaveFileName = vedioSaveFileName.Replace('/', '-');
         return vedioSaveFileName;

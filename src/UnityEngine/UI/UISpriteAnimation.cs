@@ -72,10 +72,10 @@ namespace UnityEngine.UI {
             string folder = null;
             // WinTeamID 1 with ClientTeamID not 0, or WinTeamID 2 with ClientTeamID not 1, selects
             // the defeat frames at 25 FPS; anything else uses SpriteResourceFolder.
-            if (m_data.WinTeamID==1 && ClientDataManager.Instance.ClientTeamID != 0) {
+            if (m_data.WinTeamID==1 && ClientDataManager.Instance.ClientTeamID != TEAM.RED) {
                 folder = "FrameAnimation/Defeated/";
                 FPS = 25;
-            } else if (m_data.WinTeamID == 2 && ClientDataManager.Instance.ClientTeamID != 1) {
+            } else if (m_data.WinTeamID == 2 && ClientDataManager.Instance.ClientTeamID != TEAM.BLUE) {
                 folder = "FrameAnimation/Defeated/";
                 FPS = 25;
             } else {
