@@ -267,7 +267,7 @@ public class BattleMessage : MonoBehaviour
             return;
         }
 
-        if (data.LoginStatus == ClientData.HasLogin)
+        if (data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             updateTimeSpan += Time.deltaTime;
 

@@ -264,7 +264,7 @@ public class BattlePanel : MonoBehaviour
         {
             SinglePanel.HideCurrent();
         }
-        if (Input.GetKeyDown(KeyCode.M) && m_data.rdata.robotType == (int)RobotType.AERIAL && m_data.LoginStatus == ClientData.HasLogin)
+        if (Input.GetKeyDown(KeyCode.M) && m_data.rdata.robotType == (int)RobotType.AERIAL && m_data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             SinglePanel.TransEnable(mapPanel);
         }
@@ -277,7 +277,7 @@ public class BattlePanel : MonoBehaviour
             DataManager.Instance.isMiddleMapShow = false;
         }
 
-        if (m_data.LoginStatus == ClientData.HasLogin)
+        if (m_data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             m_heartTime += Time.deltaTime;
             if (m_heartTime > 3)
@@ -290,7 +290,7 @@ public class BattlePanel : MonoBehaviour
             }
         }
 
-        if (m_data.LoginStatus == ClientData.HasLogin)
+        if (m_data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             //每间隔 0.5 秒发送给中转
             m_tuchuanTimer += Time.deltaTime;
@@ -322,7 +322,7 @@ public class BattlePanel : MonoBehaviour
             }
         }
 
-        if (m_data.LoginStatus == ClientData.HasLogin && m_data.rdata.robotType == (int)RobotType.HERO)
+        if (m_data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS && m_data.rdata.robotType == (int)RobotType.HERO)
         {
             if (Input.GetKeyDown(KeyCode.Alpha1))
             {
@@ -336,7 +336,7 @@ public class BattlePanel : MonoBehaviour
         }
 
         //检测本端性能测试是否完成，未完成显示提示
-        if (m_data.LoginStatus != ClientData.HasLogin || m_data.GameProgressStatus == GameProgress.STARTSTARTED || m_data.GameProgressStatus == GameProgressStatus.GameFinished ||
+        if (m_data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || m_data.GameProgressStatus == (int)eGameStatus.GAMING || m_data.GameProgressStatus == (int)EGameProgressStatus.GameEnd ||
             !m_data.rdata.robotStatus.connState || m_data.gamemode != "STANDARD_MODE")
         {
             if (performance_tip.activeSelf)
@@ -369,7 +369,7 @@ public class BattlePanel : MonoBehaviour
             }
         }
 
-        if (m_data.LoginStatus == ClientData.HasLogin)
+        if (m_data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             if (m_data.rdata.robotStatus.connState)
             {
@@ -477,7 +477,7 @@ public class BattlePanel : MonoBehaviour
     {
         if (m_data.rdata.robotType == (int)RobotType.AERIAL)
         {
-            if (m_data.GameProgressStatus == GameProgress.STARTSTARTED && m_data.GamePassTime < 30)
+            if (m_data.GameProgressStatus == (int)eGameStatus.GAMING && m_data.GamePassTime < 30)
             {
                 if (siloItem != null)
                 {
@@ -487,7 +487,7 @@ public class BattlePanel : MonoBehaviour
             }
             else
             {
-                if (m_data.GameProgressStatus == GameProgress.STARTSTARTED && m_data.GamePassTime >= 30 && m_data.LoginStatus == ClientData.HasLogin)
+                if (m_data.GameProgressStatus == (int)eGameStatus.GAMING && m_data.GamePassTime >= 30 && m_data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
                 {
                     if (m_data.siloData.silotDevStatus != null && m_data.siloData.silotDevStatus[m_data.ClientTeamID].opened_time_count < 2 && siloItem == null)
                     {
@@ -616,7 +616,7 @@ public class BattlePanel : MonoBehaviour
 
         m_data.GamePassTime = syncpack.passTime;
 
-        if (m_data.GameProgressStatus == GameProgress.STARTSTARTED)
+        if (m_data.GameProgressStatus == (int)eGameStatus.GAMING)
         {
             m_data.GameLeftTime = syncpack.leftTime;
             m_data.GameCountDownTime = (int)Math.Ceiling(syncpack.leftTime);
@@ -807,7 +807,7 @@ public class BattlePanel : MonoBehaviour
             sundryItem.SetActive(false);
         }
 
-        if (protoInfo.curProgress == GameProgressStatus.GameFinished)
+        if (protoInfo.curProgress == (int)EGameProgressStatus.GameEnd)
         {
             SinglePanel.HideCurrent();
         }
@@ -1257,7 +1257,7 @@ public class BattlePanel : MonoBehaviour
         {
             if (m_data.ClientUserID != CommunicationUtility.TransfromCommunicationID(info.receiverid))
             {
-                if (!(m_data.LoginStatus == ClientData.HasLogin))
+                if (!(m_data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS))
                 {
                     return;
                 }
@@ -1266,7 +1266,7 @@ public class BattlePanel : MonoBehaviour
         }
         else
         {
-            if (!(m_data.LoginStatus == ClientData.HasLogin))
+            if (!(m_data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS))
             {
                 return;
             }

@@ -32,7 +32,7 @@ public class MapEnemyRobot : MonoBehaviour
     {
         displaytimecount += Time.deltaTime;
         if (displaytimecount >= 2f) Hide();
-        if (data.LoginStatus == ClientData.HasLogin)
+        if (data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             //如果队伍发生变化或者id没有初始化
             if (teamid != data.ClientTeamID || m_id == 0)

@@ -217,7 +217,7 @@ public class MapPanelItem : MonoBehaviour
     {
         updateTimeSpan = 0f;
 
-        if (data.LoginStatus != ClientData.HasLogin)
+        if (data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             ClearUI();
             return;
@@ -411,7 +411,7 @@ public class MapPanelItem : MonoBehaviour
             {
                 if (redcurhp > tmpcurhp || redShield > data.baseShield.redShield)
                 {
-                   if(redBaseAnimationTick == 0 && data.ClientTeamID == 0 && data.GameProgressStatus == GameProgress.STARTSTARTED){
+                   if(redBaseAnimationTick == 0 && data.ClientTeamID == 0 && data.GameProgressStatus == (int)eGameStatus.GAMING){
                         redBaseAnimationTick = 1 / 2.0f * 60;
                         redbaseAnimation.Start(5);
                     }
@@ -427,7 +427,7 @@ public class MapPanelItem : MonoBehaviour
             {
                 if (bluecurhp > tmpcurhp || blueShield > data.baseShield.blueShield)
                 {
-                    if(blueBaseAnimationTick == 0 && data.ClientTeamID == 1 && data.GameProgressStatus == GameProgress.STARTSTARTED){
+                    if(blueBaseAnimationTick == 0 && data.ClientTeamID == 1 && data.GameProgressStatus == (int)eGameStatus.GAMING){
                         blueBaseAnimationTick = 1 / 2.0f * 60;
                         bluebaseAnimation.Start(5);
                     }

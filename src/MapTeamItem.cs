@@ -35,7 +35,7 @@ public class MapTeamItem : MonoBehaviour
     {
         updateTimeSpan = 0f;
 
-        if (data.LoginStatus != ClientData.HasLogin)
+        if (data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
         {
             ClearUI();
             return;

@@ -41,7 +41,7 @@ public class MaskManager : MonoBehaviour
     }
     void OnGameProgressNotify(GameProgressNotifyEvent ev)
     {
-        if (ev.curProgress == GameProgress.STARTSTARTED)
+        if (ev.curProgress == (int)eGameStatus.GAMING)
         {
             is_low_blood = false;
         }
@@ -50,7 +50,7 @@ public class MaskManager : MonoBehaviour
     {
         RobotResurgenceNotify p = (RobotResurgenceNotify)ev.proto;
         if (p.robotId == data.rdata.robotID)             //只提示自身
-            if (data.rdata.robotStatus.connState && data.LoginStatus == ClientData.HasLogin)
+            if (data.rdata.robotStatus.connState && data.LoginStatus == (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
                 if (data.rdata.robotType == (int)RobotType.INFANTRY)
                 {
                     if (data.ShooterPower == 0) return;
@@ -95,7 +95,7 @@ public class MaskManager : MonoBehaviour
     private void DoUpdate()
     {
         updateTimeSpan = 0f;
-        if (data.LoginStatus != ClientData.HasLogin || data.GameProgressStatus != 3)
+        if (data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || data.GameProgressStatus != 3)
         {
             if (kickoff != null)
             {
@@ -134,7 +134,7 @@ public class MaskManager : MonoBehaviour
                 }
             }
         }
-        if (data.LoginStatus != ClientData.HasLogin || data.GameProgressStatus != GameProgress.STARTSTARTED)
+        if (data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS || data.GameProgressStatus != (int)eGameStatus.GAMING)
         {
             DestroyAllMask();
             if (grayShader.IsActive() == true)

@@ -450,7 +450,7 @@ private void ShowMiddle(string msg, Sprite bg, int outlineColor)
 
 		private void OnRobotDeathNotify(RecvProtoEvent ev)
 		{
-		if (ClientDataManager.Instance.GameProgressStatus != GameProgress.STARTSTARTED)
+		if (ClientDataManager.Instance.GameProgressStatus != (int)eGameStatus.GAMING)
 		{
 				return;
 		}

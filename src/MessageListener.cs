@@ -44,7 +44,7 @@ public class MessageListener : MonoBehaviour
 		// Update is called once per frame
 		void Update ()
 		{
-		if (data.LoginStatus != ClientData.HasLogin)
+		if (data.LoginStatus != (int)LoginStatusEnum.LOGSTATUS_SUCCESS)
 		{
 				return;
 		}
@@ -110,7 +110,7 @@ public class MessageListener : MonoBehaviour
 				HitNotify proto = (HitNotify)ev.proto;
 
 				//--不是比赛进行阶段直接排除
-				if (data.GameProgressStatus != GameProgress.STARTSTARTED)
+				if (data.GameProgressStatus != (int)eGameStatus.GAMING)
 						return;
 				//-->5则排除（导弹100除外）
 				if(proto.hit_type > 5 && proto.hit_type != (int)HitType.BOMB_HIT)

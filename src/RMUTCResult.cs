@@ -11,7 +11,7 @@ public class RMUTCResult : MonoBehaviour {
     }
 	// Update is called once per frame
 	void Update () {
-      if(m_data.GameProgressStatus != GameProgressStatus.GameFinished && this.gameObject != null)//比赛结果界面关闭
+      if(m_data.GameProgressStatus != (int)EGameProgressStatus.GameEnd && this.gameObject != null)//比赛结果界面关闭
         {
             Destroy(this.gameObject);
         }
